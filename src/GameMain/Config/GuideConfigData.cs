@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using GameFramework.Config;
+using GameFramework.Utility;
+
+namespace GameMain.Config
+{
+    public class GuideConfigData : ConfigData
+    {
+        public Dictionary<int, GuideConfig> mGuideDic = new Dictionary<int, GuideConfig>();
+
+        public override void LoadConfig(string textText)
+        {
+            var configList = Json.ToObject<List<GuideConfig>>(textText);
+            foreach (var config in configList)
+            {
+                mGuideDic.Add(config.id, config);
+            }
+        }
+
+        public override void Clear()
+        {
+            mGuideDic.Clear();
+        }
+    }
+}
