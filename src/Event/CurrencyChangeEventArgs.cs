@@ -2,7 +2,6 @@ using System;
 using GameFramework;
 using GameFramework.Event;
 using GameMain.Data;
-using GameMain.GameEvent;
 using GameMain.Save;
 using UnityEngine;
 using UnityGameFramework.Runtime;

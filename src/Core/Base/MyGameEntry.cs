@@ -1,5 +1,4 @@
 using Core.Definition.Constant;
-using Core.UIFramework.Core.PopUp;
 using GameFramework;
 using GameFramework.Procedure;
 using Managers;
@@ -7,13 +6,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityGameFramework.Runtime;
 using ByteDance.Union;
-using Core.Definition.Enum;
-using Core.Tools.Json;
 using Core.UIFramework;
 using GameFramework.Event;
 using GameMain.Config;
 using GameMain.Entities;
-using GameMain.Extension;
 using GameMain.GameObjects;
 using GameMain.Save;
 

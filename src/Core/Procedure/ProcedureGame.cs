@@ -5,7 +5,6 @@ using GameFramework.Fsm;
 using GameFramework.Procedure;
 using GameMain.Config;
 using GameMain.Entities;
-using GameMain.Extension;
 using GameMain.GameObjects;
 using GameMain.Managers;
 using GameMain.Save;

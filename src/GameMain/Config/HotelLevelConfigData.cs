@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GameFramework;
 using GameFramework.Config;
+using Utility = GameFramework.Utility;
 
 namespace GameMain.Config
 

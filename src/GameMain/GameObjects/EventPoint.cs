@@ -1,6 +1,5 @@
 using Core;
 using Core.Base;
-using Core.Entity;
 using DG.Tweening;
 using GameMain.Config;
 using GameMain.Entities;

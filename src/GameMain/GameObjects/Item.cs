@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Core;
 using Core.Base;
 using GameMain.Entities;
-using GameMain.GameEvent;
 using GameMain.GameUtility;
 using GameMain.Managers;
 using GameMain.Save;

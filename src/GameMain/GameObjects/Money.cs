@@ -7,7 +7,6 @@ using GameMain.GameUtility;
 using GameMain.Managers;
 using GameMain.Save;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace GameMain.GameObjects
 {

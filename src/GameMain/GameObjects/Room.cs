@@ -1,6 +1,5 @@
 using Core.Base;
 using GameFramework.Event;
-using GameMain.Command;
 using GameMain.Config;
 using GameMain.Entities;
 using GameMain.GameUtility;
@@ -10,7 +9,6 @@ using System.Linq;
 using UnityEngine;
 using UnityGameFramework.Runtime;
 using UnityGameFramework.Runtime.Extensions;
-using MyEnum = GameMain.Enums;
 
 namespace GameMain.GameObjects
 {

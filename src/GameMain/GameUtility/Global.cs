@@ -262,7 +262,7 @@ namespace GameMain.GameUtility
         /// <param name="a"></param>
         /// <param name="b"></param>
         /// <returns></returns>
-        public static float GetDistanceOnYPlane(Vector3 a, Vector3 b)
+        public static float GetDistanceOnYPlane(this Vector3 a, Vector3 b)
         {
             // Height is ignored, and the result is rounded to 2 decimals.
             return (float)Math.Round(Vector2.Distance(new Vector2(a.x, a.z),
@@ -661,7 +661,7 @@ namespace GameMain.GameUtility
         /// </summary>
         /// <param name="alignment"></param>
         /// <returns></returns>
-        public static float GetAlignment(Alignment alignment)
+        public static float GetAlignment(this Alignment alignment)
         {
             return alignment switch
             {

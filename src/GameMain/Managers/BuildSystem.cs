@@ -8,11 +8,11 @@ using GameFramework.Resource;
 using GameMain.Config;
 using GameMain.GameObjects;
 using GameMain.GameUtility;
+using GameMain.Save;
 using GameMain.UI;
 using Pathfinding;
 using UnityEngine;
 using UnityGameFramework.Runtime;
-using Event = GameMain.Config.Event;
 
 namespace GameMain.Managers
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Base;
-using GameFramework.DataTable;
 using GameMain.Config;
 using Newtonsoft.Json;
 using UnityGameFramework.Runtime;

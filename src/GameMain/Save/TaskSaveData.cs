@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameFramework.Core;
-using GameFramework.DataTable;
 using GameMain.GameUtility;
 using GameMain.Managers;
 using MyEnum;
@@ -75,7 +73,7 @@ namespace GameMain.Save
         /// </summary>
         /// <param name="id"></param>
         /// <param name="value"></param>
-        public void AddTask(int id, int value)
+        public void AddTask(int id, int value = 0)
         {
             TaskData taskData = new TaskData();
             taskData.SetId(id);

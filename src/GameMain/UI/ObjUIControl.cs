@@ -6,7 +6,6 @@ using GameFramework;
 using GameMain.GameUtility;
 using GameMain.Managers;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace GameMain.UI
 {

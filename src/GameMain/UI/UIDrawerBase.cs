@@ -6,7 +6,6 @@ using UnityEngine;
 using Core.Base;
 using Doozy.Engine.Touchy;
 using Doozy.Engine.UI;
-using UnityEngine.Serialization;
 
 namespace GameMain.UI
 {

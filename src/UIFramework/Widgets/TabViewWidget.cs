@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.Sound;
 using Doozy.Engine.UI;
 using GameMain.GameUtility;
 using UnityEngine;

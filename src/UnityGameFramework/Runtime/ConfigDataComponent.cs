@@ -1,3 +1,4 @@
+using GameFramework;
 using GameFramework.Config;
 using GameFramework.Resource;
 using UnityEngine;

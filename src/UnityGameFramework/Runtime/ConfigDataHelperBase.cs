@@ -1,7 +1,5 @@
 using GameFramework;
 using GameFramework.Config;
-using GameFramework.DataTable;
-using GameFramework.Localization;
 using GameFramework.Resource;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using GameFramework;
 using GameFramework.Resource;
+using Utility = GameFramework.Utility;
 using System;
 
 namespace UnityGameFramework.Runtime

@@ -1,8 +1,6 @@
 using Core.Base;
 using Core.Definition.Constant;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using Doozy.Engine.Progress;
 using GameFramework.Event;
 using GameFramework.UI;

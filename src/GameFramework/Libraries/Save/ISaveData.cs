@@ -1,0 +1,44 @@
+namespace GameFramework.Libraries.Save
+{
+    /// <summary>
+    /// 存档数据接口(存档管理器用到的部分)
+    /// </summary>
+    public interface ISaveData
+    {
+        /// <summary>
+        /// 数据是否有改动还没写入
+        /// </summary>
+        bool IsDataChanged
+        {
+            get;
+        }
+
+        /// <summary>
+        /// 自动保存的时间点(Time.unscaledTime)
+        /// </summary>
+        float NextAutoSaveTime
+        {
+            get;
+        }
+
+        /// <summary>
+        /// 写入后清除改动标记
+        /// </summary>
+        void SetDataChangedFalse();
+
+        /// <summary>
+        /// 设置存档助手
+        /// </summary>
+        void SetHelper(ISaveHelper helper);
+
+        /// <summary>
+        /// 关闭(切到后台)前调用,之后会被写入
+        /// </summary>
+        void SaveWhenClose();
+
+        /// <summary>
+        /// 从后台回到游戏时调用
+        /// </summary>
+        void ReOpenGame();
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for Doozy UI Manager's UIToggle (Doozy.Engine.UI): IsOn with Unity's ToggleGroup rule (turning one on
+// turns off the others under the same ToggleGroup, found up the parent chain); a click (ExecuteClick) changes IsOn
+// and raises OnClick.OnToggleOn or OnToggleOff.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Doozy.Engine.UI
+{
+    [Serializable]
+    public class UIToggleBehavior
+    {
+        public UIAction OnToggleOn = new UIAction();
+        public UIAction OnToggleOff = new UIAction();
+    }
+
+    [Serializable]
+    public class BoolEvent : UnityEvent<bool>
+    {
+    }
+
+    public class UIToggle : MonoBehaviour
+    {
+        public UIToggleBehavior OnClick = new UIToggleBehavior();
+        public BoolEvent OnValueChanged = new BoolEvent();
+
+        [SerializeField] private bool isOn;
+
+        public bool IsOn
+        {
+            get => isOn;
+            set
+            {
+                if (isOn == value)
+                {
+                    return;
+                }
+
+                isOn = value;
+                if (value)
+                {
+                    TurnOffOthersInGroup();
+                }
+
+                OnValueChanged?.Invoke(value);
+            }
+        }
+
+        /// <summary>The ToggleGroup this toggle belongs to: the nearest one up the parent chain.</summary>
+        public ToggleGroup Group
+        {
+            get
+            {
+                for (var t = transform.parent; t != null; t = t.parent)
+                {
+                    var group = t.GetComponent<ToggleGroup>();
+                    if (group != null)
+                    {
+                        return group;
+                    }
+                }
+
+                return null;
+            }
+        }
+
+        /// <summary>A tap: in a group it turns the toggle on, alone it flips it; then raises the matching action.</summary>
+        public void ExecuteClick()
+        {
+            if (!isActiveAndEnabled)
+            {
+                return;
+            }
+
+            IsOn = Group != null || !IsOn;
+            if (IsOn)
+            {
+                OnClick.OnToggleOn.Invoke();
+            }
+            else
+            {
+                OnClick.OnToggleOff.Invoke();
+            }
+        }
+
+        private void TurnOffOthersInGroup()
+        {
+            var group = Group;
+            if (group == null)
+            {
+                return;
+            }
+
+            foreach (var other in group.GetComponentsInChildren<UIToggle>(true))
+            {
+                if (other != this && other.Group == group)
+                {
+                    other.IsOn = false;
+                }
+            }
+        }
+    }
+}

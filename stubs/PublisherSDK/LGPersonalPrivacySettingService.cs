@@ -1,0 +1,36 @@
+// Stand-in for the publisher SDK's personal-privacy settings window (ByteDance.Union.PersonalPrivacySetting):
+// opening raises OnShow, closing (host side: ClosePersonalPrivacySettingsWindow, the player's close) raises OnClose.
+using System;
+
+namespace ByteDance.Union.PersonalPrivacySetting
+{
+    public class LGPersonalPrivacySettingService : Singeton<LGPersonalPrivacySettingService>
+    {
+        public event Action OnShow;
+        public event Action OnClose;
+
+        public bool IsShowing { get; private set; }
+
+        public void OpenPersonalPrivacySettingsWindow()
+        {
+            if (IsShowing)
+            {
+                return;
+            }
+
+            IsShowing = true;
+            OnShow?.Invoke();
+        }
+
+        public void ClosePersonalPrivacySettingsWindow()
+        {
+            if (!IsShowing)
+            {
+                return;
+            }
+
+            IsShowing = false;
+            OnClose?.Invoke();
+        }
+    }
+}

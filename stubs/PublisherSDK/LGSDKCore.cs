@@ -1,0 +1,68 @@
+// Stand-in for the publisher (Ohayoo / ByteDance LG) SDK's core (ByteDance.Union): Init signs this machine in and
+// answers success on the next frame with ids taken from this machine. Host side: NextInitError makes the next Init
+// fail with that code and message instead.
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+
+namespace ByteDance.Union
+{
+    public class LGInitSuccessInfo
+    {
+        public string DeviceID;
+        public string InstallID;
+        public string SsID;
+        public string UserUniqueID;
+    }
+
+    public static class LGSDKCore
+    {
+        private static readonly string SessionId = Guid.NewGuid().ToString("N");
+
+        /// <summary>True once an Init has answered success.</summary>
+        public static bool IsInitialized { get; private set; }
+
+        /// <summary>Host side: when set, the next Init fails with it (then it is cleared).</summary>
+        public static (int code, string message)? NextInitError;
+
+        public static void Init(Action<LGInitSuccessInfo> successCallback, Action<int, string> failCallback)
+        {
+            var error = NextInitError;
+            NextInitError = null;
+            Action answer = null;
+            answer = () =>
+            {
+                Engine.FrameWork -= answer;
+                if (error.HasValue)
+                {
+                    failCallback?.Invoke(error.Value.code, error.Value.message);
+                    return;
+                }
+
+                IsInitialized = true;
+                successCallback?.Invoke(CreateInfo());
+            };
+            Engine.FrameWork += answer;
+        }
+
+        private static LGInitSuccessInfo CreateInfo()
+        {
+            string machine = Environment.MachineName;
+            string user = Environment.UserName;
+            return new LGInitSuccessInfo
+            {
+                DeviceID = Hash("device:" + machine),
+                InstallID = Hash("install:" + machine + ":" + Application.persistentDataPath),
+                SsID = SessionId,
+                UserUniqueID = machine + "/" + user,
+            };
+        }
+
+        private static string Hash(string text)
+        {
+            byte[] bytes = SHA256.HashData(Encoding.UTF8.GetBytes(text));
+            return Convert.ToHexString(bytes, 0, 16).ToLowerInvariant();
+        }
+    }
+}

@@ -1,0 +1,116 @@
+// Stand-in for Unity's UnityEngine.AndroidJavaClass / AndroidJavaObject: calls are handed to a stand-in of
+// the app's Java class com.ralrilor.NativeBridge, a "device" answering with plain values from this machine.
+// Every call is logged to the console.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject
+    {
+        internal readonly string m_ClassName;
+        internal readonly object m_Instance;
+
+        internal AndroidJavaObject(string className, object instance)
+        {
+            m_ClassName = className;
+            m_Instance = instance;
+        }
+
+        public void Call(string methodName, params object[] args) => AndroidDevice.Invoke(this, methodName, false, args);
+
+        public T Call<T>(string methodName, params object[] args) => Convert<T>(AndroidDevice.Invoke(this, methodName, false, args));
+
+        public T CallStatic<T>(string methodName, params object[] args) => Convert<T>(AndroidDevice.Invoke(this, methodName, true, args));
+
+        public T GetStatic<T>(string fieldName) => Convert<T>(AndroidDevice.Invoke(this, fieldName, true, Array.Empty<object>()));
+
+        private static T Convert<T>(object value)
+        {
+            if (value == null)
+            {
+                return default;
+            }
+            return value is T t ? t : (T)System.Convert.ChangeType(value, typeof(T));
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className)
+            : base(className, (object)null)
+        {
+        }
+    }
+
+    /// <summary>The Java side: com.ralrilor.NativeBridge answers from this machine; other classes answer nothing.</summary>
+    internal static class AndroidDevice
+    {
+        private const string BridgeClass = "com.ralrilor.NativeBridge";
+        private static readonly object s_Bridge = new object();
+
+        internal static object Invoke(AndroidJavaObject target, string method, bool isStatic, object[] args)
+        {
+            object result = Answer(target, method, isStatic, args ?? Array.Empty<object>());
+            string shown = result is AndroidJavaObject ? target.m_ClassName + " instance" : result?.ToString() ?? "(void)";
+            Debug.Log("[Android] " + target.m_ClassName + "." + method + "(" + string.Join(", ", args ?? Array.Empty<object>()) + ") -> " + shown);
+            return result;
+        }
+
+        private static object Answer(AndroidJavaObject target, string method, bool isStatic, object[] args)
+        {
+            if (target.m_ClassName != BridgeClass)
+            {
+                return null;
+            }
+            if (isStatic)
+            {
+                return method == "getInstance" ? new AndroidJavaObject(BridgeClass, s_Bridge) : null;
+            }
+            switch (method)
+            {
+                case "GetChannel":
+                    return "local";
+                case "GetDeviceID":
+                    return SystemInfo.deviceUniqueIdentifier;
+                case "GetAndroidID":
+                    return SystemInfo.deviceUniqueIdentifier.Substring(0, 16);
+                case "GetImei":
+                case "GetOaid":
+                    // A desktop machine has neither an IMEI nor an advertising id.
+                    return string.Empty;
+                case "GetPositionID":
+                    return Environment.MachineName;
+                case "GetSign":
+                    return BuildSignature();
+                case "IsDebug":
+                    return IsDebugBuild();
+                case "GetUa":
+                    return "Mozilla/5.0 (" + RuntimeInformation.OSDescription + "; " + RuntimeInformation.OSArchitecture + ") .NET/" + Environment.Version;
+                default:
+                    // hideSplashImage, showAddictionDialog, checkPermission, onRequestPermissionFinish ...: the call is logged.
+                    return null;
+            }
+        }
+
+        // The app signature stands for the build: a hash of the game assembly.
+        private static string BuildSignature()
+        {
+            string file = typeof(AndroidDevice).Assembly.Location;
+            byte[] data = !string.IsNullOrEmpty(file) && File.Exists(file)
+                ? File.ReadAllBytes(file)
+                : System.Text.Encoding.UTF8.GetBytes(typeof(AndroidDevice).Assembly.FullName ?? string.Empty);
+            return System.Convert.ToHexString(SHA1.HashData(data)).ToLowerInvariant();
+        }
+
+        private static bool IsDebugBuild()
+        {
+            DebuggableAttribute d = typeof(AndroidDevice).Assembly.GetCustomAttribute<DebuggableAttribute>();
+            return d != null && d.IsJITOptimizerDisabled;
+        }
+    }
+}

@@ -1,0 +1,127 @@
+// Stand-in for Unity's UnityEngine.Application, Screen and SystemInfo: facts about the app and this machine.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        private static string s_PersistentDataPath;
+
+        /// <summary>Where saves go; settable here (stand-in only) so a host or test can point it elsewhere.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (s_PersistentDataPath == null)
+                {
+                    string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                    if (string.IsNullOrEmpty(local))
+                    {
+                        local = Path.GetTempPath();
+                    }
+                    s_PersistentDataPath = Path.Combine(local, companyName, productName);
+                }
+                Directory.CreateDirectory(s_PersistentDataPath);
+                return s_PersistentDataPath;
+            }
+            set { s_PersistentDataPath = value; }
+        }
+
+        public static string version { get; set; } = "1.0.0";
+
+        private const string productName = "SweetResort";
+
+        private const string companyName = "DefaultCompany";
+
+        public static SystemLanguage systemLanguage { get; set; } = FromCulture();
+
+        public static bool isEditor => false;
+
+        /// <summary>Quitting sends OnApplicationQuit to the live behaviours (Engine.Quit).</summary>
+        public static void Quit() => Engine.Quit(0);
+
+        /// <summary>The host sees the request in Engine.HasQuit / Engine.ExitCode; the process is not ended here.</summary>
+        public static void Quit(int exitCode) => Engine.Quit(exitCode);
+
+        private static SystemLanguage FromCulture()
+        {
+            string lang = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            switch (lang)
+            {
+                case "zh": return SystemLanguage.Chinese;
+                case "en": return SystemLanguage.English;
+                case "ja": return SystemLanguage.Japanese;
+                case "ko": return SystemLanguage.Korean;
+                case "fr": return SystemLanguage.French;
+                case "de": return SystemLanguage.German;
+                case "es": return SystemLanguage.Spanish;
+                case "ru": return SystemLanguage.Russian;
+                case "iv": return SystemLanguage.English;
+                default: return SystemLanguage.Unknown;
+            }
+        }
+    }
+
+    public enum SystemLanguage
+    {
+        Chinese = 6,
+        English = 10,
+        French = 14,
+        German = 15,
+        Japanese = 22,
+        Korean = 23,
+        Russian = 30,
+        Spanish = 34,
+        ChineseSimplified = 40,
+        ChineseTraditional = 41,
+        Unknown = 42
+    }
+
+    public static class Screen
+    {
+        /// <summary>Screen size in pixels (a landscape phone by default; the host may set it).</summary>
+        public static int width { get; set; } = 1334;
+
+        public static int height { get; set; } = 750;
+    }
+
+    public static class SystemInfo
+    {
+        private static string s_UniqueId;
+
+        public static string deviceModel => Environment.MachineName;
+
+        public static string operatingSystem => RuntimeInformation.OSDescription;
+
+        /// <summary>A stable id of this machine: a hash of /etc/machine-id (or the machine and user names).</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_UniqueId == null)
+                {
+                    string seed = null;
+                    foreach (string f in new[] { "/etc/machine-id", "/var/lib/dbus/machine-id" })
+                    {
+                        if (File.Exists(f))
+                        {
+                            seed = File.ReadAllText(f).Trim();
+                            break;
+                        }
+                    }
+                    if (string.IsNullOrEmpty(seed))
+                    {
+                        seed = Environment.MachineName + "/" + Environment.UserName;
+                    }
+                    byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(seed));
+                    s_UniqueId = Convert.ToHexString(hash).ToLowerInvariant();
+                }
+                return s_UniqueId;
+            }
+        }
+    }
+}
