@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using Core.Base;
+using Core.Definition.Constant;
+using Core.Procedure;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Boots the game once per test run, as the example does: the launcher scene, the GameScene file,
+    /// saves in a fresh temporary folder. Static registries live for the process, so tests share it.
+    /// </summary>
+    public static class GameBoot
+    {
+        public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        private static bool s_Booted;
+
+        public static void EnsureBooted()
+        {
+            if (s_Booted)
+            {
+                return;
+            }
+
+            s_Booted = true;
+            Application.persistentDataPath = DataPath;
+            Engine.Scenes["Launcher"] = Path.Combine(AppContext.BaseDirectory, "Launcher.scene");
+            Engine.Scenes["GameScene"] = Path.Combine(AppContext.BaseDirectory, "GameScene.scene");
+            SceneManager.LoadScene("Launcher");
+            for (int i = 0; i < 600 && !(MyGameEntry.Procedure?.CurrentProcedure is ProcedureGame &&
+                                         MyGameEntry.UI.HasUIForm(Constant.UI.UIView_MainUI)); i++)
+            {
+                Engine.Frame();
+            }
+        }
+    }
+}
