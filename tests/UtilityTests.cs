@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using Core.Base;
 using GameMain.Config;
 using GameMain.GameUtility;
+using GameMain.Save;
 using UnityEngine;
 using Xunit;
 using static GameMain.GameUtility.GameTools;
@@ -74,6 +77,34 @@ namespace Game.Tests
             finally
             {
                 Application.version = saved;
+            }
+        }
+
+        [Fact]
+        public void OfflineTimeCountsFromFiveMinutesInTheAskedUnit()
+        {
+            GameBoot.EnsureBooted();
+            var timer = MyGameEntry.Save.GetSaveData<TimerSaveData>();
+            var saved = timer.OfflineTime;
+            int Offline(double minutes, Global.TimeType type, bool doubleIncome = false)
+            {
+                timer.OfflineTime = DateTime.Now.AddMinutes(-minutes).ToBinary().ToString();
+                return Global.GetOfflineTimeToInt(type, doubleIncome);
+            }
+            try
+            {
+                Assert.Equal(0, Offline(4.9, Global.TimeType.Second));
+                Assert.InRange(Offline(5.1, Global.TimeType.Second), 306, 307);
+                Assert.Equal(6, Offline(6.5, Global.TimeType.Minute));
+                Assert.Equal(1, Offline(119, Global.TimeType.Hour));
+                Assert.Equal(0, Offline(-10, Global.TimeType.Second));
+                Assert.InRange(Offline(2, Global.TimeType.Hour, true), 120, 121);
+                timer.OfflineTime = "";
+                Assert.Equal(0, Global.GetOfflineTimeToInt());
+            }
+            finally
+            {
+                timer.OfflineTime = saved;
             }
         }
 

@@ -2,6 +2,7 @@
 // the app's Java class com.ralrilor.NativeBridge, a "device" answering with plain values from this machine.
 // Every call is logged to the console.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -48,16 +49,21 @@ namespace UnityEngine
     }
 
     /// <summary>The Java side: com.ralrilor.NativeBridge answers from this machine; other classes answer nothing.</summary>
-    internal static class AndroidDevice
+    public static class AndroidDevice
     {
         private const string BridgeClass = "com.ralrilor.NativeBridge";
         private static readonly object s_Bridge = new object();
+
+        /// <summary>Host side: every call the Java side received, as "Class.method(args)".</summary>
+        public static readonly List<string> Calls = new List<string>();
 
         internal static object Invoke(AndroidJavaObject target, string method, bool isStatic, object[] args)
         {
             object result = Answer(target, method, isStatic, args ?? Array.Empty<object>());
             string shown = result is AndroidJavaObject ? target.m_ClassName + " instance" : result?.ToString() ?? "(void)";
-            Debug.Log("[Android] " + target.m_ClassName + "." + method + "(" + string.Join(", ", args ?? Array.Empty<object>()) + ") -> " + shown);
+            string call = target.m_ClassName + "." + method + "(" + string.Join(", ", args ?? Array.Empty<object>()) + ")";
+            Calls.Add(call);
+            Debug.Log("[Android] " + call + " -> " + shown);
             return result;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem and ParticleSystemForceField: a plain state holder.
 // A played system is playing for its duration (or until stopped, when looping) and alive while playing or
-// while emitted particles live; playOnAwake plays it when its object becomes active.
+// while emitted particles (GetParticles) live; playOnAwake plays it when its object becomes active.
 using System;
 using System.Collections.Generic;
 
@@ -59,6 +59,24 @@ namespace UnityEngine
             public Vector3 position { get; set; }
             public float rotation { get; set; }
             public float startLifetime { get; set; }
+        }
+
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public float rotation { get; set; }
+            internal float dieAt;
+        }
+
+        private readonly List<Particle> m_Particles = new List<Particle>();
+
+        /// <summary>Copies the live emitted particles into particles and returns how many were copied.</summary>
+        public int GetParticles(Particle[] particles)
+        {
+            m_Particles.RemoveAll(p => p.dieAt <= Time.time);
+            int n = Math.Min(m_Particles.Count, particles.Length);
+            m_Particles.CopyTo(0, particles, 0, n);
+            return n;
         }
 
         public MainModule main => new MainModule(this);
@@ -136,6 +154,10 @@ namespace UnityEngine
             }
             float life = emitParams.startLifetime > 0f ? emitParams.startLifetime : startLifetime;
             m_ParticlesDieAt = Math.Max(m_ParticlesDieAt, Time.time + life);
+            for (int i = 0; i < count; i++)
+            {
+                m_Particles.Add(new Particle { position = emitParams.position, rotation = emitParams.rotation, dieAt = Time.time + life });
+            }
         }
 
         private IEnumerable<ParticleSystem> Children()

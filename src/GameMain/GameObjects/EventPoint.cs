@@ -85,7 +85,7 @@ namespace GameMain.GameObjects
                             {
                                 SystemManager.GetSystem<BuildSystem>().Unlock(_id);
                                 IsUsed = true;
-                                MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money,-_tempHasCost);
+                                MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money,_initHasCost-_tempHasCost);
                                 MyGameEntry.Save.GetSaveData<BuildingSaveData>().RemoveHasCost(_id);
                                 
                                 _playerControl.StopThrowMoney();
@@ -111,8 +111,8 @@ namespace GameMain.GameObjects
         {
             if (!IsUsed && _tempHasCost > 0)
             {
+                MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money,_initHasCost-_tempHasCost);
                 _initHasCost = _tempHasCost;
-                MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money,-_tempHasCost);
                 MyGameEntry.Save.GetSaveData<BuildingSaveData>().SetHasCost(_id,_tempHasCost);
                 _playerControl.StopThrowMoney();
                 _tempHasCost = 0;

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.Base;
+using GameMain.Entities;
+using GameMain.GameObjects;
+using GameMain.Managers;
+using GameMain.Save;
+using MyEnum;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CustomerWorkerTests
+    {
+        private static BuildSystem Build => SystemManager.GetSystem<BuildSystem>();
+        private static Room Hall => Build.GetRoom(EnumRoom.Hall)[0];
+        private static Room Dining => Build.GetRoom(EnumRoom.Dining)[0];
+
+        private static List<EntityCustomer> Customers() =>
+            MyGameEntry.Entity.GetEntities("Entities/Customer").Select(e => (EntityCustomer)e.Logic).ToList();
+
+        private static List<EntityWorker> Workers(int contentId) => MyGameEntry.Entity.GetEntities("Entities/Worker")
+            .Select(e => (EntityWorker)e.Logic).Where(w => w.Contains(contentId)).ToList();
+
+        private static float Money() => MyGameEntry.Save.GetSaveData<FrequentSaveData>().GetCurrency(EnumCurrency.Money);
+
+        private static bool RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0f; !done(); t += 1f / 60f)
+            {
+                if (t > seconds)
+                {
+                    return false;
+                }
+
+                Engine.Frame();
+            }
+
+            return true;
+        }
+
+        private static float Flat(Vector3 a, Vector3 b) => new Vector2(a.x - b.x, a.z - b.z).magnitude;
+
+        /// <summary>Boots and puts the player at the hall's counter (as the scene has it), so customers get through.</summary>
+        private static Transform PlayerAtCounter(out Vector3 old)
+        {
+            GameBoot.EnsureBooted();
+            var player = SystemManager.GetSystem<GameSystem>().GetPlayer().transform;
+            old = player.position;
+            player.position = Hall.GetPointById(Hall.GetWorkerPointIDs(EnumWorkerPoint.Counter)[0]).position;
+            return player;
+        }
+
+        [Fact]
+        public void Job6_ACustomerQueuesPaysAtTheCounterWantsFoodIsServedPaysAndLeaves()
+        {
+            var player = PlayerAtCounter(out var old);
+            var known = Customers().Select(c => c.Entity.Id).ToList();
+            EntityCustomer c = null;
+            Assert.True(RunUntil(() => (c = Customers().FirstOrDefault(x => !known.Contains(x.Entity.Id))) != null, 70));
+            Assert.True(RunUntil(() => Hall.Queue.InQueue(c), 0.5f));
+
+            Assert.True(RunUntil(() => !Hall.Queue.InQueue(c), 80));
+            float money = Money();
+            Assert.True(RunUntil(() => Money() >= money + 200, 1));
+
+            Assert.True(RunUntil(() => c.WantHandObj != EnumHandObj.Default, 10));
+            var want = c.WantHandObj;
+            int seat = c.TargetPointId;
+            Assert.Contains(want, Dining.GetFoodMenu());
+            Assert.Contains(c, EntityUtils.waitingFoodCustomer);
+            Assert.Equal(Dining.GetPointById(seat).position, c.transform.position);
+
+            Assert.True(RunUntil(() => c.WantHandObj == EnumHandObj.Default, 20));
+            Assert.StartsWith(want.ToString(), Dining.GetWaitForPointUsingObject(seat).name);
+            Assert.DoesNotContain(c, EntityUtils.waitingFoodCustomer);
+
+            var tableMoney = Dining.transform.Find("TableMoney");
+            Func<int> bills = () => tableMoney.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+            int before = bills();
+            Assert.True(RunUntil(() => c.TargetPointId == -1, 6));
+            Assert.Equal(before + 2, bills());
+            Assert.False(Dining.IsMeUsing(seat, c.gameObject));
+
+            Assert.True(RunUntil(() => !c.gameObject.activeSelf, 10));
+            Assert.DoesNotContain(c, Customers());
+            Assert.True(Flat(c.transform.position, Vector3.zero) <= 0.2f);
+            player.position = old;
+        }
+
+        [Fact]
+        public void Job7_TheWaiterIsSpawnedOnceWithItsModelAndCarriesTheWantedFoodToTheSeat()
+        {
+            var player = PlayerAtCounter(out var old);
+            EntityWorker waiter = null;
+            Assert.True(RunUntil(() => (waiter = EntityUtils.GetWorkerEntity(1311)) != null, 1));
+            Assert.Same(waiter, Assert.Single(Workers(1311)));
+            Assert.True(waiter.transform.Find("Waiter/Worker_Lv1").gameObject.activeInHierarchy);
+            Assert.False(waiter.transform.Find("Receptionist").gameObject.activeSelf);
+
+            Assert.True(RunUntil(() => EntityUtils.waitingFoodCustomer.Count > 0, 90));
+            var customer = EntityUtils.waitingFoodCustomer[0];
+            var want = customer.WantHandObj;
+            var hand = waiter.GetComponentsInChildren<Transform>().First(t => t.name == "DJ");
+            Assert.True(RunUntil(() => hand.childCount > 0, 10));
+            Assert.StartsWith(want.ToString(), hand.GetChild(0).name);
+            var take = Dining.GetPointById(Dining.GetWorkerPointIDs(EnumWorkerPoint.DiningTable, want));
+            Assert.True(Flat(waiter.transform.position, take.position) <= 0.7f);
+
+            Assert.True(RunUntil(() => hand.childCount == 0, 10));
+            Assert.StartsWith(want.ToString(), Dining.GetWaitForPointUsingObject(customer.TargetPointId).name);
+            Assert.True(RunUntil(() => Flat(waiter.transform.position, Build.GetWorkerPos(1000, EnumWorker.Waiter)) <= 0.3f, 10));
+            Assert.Single(Workers(1311));
+            player.position = old;
+        }
+
+        [Fact]
+        public void SpawningStopsWhileTheHallQueueIsFullAndQueuedCustomersFaceAlongTheLine()
+        {
+            GameBoot.EnsureBooted();
+            var queue = Hall.Queue;
+            Assert.True(RunUntil(queue.IsQueueFull, 90));
+            Engine.Frame();
+            var ids = Customers().Select(c => c.Entity.Id).ToList();
+            float full = 0f;
+            while (queue.IsQueueFull() && full < 5f)
+            {
+                Engine.Frame();
+                full += 1f / 60f;
+                Assert.All(Customers(), c => Assert.Contains(c.Entity.Id, ids));
+            }
+
+            Assert.True(full > 2.1f);
+            var waiting = Customers().Where(c => queue.InQueue(c) && !queue.IsFirstCustomer(c) &&
+                                                 Flat(c.transform.position, queue.GetQueuePos(c)) < 0.1f).ToList();
+            Assert.NotEmpty(waiting);
+            Assert.All(waiting, c => Assert.True(Vector3.Angle(c.transform.forward, queue.GetQueueForward(c)) < 1f));
+        }
+
+        [Fact]
+        public void QueuePointSpacesItsLineFillsItInOrderAndGivesEachPlaceItsFacing()
+        {
+            GameBoot.EnsureBooted();
+            var root = new GameObject("TestQueue");
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, -2), new Vector3(2, 0, -2) })
+            {
+                new GameObject("Q").transform.SetParent(root.transform);
+                root.transform.GetChild(root.transform.childCount - 1).position = p;
+            }
+
+            var queue = root.AddComponent<QueuePoint>();
+            var customers = Enumerable.Range(0, 5).Select(i => new GameObject("C" + i).AddComponent<EntityCustomer>()).ToList();
+            var expected = new[] { new Vector3(0, 0, 0), new Vector3(0, 0, -1), new Vector3(0, 0, -2), new Vector3(1, 0, -2), new Vector3(2, 0, -2) };
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.False(queue.IsQueueFull());
+                Assert.Equal(expected[i], queue.JoinQueue(customers[i]));
+            }
+
+            Assert.True(queue.IsQueueFull());
+            Assert.True(queue.IsFirstCustomer(customers[0]));
+            Assert.Equal(new Vector3(0, 0, 1), queue.GetQueueForward(customers[0]));
+            Assert.Equal(new Vector3(-1, 0, 0), queue.GetQueueForward(customers[3]));
+            Assert.Equal(new Vector3(-1, 0, 0), queue.GetQueueForward(customers[4]));
+
+            queue.RemoveFromQueue(customers[0]);
+            Assert.False(queue.InQueue(customers[0]));
+            Assert.True(queue.IsFirstCustomer(customers[1]));
+            Assert.Equal(expected[0], queue.GetQueuePos(customers[1]));
+            Assert.Equal(4, queue.GetQueueCount());
+            UnityEngine.Object.Destroy(root);
+            customers.ForEach(c => UnityEngine.Object.Destroy(c.gameObject));
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void DiningRoomIdlePointsUseAndUnuseWaitForPairsAndFoodMenuByFacilityLevel()
+        {
+            GameBoot.EnsureBooted();
+            var room = Dining;
+            int put = room.GetWorkerPointIDs(EnumWorkerPoint.PutFood)[0];
+            int seat = room.GetWaitForPointId(put);
+            Assert.True(RunUntil(() => room.GetIdleRandomCustomerPoint(EnumCustomerPoint.FoodTable) != -1 && !room.IsUsing(put), 60));
+
+            Assert.Equal(seat, room.GetIdleRandomCustomerPoint(EnumCustomerPoint.FoodTable));
+            Assert.Equal(-1, room.GetIdleRandomRunningCustomerPoint(EnumCustomerPoint.FoodTable));
+            Assert.Equal(-1, room.GetIdleRandomCustomerPoint(EnumCustomerPoint.Bed));
+            var user = new GameObject("User");
+            room.Use(seat, user);
+            Assert.True(room.IsUsing(seat) && room.IsMeUsing(seat, user));
+            Assert.Equal(-1, room.GetIdleRandomCustomerPoint(EnumCustomerPoint.FoodTable));
+            room.UnUse(seat);
+            Assert.False(room.IsUsing(seat));
+            Assert.Equal(seat, room.GetIdleRandomCustomerPoint(EnumCustomerPoint.FoodTable));
+
+            Assert.Equal(put, room.GetWaitForPointId(seat));
+            Assert.Same(room.GetPointById(put), room.GetWaitForPoint(seat));
+            room.Use(put, user);
+            Assert.Same(user, room.GetWaitForPointUsingObject(seat));
+            Assert.Same(user, room.UnUseWaitForPoint(seat));
+            room.UnUse(put);
+            Assert.Null(room.GetWaitForPointUsingObject(seat));
+            UnityEngine.Object.Destroy(user);
+
+            var save = MyGameEntry.Save.GetSaveData<BuildingSaveData>();
+            int level = new[] { 1201, 1202 }.Count(save.IsUnlock);
+            Assert.Equal(Enumerable.Range(1, level).Select(i => (EnumHandObj)i), room.GetFoodMenu());
+            Assert.Empty(Hall.GetFoodMenu());
+        }
+
+        [Fact]
+        public void AnUnlockedWorkerIsSpawnedOnceFoundByItsChainWorksTheCounterAndShowsItsLevelModel()
+        {
+            GameBoot.EnsureBooted();
+            var ids = MyGameEntry.Save.GetSaveData<BuildingSaveData>().UnLockWorkerId;
+            var before = ids.ToList();
+            bool existed = Workers(1301).Count > 0;
+            // As BuildingSaveData.Unlock lists a worker (without the experience and markers a real unlock brings).
+            ids.RemoveAll(id => id == 1301 || id == 1302);
+            ids.Add(1301);
+            Engine.Run(1f);
+            var receptionist = Assert.Single(Workers(1301));
+            Assert.Same(receptionist, EntityUtils.GetWorkerEntity(1301));
+            Assert.Same(receptionist, EntityUtils.GetWorkerEntity(1302));
+            Assert.NotSame(receptionist, EntityUtils.GetWorkerEntity(1311));
+            var model = receptionist.transform.Find("Receptionist");
+            Assert.True(model.Find("Worker_Lv1").gameObject.activeSelf);
+            Assert.False(receptionist.transform.Find("Waiter").gameObject.activeSelf);
+
+            int counter = Hall.GetWorkerPointIDs(EnumWorkerPoint.Counter)[0];
+            Assert.True(RunUntil(() => Hall.IsMeUsing(counter, receptionist.gameObject), 3));
+
+            ids[ids.IndexOf(1301)] = 1302;
+            Engine.Run(0.5f);
+            Assert.Same(receptionist, Assert.Single(Workers(1302)));
+            Assert.True(model.Find("Worker_Lv2").gameObject.activeSelf);
+            Assert.False(model.Find("Worker_Lv1").gameObject.activeSelf);
+
+            ids.Clear();
+            ids.AddRange(before);
+            if (!existed)
+            {
+                EntityUtils.HideEntity(receptionist);
+                Hall.UnUse(counter);
+            }
+
+            Engine.Run(0.5f);
+            Assert.Equal(existed ? 1 : 0, Workers(1301).Count);
+        }
+    }
+}
