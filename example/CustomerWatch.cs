@@ -76,20 +76,20 @@ namespace Example
         /// <summary>Worker type and level model (the active children) and what it carries at its hand point.</summary>
         private static string Describe(Transform worker)
         {
-            string text = "";
+            var parts = new List<string>();
             foreach (Transform t in worker.GetComponentsInChildren<Transform>())
             {
                 if (t.parent == worker || t.parent?.parent == worker)
                 {
-                    text += t.name + " ";
+                    parts.Add(t.name);
                 }
                 else if (t.parent?.name == "DJ")
                 {
-                    text += "carrying " + t.name.Replace("(Clone)", "") + " ";
+                    parts.Add("carrying " + t.name.Replace("(Clone)", ""));
                 }
             }
 
-            return text + (text.Contains("carrying") ? "" : "empty-handed");
+            return string.Join(" ", parts) + (parts.Count > 2 ? "" : " empty-handed");
         }
 
         private static (int, EnumHandObj) Print(int id, (int Stage, EnumHandObj Food) s)

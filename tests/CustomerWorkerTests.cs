@@ -100,10 +100,10 @@ namespace Game.Tests
             Assert.True(waiter.transform.Find("Waiter/Worker_Lv1").gameObject.activeInHierarchy);
             Assert.False(waiter.transform.Find("Receptionist").gameObject.activeSelf);
 
-            Assert.True(RunUntil(() => EntityUtils.waitingFoodCustomer.Count > 0, 90));
+            var hand = waiter.GetComponentsInChildren<Transform>().First(t => t.name == "DJ");
+            Assert.True(RunUntil(() => hand.childCount == 0 && EntityUtils.waitingFoodCustomer.Count > 0, 90));
             var customer = EntityUtils.waitingFoodCustomer[0];
             var want = customer.WantHandObj;
-            var hand = waiter.GetComponentsInChildren<Transform>().First(t => t.name == "DJ");
             Assert.True(RunUntil(() => hand.childCount > 0, 10));
             Assert.StartsWith(want.ToString(), hand.GetChild(0).name);
             var take = Dining.GetPointById(Dining.GetWorkerPointIDs(EnumWorkerPoint.DiningTable, want));

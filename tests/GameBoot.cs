@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Core.Base;
 using Core.Definition.Constant;
 using Core.Procedure;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
+using Xunit.Abstractions;
+
+[assembly: TestCollectionOrderer("Game.Tests.CollectionsByName", "Game.Tests")]
 
 namespace Game.Tests
 {
@@ -25,6 +31,7 @@ namespace Game.Tests
             }
 
             s_Booted = true;
+            UnityEngine.Random.InitState(Environment.GetEnvironmentVariable("GAME_SEED") is string seed ? int.Parse(seed) : 1);
             Application.persistentDataPath = DataPath;
             Engine.Scenes["Launcher"] = Path.Combine(AppContext.BaseDirectory, "Launcher.scene");
             Engine.Scenes["GameScene"] = Path.Combine(AppContext.BaseDirectory, "GameScene.scene");
@@ -35,5 +42,12 @@ namespace Game.Tests
                 Engine.Frame();
             }
         }
+    }
+
+    /// <summary>Runs the test classes in name order, so the shared game goes through the same steps each run.</summary>
+    public class CollectionsByName : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections) =>
+            testCollections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
     }
 }

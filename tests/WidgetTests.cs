@@ -292,5 +292,21 @@ namespace Game.Tests
             drawer.OnClose(false, null);
             Assert.True(drawer.GetComponent<UIDrawer>().IsClosing);
         }
+
+        [Fact]
+        public void ADrawerOpenedByTheUIClosesOnATouchOfItsOverlay()
+        {
+            Game.Tests.GameBoot.EnsureBooted();
+            int id = Core.Base.MyGameEntry.UI.OpenUIForm("UIDrawer_Test");
+            Engine.Run(0.2f);
+            var drawer = Core.Base.MyGameEntry.UI.GetUIForm(id).GetComponent<UIDrawer>();
+            Assert.True(drawer.Opened);
+            Engine.Frame();
+            Assert.True(Core.Base.MyGameEntry.UI.HasUIForm(id));
+            Doozy.Engine.Touchy.TouchDetector.Instance.Touch(drawer.Overlay.RectTransform.gameObject);
+            Engine.Frame();
+            Assert.False(Core.Base.MyGameEntry.UI.HasUIForm(id));
+            Assert.True(drawer.IsClosing || drawer.Closed);
+        }
     }
 }
