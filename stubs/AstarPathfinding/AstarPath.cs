@@ -1,6 +1,6 @@
 // Stand-in for A* Pathfinding Project's AstarPath (global namespace) with NNConstraint and NNInfo (Pathfinding):
-// the walkable ground is a list of boxes set on the AstarPath component in the scene file (or all ground when the
-// list is empty); GetNearest returns the nearest point on that ground.
+// the walkable ground is a list of boxes set on the AstarPath component in the scene file; GetNearest returns the
+// nearest point on that ground.
 using System;
 using System.Collections.Generic;
 using Pathfinding;
@@ -19,36 +19,15 @@ public class AstarPath : MonoBehaviour
         active = this;
     }
 
-    private void OnDestroy()
+    public NNInfo GetNearest(Vector3 position, NNConstraint constraint = null)
     {
-        if (ReferenceEquals(active, this))
-        {
-            active = null;
-        }
-    }
-
-    public NNInfo GetNearest(Vector3 position)
-    {
-        return GetNearest(position, null);
-    }
-
-    /// <summary>
-    /// The nearest point on the walkable areas that the constraint's tag mask allows, measured in 3D or on the XZ
-    /// plane (distanceXZ). Without areas all ground is walkable and the position itself is returned.
-    /// </summary>
-    public NNInfo GetNearest(Vector3 position, NNConstraint constraint)
-    {
-        if (walkableAreas == null || walkableAreas.Count == 0)
-        {
-            return new NNInfo(position);
-        }
-
-        bool found = false;
+        // The nearest point on the areas whose tag the constraint allows, in 3D or on the XZ plane (distanceXZ);
+        // the position itself when none is allowed.
         float bestDistance = float.MaxValue;
         Vector3 best = position;
         foreach (var area in walkableAreas)
         {
-            if (area == null || (constraint != null && !constraint.SuitableTag(area.tag)))
+            if (constraint != null && ((constraint.tags >> area.tag) & 1) == 0)
             {
                 continue;
             }
@@ -62,11 +41,10 @@ public class AstarPath : MonoBehaviour
             {
                 bestDistance = distance;
                 best = point;
-                found = true;
             }
         }
 
-        return found ? new NNInfo(best) : new NNInfo(position);
+        return new NNInfo(best);
     }
 }
 
@@ -91,16 +69,11 @@ namespace Pathfinding
 
     public class NNConstraint
     {
-        /// <summary>Bit mask of allowed tags (bit n allows tag n); all tags by default.</summary>
+        /// <summary>Bit mask of allowed tags (bit n allows tag n).</summary>
         public int tags = -1;
 
         /// <summary>Measure distance on the XZ plane only.</summary>
         public bool distanceXZ;
-
-        public bool SuitableTag(int tag)
-        {
-            return ((tags >> tag) & 1) != 0;
-        }
     }
 
     public struct NNInfo

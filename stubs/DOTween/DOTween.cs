@@ -1,5 +1,6 @@
 // Stand-in for DOTween's static DOTween class, its settings and query extensions and the shortcut extensions the
 // game calls (Transform.DOMove, ScrollRect.DOHorizontalNormalizedPos).
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,13 +8,12 @@ namespace DG.Tweening
 {
     public static class DOTween
     {
-        /// <summary>Tweens any value reached through a getter and setter (int, float, double, long, Vector2, Vector3).</summary>
-        public static TweenerCore<T> To<T>(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration)
+        public static TweenerCore<int> To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
-            return new TweenerCore<T>(getter, setter, endValue, duration, null);
+            return new TweenerCore<int>(getter, setter, endValue, duration, null,
+                (a, b, r) => (int) Math.Round(a + (b - a) * (double) r));
         }
 
-        /// <summary>True while a live (not killed) tween has this target.</summary>
         public static bool IsTweening(object targetOrId)
         {
             return TweenManager.HasActive(targetOrId);
@@ -45,12 +45,12 @@ namespace DG.Tweening
     {
         public static bool IsActive(this Tween t)
         {
-            return t != null && t.active;
+            return t.active;
         }
 
         public static bool IsPlaying(this Tween t)
         {
-            return t != null && t.active && t.playing;
+            return t.active && t.playing;
         }
     }
 
@@ -58,13 +58,14 @@ namespace DG.Tweening
     {
         public static TweenerCore<Vector3> DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new TweenerCore<Vector3>(() => target.position, v => target.position = v, endValue, duration, target);
+            return new TweenerCore<Vector3>(() => target.position, v => target.position = v, endValue, duration, target,
+                (a, b, r) => a + (b - a) * r);
         }
 
         public static TweenerCore<float> DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration)
         {
             return new TweenerCore<float>(() => target.horizontalNormalizedPosition,
-                v => target.horizontalNormalizedPosition = v, endValue, duration, target);
+                v => target.horizontalNormalizedPosition = v, endValue, duration, target, (a, b, r) => a + (b - a) * r);
         }
     }
 }

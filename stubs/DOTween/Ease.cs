@@ -1,51 +1,14 @@
 // Stand-in for DOTween's Ease enum (DG.Tweening) and the easing curves applied to a tween's ratio.
-using System;
-
 namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
         Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
         OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
     }
 
     internal static class Easing
     {
-        public static float Evaluate(Ease ease, float t)
-        {
-            switch (ease)
-            {
-                case Ease.Linear:
-                    return t;
-                case Ease.InSine:
-                    return 1f - (float) Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine:
-                    return (float) Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine:
-                    return (float) (-(Math.Cos(Math.PI * t) - 1) / 2);
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) / 2f;
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                    return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : 1f - (float) Math.Pow(-2f * t + 2f, 3) / 2f;
-                default:
-                    // OutQuad, DOTween's default ease (Unset falls back to it).
-                    return 1f - (1f - t) * (1f - t);
-            }
-        }
+        public static float Evaluate(Ease ease, float t) => ease == Ease.Linear ? t : 1f - (1f - t) * (1f - t);
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for DOTween's Tween / Tweener (DG.Tweening): a value driven from a start to an end value over a duration,
 // stepped by the frame loop (see TweenManager), with easing, completion callback and auto-kill.
 using System;
-using System.Globalization;
 
 namespace DG.Tweening
 {
@@ -13,7 +12,6 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        /// <summary>Called once when the tween reaches its end.</summary>
         public TweenCallback onComplete;
 
         internal object target;
@@ -25,15 +23,14 @@ namespace DG.Tweening
         internal bool playing = true;
         internal bool started;
 
-        /// <summary>Captures the start value (first step after creation or restart).</summary>
+        /// <summary>Captures the start value (first step after creation).</summary>
         internal abstract void Begin();
 
-        /// <summary>Writes the value at the eased ratio t.</summary>
         internal abstract void Apply(float t);
 
         internal void Step(float deltaTime)
         {
-            if (!active || !playing)
+            if (!playing)
             {
                 return;
             }
@@ -41,7 +38,7 @@ namespace DG.Tweening
             // A tween on a destroyed Unity object dies with it.
             if (target is UnityEngine.Object unityObject && unityObject == null)
             {
-                Kill();
+                active = false;
                 return;
             }
 
@@ -52,48 +49,20 @@ namespace DG.Tweening
             }
 
             elapsed += deltaTime;
-            float ratio = duration <= 0f ? 1f : Math.Min(1f, elapsed / duration);
+            float ratio = Math.Min(1f, elapsed / duration);
             Apply(Easing.Evaluate(easeType, ratio));
             if (ratio >= 1f)
             {
                 playing = false;
-                try
-                {
-                    onComplete?.Invoke();
-                }
-                catch (Exception e)
-                {
-                    // As DOTween's safe mode: a failing callback is logged and the tween still ends.
-                    UnityEngine.Debug.LogException(e);
-                }
-
-                if (autoKill)
-                {
-                    Kill();
-                }
+                onComplete?.Invoke();
+                active = !autoKill;
             }
         }
 
-        internal void Kill()
-        {
-            active = false;
-            playing = false;
-        }
-
-        /// <summary>Rewinds to the start value and plays again (also after completion when auto-kill is off).</summary>
+        /// <summary>Plays again from the start value.</summary>
         public void Restart()
         {
-            if (!active)
-            {
-                return;
-            }
-
             elapsed = 0f;
-            if (started)
-            {
-                Apply(Easing.Evaluate(easeType, 0f));
-            }
-
             playing = true;
         }
     }
@@ -101,10 +70,10 @@ namespace DG.Tweening
     public abstract class Tweener : Tween
     {
         /// <summary>Moves the end value; the elapsed time is kept, so the tween continues from its progress.</summary>
-        public abstract Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false);
+        public abstract Tweener ChangeEndValue(object newEndValue);
 
-        /// <summary>Sets start and end values and rewinds; a negative duration keeps the current one.</summary>
-        public abstract Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f);
+        /// <summary>Sets start and end values and rewinds.</summary>
+        public abstract Tweener ChangeValues(object newStartValue, object newEndValue);
     }
 
     public sealed class TweenerCore<T> : Tweener
@@ -115,12 +84,13 @@ namespace DG.Tweening
         private T _startValue;
         private T _endValue;
 
-        internal TweenerCore(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, object target)
+        internal TweenerCore(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, object target,
+            Func<T, T, float, T> lerp)
         {
             _getter = getter;
             _setter = setter;
             _endValue = endValue;
-            _lerp = TweenLerp.For<T>();
+            _lerp = lerp;
             this.duration = duration;
             this.target = target;
             TweenManager.Add(this);
@@ -136,69 +106,19 @@ namespace DG.Tweening
             _setter(_lerp(_startValue, _endValue, t));
         }
 
-        public override Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false)
+        public override Tweener ChangeEndValue(object newEndValue)
         {
-            _endValue = Convert(newEndValue);
-            if (snapStartValue)
-            {
-                _startValue = _getter();
-                started = true;
-                elapsed = 0f;
-            }
-
+            _endValue = (T) newEndValue;
             return this;
         }
 
-        public override Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f)
+        public override Tweener ChangeValues(object newStartValue, object newEndValue)
         {
-            _startValue = Convert(newStartValue);
-            _endValue = Convert(newEndValue);
+            _startValue = (T) newStartValue;
+            _endValue = (T) newEndValue;
             started = true;
             elapsed = 0f;
-            if (newDuration >= 0f)
-            {
-                duration = newDuration;
-            }
-
             return this;
-        }
-
-        private static T Convert(object value)
-        {
-            if (value is T typed)
-            {
-                return typed;
-            }
-
-            return (T) System.Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
-        }
-    }
-
-    internal static class TweenLerp
-    {
-        public static Func<T, T, float, T> For<T>()
-        {
-            object lerp = typeof(T) switch
-            {
-                var t when t == typeof(float) => new Func<float, float, float, float>((a, b, r) => a + (b - a) * r),
-                var t when t == typeof(double) => new Func<double, double, float, double>((a, b, r) => a + (b - a) * r),
-                var t when t == typeof(int) =>
-                    new Func<int, int, float, int>((a, b, r) => (int) Math.Round(a + (b - a) * (double) r)),
-                var t when t == typeof(long) =>
-                    new Func<long, long, float, long>((a, b, r) => (long) Math.Round(a + (b - a) * (double) r)),
-                var t when t == typeof(UnityEngine.Vector2) => new Func<UnityEngine.Vector2, UnityEngine.Vector2, float,
-                    UnityEngine.Vector2>((a, b, r) => new UnityEngine.Vector2(a.x + (b.x - a.x) * r, a.y + (b.y - a.y) * r)),
-                var t when t == typeof(UnityEngine.Vector3) => new Func<UnityEngine.Vector3, UnityEngine.Vector3, float,
-                    UnityEngine.Vector3>((a, b, r) => new UnityEngine.Vector3(a.x + (b.x - a.x) * r,
-                    a.y + (b.y - a.y) * r, a.z + (b.z - a.z) * r)),
-                _ => null
-            };
-            if (lerp == null)
-            {
-                throw new NotSupportedException("DOTween stand-in cannot tween values of type " + typeof(T));
-            }
-
-            return (Func<T, T, float, T>) lerp;
         }
     }
 }

@@ -20,18 +20,7 @@ namespace DG.Tweening
             Tweens.Add(tween);
         }
 
-        public static bool HasActive(object target)
-        {
-            foreach (var tween in Tweens)
-            {
-                if (tween.active && ReferenceEquals(tween.target, target))
-                {
-                    return true;
-                }
-            }
-
-            return false;
-        }
+        public static bool HasActive(object target) => Tweens.Exists(t => t.active && ReferenceEquals(t.target, target));
 
         private static void Update()
         {
@@ -47,7 +36,7 @@ namespace DG.Tweening
                 catch (Exception e)
                 {
                     // A tween whose getter or setter fails is killed and logged; the others go on.
-                    tween.Kill();
+                    tween.active = false;
                     Debug.LogException(e);
                 }
             }

@@ -1,5 +1,5 @@
 // Stand-in for Doozy UI Manager's UIAction and show/hide behaviours (Doozy.Engine.UI): a behaviour has OnStart and
-// OnFinished actions, each raising its UnityEvent; Duration is the animation time that separates them.
+// OnFinished actions, each raising its UnityEvent.
 using System;
 using UnityEngine.Events;
 
@@ -12,7 +12,7 @@ namespace Doozy.Engine.UI
 
         public void Invoke()
         {
-            Event?.Invoke();
+            Event.Invoke();
         }
     }
 
@@ -21,8 +21,5 @@ namespace Doozy.Engine.UI
     {
         public UIAction OnStart = new UIAction();
         public UIAction OnFinished = new UIAction();
-
-        /// <summary>Seconds of frame time from OnStart to OnFinished when not instant (0: the next frame).</summary>
-        public float Duration;
     }
 }

@@ -13,30 +13,26 @@ namespace Doozy.Engine.UI
 
     public class UIButton : MonoBehaviour
     {
-        public string ButtonName;
         public UIButtonBehavior OnClick = new UIButtonBehavior();
 
-        public bool Interactable { get; private set; } = true;
+        private bool _interactable = true;
 
         public void DisableButton()
         {
-            Interactable = false;
+            _interactable = false;
         }
 
         public void EnableButton()
         {
-            Interactable = true;
+            _interactable = true;
         }
 
-        /// <summary>A tap on the button: raises OnClick.OnTrigger unless disabled or inactive.</summary>
         public void ExecuteClick()
         {
-            if (!Interactable || !isActiveAndEnabled)
+            if (_interactable)
             {
-                return;
+                OnClick.OnTrigger.Invoke();
             }
-
-            OnClick.OnTrigger.Invoke();
         }
     }
 }

@@ -1,61 +1,30 @@
-// Stand-in for Doozy UI Manager's UICanvas (Doozy.Engine.UI): canvases register by CanvasName while alive;
-// GetMasterCanvas returns the one named "MasterCanvas", creating it when the scene has none.
-using System.Collections.Generic;
+// Stand-in for Doozy UI Manager's UICanvas (Doozy.Engine.UI): the scene's UICanvas is the master canvas;
+// GetMasterCanvas creates one when the scene has none.
 using UnityEngine;
 
 namespace Doozy.Engine.UI
 {
     public class UICanvas : MonoBehaviour
     {
-        public const string MasterCanvasName = "MasterCanvas";
+        private static UICanvas s_Master;
 
-        private static readonly Dictionary<string, UICanvas> Database = new Dictionary<string, UICanvas>();
-
-        public string CanvasName = MasterCanvasName;
-
-        public Canvas Canvas
-        {
-            get
-            {
-                var canvas = GetComponent<Canvas>();
-                return canvas != null ? canvas : gameObject.AddComponent<Canvas>();
-            }
-        }
-
-        public bool IsMasterCanvas => CanvasName == MasterCanvasName;
+        public Canvas Canvas => GetComponent<Canvas>();
 
         private void Awake()
         {
-            Database[CanvasName] = this;
-        }
-
-        private void OnDestroy()
-        {
-            if (Database.TryGetValue(CanvasName, out var canvas) && ReferenceEquals(canvas, this))
-            {
-                Database.Remove(CanvasName);
-            }
-        }
-
-        public static UICanvas GetUICanvas(string canvasName)
-        {
-            return Database.TryGetValue(canvasName, out var canvas) && canvas != null ? canvas : null;
+            s_Master = this;
         }
 
         public static UICanvas GetMasterCanvas()
         {
-            var master = GetUICanvas(MasterCanvasName);
-            if (master != null)
+            if (s_Master == null)
             {
-                return master;
+                var go = new GameObject("MasterCanvas");
+                go.AddComponent<Canvas>();
+                go.AddComponent<UICanvas>();
             }
 
-            var go = new GameObject(MasterCanvasName);
-            go.AddComponent<Canvas>();
-            master = go.AddComponent<UICanvas>();
-            master.CanvasName = MasterCanvasName;
-            Database[MasterCanvasName] = master;
-            return master;
+            return s_Master;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Doozy UI Manager's UIDrawer (Doozy.Engine.UI): Open / Close run the open or close behaviour (OnStart,
-// then OnFinished); its Overlay is the full-screen object behind it whose touch closes it.
+// then OnFinished), as UIView's Show / Hide; its Overlay is the full-screen object behind it whose touch closes it.
 using System;
 using UnityEngine;
 
@@ -11,25 +11,19 @@ namespace Doozy.Engine.UI
         public RectTransform RectTransform;
     }
 
-    public class UIDrawer : MonoBehaviour
+    public class UIDrawer : UIShowHide
     {
-        public string DrawerName;
-        public UIViewBehavior OpenBehavior = new UIViewBehavior();
-        public UIViewBehavior CloseBehavior = new UIViewBehavior();
         public UIDrawerContainer Overlay = new UIDrawerContainer();
 
-        private UITransition _pending;
-
-        public VisibilityState Visibility { get; private set; } = VisibilityState.NotVisible;
-        public bool Opened => Visibility == VisibilityState.Visible;
-        public bool IsOpening => Visibility == VisibilityState.Showing;
-        public bool IsClosing => Visibility == VisibilityState.Hiding;
-        public bool Closed => Visibility == VisibilityState.NotVisible;
+        public UIViewBehavior OpenBehavior => ShowBehavior;
+        public UIViewBehavior CloseBehavior => HideBehavior;
+        public bool Opened => IsVisible;
+        public bool IsClosing => IsHiding;
+        public bool Closed => IsHidden;
 
         private void Awake()
         {
             // A drawer without an overlay object gets one as its child.
-            Overlay ??= new UIDrawerContainer();
             if (Overlay.RectTransform == null)
             {
                 var overlay = new GameObject("Overlay");
@@ -38,36 +32,8 @@ namespace Doozy.Engine.UI
             }
         }
 
-        public void Open(bool instantAction = false)
-        {
-            if (Opened || IsOpening)
-            {
-                return;
-            }
+        public void Open(bool instantAction) => Show(instantAction);
 
-            _pending?.Cancel();
-            Visibility = VisibilityState.Showing;
-            _pending = UITransition.Start(OpenBehavior, instantAction, () =>
-            {
-                _pending = null;
-                Visibility = VisibilityState.Visible;
-            });
-        }
-
-        public void Close(bool instantAction = false)
-        {
-            if (Closed || IsClosing)
-            {
-                return;
-            }
-
-            _pending?.Cancel();
-            Visibility = VisibilityState.Hiding;
-            _pending = UITransition.Start(CloseBehavior, instantAction, () =>
-            {
-                _pending = null;
-                Visibility = VisibilityState.NotVisible;
-            });
-        }
+        public void Close(bool instantAction) => Hide(instantAction);
     }
 }

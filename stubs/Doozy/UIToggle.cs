@@ -3,7 +3,6 @@
 // and raises OnClick.OnToggleOn or OnToggleOff.
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Doozy.Engine.UI
@@ -15,15 +14,9 @@ namespace Doozy.Engine.UI
         public UIAction OnToggleOff = new UIAction();
     }
 
-    [Serializable]
-    public class BoolEvent : UnityEvent<bool>
-    {
-    }
-
     public class UIToggle : MonoBehaviour
     {
         public UIToggleBehavior OnClick = new UIToggleBehavior();
-        public BoolEvent OnValueChanged = new BoolEvent();
 
         [SerializeField] private bool isOn;
 
@@ -38,17 +31,22 @@ namespace Doozy.Engine.UI
                 }
 
                 isOn = value;
-                if (value)
+                var group = Group;
+                if (value && group != null)
                 {
-                    TurnOffOthersInGroup();
+                    foreach (var other in group.GetComponentsInChildren<UIToggle>(true))
+                    {
+                        if (other != this && other.Group == group)
+                        {
+                            other.isOn = false;
+                        }
+                    }
                 }
-
-                OnValueChanged?.Invoke(value);
             }
         }
 
-        /// <summary>The ToggleGroup this toggle belongs to: the nearest one up the parent chain.</summary>
-        public ToggleGroup Group
+        /// <summary>The nearest ToggleGroup up the parent chain.</summary>
+        private ToggleGroup Group
         {
             get
             {
@@ -68,11 +66,6 @@ namespace Doozy.Engine.UI
         /// <summary>A tap: in a group it turns the toggle on, alone it flips it; then raises the matching action.</summary>
         public void ExecuteClick()
         {
-            if (!isActiveAndEnabled)
-            {
-                return;
-            }
-
             IsOn = Group != null || !IsOn;
             if (IsOn)
             {
@@ -81,23 +74,6 @@ namespace Doozy.Engine.UI
             else
             {
                 OnClick.OnToggleOff.Invoke();
-            }
-        }
-
-        private void TurnOffOthersInGroup()
-        {
-            var group = Group;
-            if (group == null)
-            {
-                return;
-            }
-
-            foreach (var other in group.GetComponentsInChildren<UIToggle>(true))
-            {
-                if (other != this && other.Group == group)
-                {
-                    other.IsOn = false;
-                }
             }
         }
     }

@@ -1,9 +1,8 @@
 // Stand-in for the animation timing shared by Doozy's UIView, UIPopup and UIDrawer (Doozy.Engine.UI): a show/open or
-// hide/close raises its behaviour's OnStart now and OnFinished at once (instant) or after its Duration of frame time,
-// counted on UnityEngine.Engine.FrameWork.
+// hide/close raises its behaviour's OnStart now and OnFinished in the next frame's stand-in work
+// (UnityEngine.Engine.FrameWork), unless a later show or hide cancelled it.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Doozy.Engine.UI
 {
@@ -24,64 +23,37 @@ namespace Doozy.Engine.UI
             UnityEngine.Engine.FrameWork += Tick;
         }
 
-        private readonly Action _finish;
-        private float _remaining;
-        private bool _cancelled;
+        private Action _finish;
 
-        private UITransition(float duration, Action finish)
-        {
-            _remaining = duration;
-            _finish = finish;
-        }
-
-        /// <summary>Raises OnStart, then OnFinished and the state change (now or later); returns the pending run.</summary>
-        public static UITransition Start(UIViewBehavior behavior, bool instantAction, Action onDone)
+        /// <summary>Raises OnStart, then (next frame) onDone and OnFinished; returns the pending run.</summary>
+        public static UITransition Start(UIViewBehavior behavior, Action onDone)
         {
             behavior.OnStart.Invoke();
-            Action finish = () =>
+            var transition = new UITransition
             {
-                onDone();
-                behavior.OnFinished.Invoke();
+                _finish = () =>
+                {
+                    onDone();
+                    behavior.OnFinished.Invoke();
+                }
             };
-            if (instantAction)
-            {
-                finish();
-                return null;
-            }
-
-            var transition = new UITransition(behavior.Duration, finish);
             Running.Add(transition);
             return transition;
         }
 
         public void Cancel()
         {
-            _cancelled = true;
+            Running.Remove(this);
         }
 
         private static void Tick()
         {
-            float deltaTime = Time.deltaTime;
             foreach (var transition in Running.ToArray())
             {
-                if (transition._cancelled)
+                // One cancelled by an earlier finish in this tick is skipped.
+                if (Running.Remove(transition))
                 {
-                    Running.Remove(transition);
-                    continue;
-                }
-
-                transition._remaining -= deltaTime;
-                if (transition._remaining <= 0f)
-                {
-                    Running.Remove(transition);
-                    try
-                    {
-                        transition._finish();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
+                    transition._finish();
                 }
             }
         }

@@ -1,52 +1,47 @@
 // Stand-in for Doozy UI Manager's UIView and UIPopup (Doozy.Engine.UI): Show / Hide run the show or hide behaviour
-// (OnStart, then OnFinished) and track the visibility state.
+// (OnStart, then OnFinished) and track the visibility state. The game never asks for instantAction, so both animate.
 using UnityEngine;
 
 namespace Doozy.Engine.UI
 {
-    /// <summary>What UIView and UIPopup share: the show and hide behaviours and the visibility state.</summary>
+    /// <summary>What UIView, UIPopup and UIDrawer share: the show and hide behaviours and the visibility state.</summary>
     public abstract class UIShowHide : MonoBehaviour
     {
         public UIViewBehavior ShowBehavior = new UIViewBehavior();
         public UIViewBehavior HideBehavior = new UIViewBehavior();
 
         private UITransition _pending;
+        private VisibilityState _visibility = VisibilityState.NotVisible;
 
-        public VisibilityState Visibility { get; private set; } = VisibilityState.NotVisible;
-        public bool IsVisible => Visibility == VisibilityState.Visible;
-        public bool IsShowing => Visibility == VisibilityState.Showing;
-        public bool IsHiding => Visibility == VisibilityState.Hiding;
-        public bool IsHidden => Visibility == VisibilityState.NotVisible;
+        public bool IsVisible => _visibility == VisibilityState.Visible;
+        public bool IsShowing => _visibility == VisibilityState.Showing;
+        public bool IsHiding => _visibility == VisibilityState.Hiding;
+        public bool IsHidden => _visibility == VisibilityState.NotVisible;
 
-        public void Show(bool instantAction = false)
+        public void Show(bool instantAction)
         {
-            if (IsVisible || IsShowing)
+            if (!IsVisible && !IsShowing)
             {
-                return;
+                Change(VisibilityState.Showing, ShowBehavior, VisibilityState.Visible);
             }
-
-            _pending?.Cancel();
-            Visibility = VisibilityState.Showing;
-            _pending = UITransition.Start(ShowBehavior, instantAction, () =>
-            {
-                _pending = null;
-                Visibility = VisibilityState.Visible;
-            });
         }
 
-        public void Hide(bool instantAction = false)
+        public void Hide(bool instantAction)
         {
-            if (IsHidden || IsHiding)
+            if (!IsHidden && !IsHiding)
             {
-                return;
+                Change(VisibilityState.Hiding, HideBehavior, VisibilityState.NotVisible);
             }
+        }
 
+        private void Change(VisibilityState now, UIViewBehavior behavior, VisibilityState done)
+        {
             _pending?.Cancel();
-            Visibility = VisibilityState.Hiding;
-            _pending = UITransition.Start(HideBehavior, instantAction, () =>
+            _visibility = now;
+            _pending = UITransition.Start(behavior, () =>
             {
                 _pending = null;
-                Visibility = VisibilityState.NotVisible;
+                _visibility = done;
             });
         }
     }
@@ -58,6 +53,5 @@ namespace Doozy.Engine.UI
 
     public class UIPopup : UIShowHide
     {
-        public string PopupName;
     }
 }

@@ -16,10 +16,7 @@ namespace FancyScrollView
         [SerializeField] protected float paddingHead;
         [SerializeField] protected float paddingTail;
 
-        /// <summary>Parent of the cells (this object when unset).</summary>
-        [SerializeField] protected Transform cellContainer;
-
-        /// <summary>Viewport length in pixels; when 0 the RectTransform's height, or the whole content without one.</summary>
+        /// <summary>Viewport length in pixels.</summary>
         [SerializeField] protected float viewportSize;
 
         private readonly List<FancyCell<TItemData, TContext>> _cells = new List<FancyCell<TItemData, TContext>>();
@@ -28,7 +25,6 @@ namespace FancyScrollView
         private float _scrollDuration;
         private float _scrollElapsed;
         private EasingFunction _scrollEasing;
-        private Action _scrollComplete;
         private bool _scrolling;
 
         protected abstract float CellSize { get; }
@@ -36,14 +32,10 @@ namespace FancyScrollView
 
         protected TContext Context { get; } = new TContext();
 
-        protected IList<TItemData> ItemsSource { get; private set; } = new List<TItemData>();
+        private IList<TItemData> ItemsSource { get; set; } = new List<TItemData>();
 
         /// <summary>Offset in pixels of the viewport's head from the content's head.</summary>
         public float ScrollPosition { get; private set; }
-
-        public bool IsScrolling => _scrolling;
-
-        public int ItemCount => ItemsSource.Count;
 
         /// <summary>Items side by side in one line (1 for a list).</summary>
         protected virtual int ItemsPerLine => 1;
@@ -51,44 +43,19 @@ namespace FancyScrollView
         /// <summary>Position of a cell along the line for its column.</summary>
         protected virtual float LineOffset(int column) => 0f;
 
-        protected float CellInterval => CellSize + spacing;
+        private float CellInterval => CellSize + spacing;
 
-        protected int LineCount => (ItemsSource.Count + ItemsPerLine - 1) / ItemsPerLine;
+        private int LineCount => (ItemsSource.Count + ItemsPerLine - 1) / ItemsPerLine;
 
-        protected float ContentLength =>
-            paddingHead + paddingTail + Math.Max(0, LineCount) * CellSize + Math.Max(0, LineCount - 1) * spacing;
+        private float ContentLength =>
+            paddingHead + paddingTail + LineCount * CellSize + Math.Max(0, LineCount - 1) * spacing;
 
-        protected float ViewportLength
-        {
-            get
-            {
-                if (viewportSize > 0f)
-                {
-                    return viewportSize;
-                }
-
-                var rectTransform = GetComponent<RectTransform>();
-                if (rectTransform != null && rectTransform.rect.height > 0f)
-                {
-                    return rectTransform.rect.height;
-                }
-
-                return ContentLength;
-            }
-        }
-
-        protected float MaxScrollPosition => Math.Max(0f, ContentLength - ViewportLength);
+        private float MaxScrollPosition => Math.Max(0f, ContentLength - viewportSize);
 
         protected virtual void UpdateContents(IList<TItemData> items)
         {
-            ItemsSource = items ?? new List<TItemData>();
-            UpdateContext();
+            ItemsSource = items;
             Relayout();
-        }
-
-        protected virtual void UpdateContext()
-        {
-            Context.ItemCount = ItemsSource.Count;
         }
 
         /// <summary>Re-reads sizes and paddings, keeps the offset in range and redraws every cell.</summary>
@@ -112,23 +79,13 @@ namespace FancyScrollView
             UpdateCells(false);
         }
 
-        /// <summary>Scrolls item index to alignment over duration seconds with the easing.</summary>
-        protected virtual void ScrollTo(int index, float duration, Ease easing, float alignment = 0.5f,
-            Action onComplete = null)
+        protected virtual void ScrollTo(int index, float duration, Ease easing, float alignment = 0.5f)
         {
-            if (duration <= 0f)
-            {
-                JumpTo(index, alignment);
-                onComplete?.Invoke();
-                return;
-            }
-
             _scrollStart = ScrollPosition;
             _scrollTarget = TargetPosition(index, alignment);
             _scrollDuration = duration;
             _scrollElapsed = 0f;
             _scrollEasing = Easing.Get(easing);
-            _scrollComplete = onComplete;
             _scrolling = true;
         }
 
@@ -143,25 +100,13 @@ namespace FancyScrollView
             float t = Math.Min(1f, _scrollElapsed / _scrollDuration);
             ScrollPosition = _scrollStart + (_scrollTarget - _scrollStart) * _scrollEasing(t);
             UpdateCells(false);
-            if (t >= 1f)
-            {
-                _scrolling = false;
-                var complete = _scrollComplete;
-                _scrollComplete = null;
-                complete?.Invoke();
-            }
+            _scrolling = t < 1f;
         }
 
         private float TargetPosition(int index, float alignment)
         {
-            if (ItemsSource.Count == 0)
-            {
-                return 0f;
-            }
-
-            int line = Math.Clamp(index, 0, ItemsSource.Count - 1) / ItemsPerLine;
-            float head = paddingHead + line * CellInterval;
-            return Clamp(head - alignment * (ViewportLength - CellSize));
+            float head = paddingHead + index / ItemsPerLine * CellInterval;
+            return Clamp(head - alignment * (viewportSize - CellSize));
         }
 
         private float Clamp(float position)
@@ -171,54 +116,45 @@ namespace FancyScrollView
 
         private void UpdateCells(bool forceContent)
         {
-            float viewport = ViewportLength;
             int used = 0;
-            if (CellInterval > 0f && ItemsSource.Count > 0)
+            int firstLine = Math.Max(0, (int) Math.Floor((ScrollPosition - paddingHead) / CellInterval));
+            for (int line = firstLine; line < LineCount; line++)
             {
-                int firstLine = Math.Max(0, (int) Math.Floor((ScrollPosition - paddingHead) / CellInterval));
-                for (int line = firstLine; line < LineCount; line++)
+                float head = paddingHead + line * CellInterval;
+                if (head >= ScrollPosition + viewportSize)
                 {
-                    float head = paddingHead + line * CellInterval;
-                    if (head >= ScrollPosition + viewport)
+                    break;
+                }
+
+                if (head + CellSize <= ScrollPosition)
+                {
+                    continue;
+                }
+
+                for (int column = 0; column < ItemsPerLine; column++)
+                {
+                    int index = line * ItemsPerLine + column;
+                    if (index >= ItemsSource.Count)
                     {
                         break;
                     }
 
-                    if (head + CellSize <= ScrollPosition)
+                    var cell = GetCell(used++);
+                    if (forceContent || cell.Index != index || !cell.gameObject.activeSelf)
                     {
-                        continue;
+                        cell.Index = index;
+                        cell.gameObject.SetActive(true);
+                        cell.UpdateContent(ItemsSource[index]);
                     }
 
-                    for (int column = 0; column < ItemsPerLine; column++)
-                    {
-                        int index = line * ItemsPerLine + column;
-                        if (index >= ItemsSource.Count)
-                        {
-                            break;
-                        }
-
-                        var cell = GetCell(used++);
-                        if (forceContent || cell.Index != index || !cell.IsVisible)
-                        {
-                            cell.Index = index;
-                            cell.SetVisible(true);
-                            cell.UpdateContent(ItemsSource[index]);
-                        }
-
-                        float inView = head - ScrollPosition;
-                        cell.transform.localPosition = new Vector3(LineOffset(column), -inView, 0f);
-                        cell.UpdatePosition(viewport > 0f ? inView / viewport : 0f);
-                    }
+                    cell.transform.localPosition = new Vector3(LineOffset(column), ScrollPosition - head, 0f);
                 }
             }
 
             for (int i = used; i < _cells.Count; i++)
             {
                 _cells[i].Index = -1;
-                if (_cells[i].IsVisible)
-                {
-                    _cells[i].SetVisible(false);
-                }
+                _cells[i].gameObject.SetActive(false);
             }
         }
 
@@ -229,16 +165,8 @@ namespace FancyScrollView
                 return _cells[slot];
             }
 
-            var parent = cellContainer != null ? cellContainer : transform;
-            var go = Instantiate(CellPrefab, parent);
-            var cell = go.GetComponent<FancyCell<TItemData, TContext>>();
-            if (cell == null)
-            {
-                throw new InvalidOperationException("The cell prefab has no FancyCell<" + typeof(TItemData).Name + ", " +
-                                                    typeof(TContext).Name + "> component.");
-            }
-
-            cell.SetContext(Context);
+            var cell = Instantiate(CellPrefab, transform).GetComponent<FancyCell<TItemData, TContext>>();
+            cell.Context = Context;
             _cells.Add(cell);
             return cell;
         }
@@ -253,19 +181,11 @@ namespace FancyScrollView
         /// <summary>Cell width (x) and row height (y).</summary>
         [SerializeField] protected Vector2 cellSize = new Vector2(100f, 100f);
 
-        [SerializeField] protected float startAxisSpacing;
-
         [SerializeField] protected GameObject cellPrefab;
 
         protected override float CellSize => cellSize.y;
         protected override GameObject CellPrefab => cellPrefab;
-        protected override int ItemsPerLine => Math.Max(1, startAxisCellCount);
-        protected override float LineOffset(int column) => column * (cellSize.x + startAxisSpacing);
-
-        protected override void UpdateContext()
-        {
-            base.UpdateContext();
-            Context.ColumnCount = ItemsPerLine;
-        }
+        protected override int ItemsPerLine => startAxisCellCount;
+        protected override float LineOffset(int column) => column * cellSize.x;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity game framework's core (namespace GameFramework): the module registry
-// (GameFrameworkEntry, GameFrameworkModule), reference pool, base event args and exception.
+// (GameFrameworkEntry, GameFrameworkModule), reference pool and base event args.
 using System;
 using System.Collections.Generic;
 
@@ -11,13 +11,13 @@ namespace GameFramework
     internal abstract class GameFrameworkModule
     {
         /// <summary>
-        /// Higher priority modules are updated first and shut down last.
+        /// Higher priority modules are updated first.
         /// </summary>
         internal virtual int Priority => 0;
 
-        internal abstract void Update(float elapseSeconds, float realElapseSeconds);
-
-        internal abstract void Shutdown();
+        internal virtual void Update(float elapseSeconds, float realElapseSeconds)
+        {
+        }
     }
 
     public static class GameFrameworkEntry
@@ -30,12 +30,6 @@ namespace GameFramework
         /// </summary>
         public static T GetModule<T>() where T : class
         {
-            Type interfaceType = typeof(T);
-            if (!interfaceType.IsInterface)
-            {
-                throw new GameFrameworkException(Utility.Text.Format("You must get module by interface, but '{0}' is not.", interfaceType.FullName));
-            }
-
             foreach (GameFrameworkModule module in s_Modules)
             {
                 if (module is T found)
@@ -44,29 +38,11 @@ namespace GameFramework
                 }
             }
 
-            string moduleName = Utility.Text.Format("{0}.{1}", interfaceType.Namespace, interfaceType.Name.Substring(1));
-            Type moduleType = interfaceType.Assembly.GetType(moduleName) ?? TypeLookup.Find(moduleName);
-            if (moduleType == null)
-            {
-                throw new GameFrameworkException(Utility.Text.Format("Can not find game framework module type '{0}'.", moduleName));
-            }
-
-            GameFrameworkModule created = Activator.CreateInstance(moduleType, true) as GameFrameworkModule;
-            if (created == null)
-            {
-                throw new GameFrameworkException(Utility.Text.Format("Can not create module '{0}'.", moduleName));
-            }
-
+            Type interfaceType = typeof(T);
+            Type moduleType = interfaceType.Assembly.GetType(interfaceType.Namespace + "." + interfaceType.Name.Substring(1));
+            GameFrameworkModule created = (GameFrameworkModule)Activator.CreateInstance(moduleType, true);
             int index = s_Modules.FindIndex(m => m.Priority < created.Priority);
-            if (index < 0)
-            {
-                s_Modules.Add(created);
-            }
-            else
-            {
-                s_Modules.Insert(index, created);
-            }
-
+            s_Modules.Insert(index < 0 ? s_Modules.Count : index, created);
             return created as T;
         }
 
@@ -79,66 +55,6 @@ namespace GameFramework
             {
                 module.Update(elapseSeconds, realElapseSeconds);
             }
-        }
-
-        /// <summary>
-        /// Shuts the modules down in reverse order and forgets them.
-        /// </summary>
-        public static void Shutdown()
-        {
-            for (int i = s_Modules.Count - 1; i >= 0; i--)
-            {
-                s_Modules[i].Shutdown();
-            }
-
-            s_Modules.Clear();
-            ReferencePool.ClearAll();
-        }
-    }
-
-    /// <summary>
-    /// Finds a type by full name in any loaded assembly.
-    /// </summary>
-    internal static class TypeLookup
-    {
-        public static Type Find(string typeName)
-        {
-            if (string.IsNullOrEmpty(typeName))
-            {
-                return null;
-            }
-
-            Type type = Type.GetType(typeName);
-            if (type != null)
-            {
-                return type;
-            }
-
-            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                type = assembly.GetType(typeName);
-                if (type != null)
-                {
-                    return type;
-                }
-            }
-
-            return null;
-        }
-    }
-
-    public class GameFrameworkException : Exception
-    {
-        public GameFrameworkException()
-        {
-        }
-
-        public GameFrameworkException(string message) : base(message)
-        {
-        }
-
-        public GameFrameworkException(string message, Exception innerException) : base(message, innerException)
-        {
         }
     }
 
@@ -156,15 +72,7 @@ namespace GameFramework
 
         public static T Acquire<T>() where T : class, IReference, new()
         {
-            lock (s_Pools)
-            {
-                if (s_Pools.TryGetValue(typeof(T), out Stack<IReference> pool) && pool.Count > 0)
-                {
-                    return (T)pool.Pop();
-                }
-            }
-
-            return new T();
+            return s_Pools.TryGetValue(typeof(T), out Stack<IReference> pool) && pool.Count > 0 ? (T)pool.Pop() : new T();
         }
 
         /// <summary>
@@ -172,41 +80,16 @@ namespace GameFramework
         /// </summary>
         public static void Release(IReference reference)
         {
-            if (reference == null)
-            {
-                throw new GameFrameworkException("Reference is invalid.");
-            }
-
             reference.Clear();
-            lock (s_Pools)
+            if (!s_Pools.TryGetValue(reference.GetType(), out Stack<IReference> pool))
             {
-                Type type = reference.GetType();
-                if (!s_Pools.TryGetValue(type, out Stack<IReference> pool))
-                {
-                    pool = new Stack<IReference>();
-                    s_Pools.Add(type, pool);
-                }
-
-                if (!pool.Contains(reference))
-                {
-                    pool.Push(reference);
-                }
+                pool = new Stack<IReference>();
+                s_Pools.Add(reference.GetType(), pool);
             }
-        }
 
-        public static int GetUnusedReferenceCount(Type type)
-        {
-            lock (s_Pools)
+            if (!pool.Contains(reference))
             {
-                return s_Pools.TryGetValue(type, out Stack<IReference> pool) ? pool.Count : 0;
-            }
-        }
-
-        public static void ClearAll()
-        {
-            lock (s_Pools)
-            {
-                s_Pools.Clear();
+                pool.Push(reference);
             }
         }
     }

@@ -17,17 +17,9 @@ namespace GameFramework.Procedure
     {
         ProcedureBase CurrentProcedure { get; }
 
-        float CurrentProcedureTime { get; }
-
         void Initialize(IFsmManager fsmManager, params ProcedureBase[] procedures);
 
-        void StartProcedure<T>() where T : ProcedureBase;
-
         void StartProcedure(Type procedureType);
-
-        bool HasProcedure(Type procedureType);
-
-        ProcedureBase GetProcedure(Type procedureType);
     }
 
     /// <summary>
@@ -35,69 +27,18 @@ namespace GameFramework.Procedure
     /// </summary>
     internal sealed class ProcedureManager : GameFrameworkModule, IProcedureManager
     {
-        private IFsmManager m_FsmManager;
         private IFsm<IProcedureManager> m_ProcedureFsm;
 
-        internal override int Priority => -2;
-
-        public ProcedureBase CurrentProcedure => (ProcedureBase)GetFsm().CurrentState;
-
-        public float CurrentProcedureTime => GetFsm().CurrentStateTime;
+        public ProcedureBase CurrentProcedure => (ProcedureBase)m_ProcedureFsm.CurrentState;
 
         public void Initialize(IFsmManager fsmManager, params ProcedureBase[] procedures)
         {
-            if (fsmManager == null)
-            {
-                throw new GameFrameworkException("FSM manager is invalid.");
-            }
-
-            m_FsmManager = fsmManager;
-            m_ProcedureFsm = m_FsmManager.CreateFsm<IProcedureManager>(string.Empty, this, procedures);
-        }
-
-        public void StartProcedure<T>() where T : ProcedureBase
-        {
-            StartProcedure(typeof(T));
+            m_ProcedureFsm = fsmManager.CreateFsm<IProcedureManager>(procedures);
         }
 
         public void StartProcedure(Type procedureType)
         {
-            GetFsm().Start(procedureType);
-        }
-
-        public bool HasProcedure(Type procedureType)
-        {
-            return GetFsm().HasState(procedureType);
-        }
-
-        public ProcedureBase GetProcedure(Type procedureType)
-        {
-            return (ProcedureBase)GetFsm().GetState(procedureType);
-        }
-
-        internal override void Update(float elapseSeconds, float realElapseSeconds)
-        {
-        }
-
-        internal override void Shutdown()
-        {
-            if (m_FsmManager != null && m_ProcedureFsm != null)
-            {
-                m_FsmManager.DestroyFsm<IProcedureManager>(m_ProcedureFsm.Name);
-            }
-
-            m_ProcedureFsm = null;
-            m_FsmManager = null;
-        }
-
-        private IFsm<IProcedureManager> GetFsm()
-        {
-            if (m_ProcedureFsm == null)
-            {
-                throw new GameFrameworkException("You must initialize procedure first.");
-            }
-
-            return m_ProcedureFsm;
+            m_ProcedureFsm.Start(procedureType);
         }
     }
 }
@@ -118,12 +59,9 @@ namespace UnityGameFramework.Runtime
         private string m_EntranceProcedureTypeName = null;
 
         private IProcedureManager m_ProcedureManager = null;
-        private ProcedureBase m_EntranceProcedure = null;
         private int m_UpdatesBeforeEntrance = -1;
 
         public ProcedureBase CurrentProcedure => m_ProcedureManager.CurrentProcedure;
-
-        public float CurrentProcedureTime => m_ProcedureManager.CurrentProcedureTime;
 
         protected override void Awake()
         {
@@ -134,27 +72,9 @@ namespace UnityGameFramework.Runtime
         private void Start()
         {
             List<ProcedureBase> procedures = new List<ProcedureBase>();
-            foreach (string typeName in m_AvailableProcedureTypeNames ?? new string[0])
+            foreach (string typeName in m_AvailableProcedureTypeNames)
             {
-                Type procedureType = TypeLookup.Find(typeName);
-                if (procedureType == null || !typeof(ProcedureBase).IsAssignableFrom(procedureType))
-                {
-                    Log.Error("Can not find procedure type '{0}'.", typeName);
-                    return;
-                }
-
-                ProcedureBase procedure = (ProcedureBase)Activator.CreateInstance(procedureType);
-                procedures.Add(procedure);
-                if (typeName == m_EntranceProcedureTypeName)
-                {
-                    m_EntranceProcedure = procedure;
-                }
-            }
-
-            if (m_EntranceProcedure == null)
-            {
-                Log.Error("Entrance procedure is invalid.");
-                return;
+                procedures.Add((ProcedureBase)Activator.CreateInstance(Type.GetType(typeName)));
             }
 
             m_ProcedureManager.Initialize(GameFrameworkEntry.GetModule<IFsmManager>(), procedures.ToArray());
@@ -165,18 +85,8 @@ namespace UnityGameFramework.Runtime
         {
             if (m_UpdatesBeforeEntrance > 0 && --m_UpdatesBeforeEntrance == 0)
             {
-                m_ProcedureManager.StartProcedure(m_EntranceProcedure.GetType());
+                m_ProcedureManager.StartProcedure(Type.GetType(m_EntranceProcedureTypeName));
             }
-        }
-
-        public bool HasProcedure<T>() where T : ProcedureBase
-        {
-            return m_ProcedureManager.HasProcedure(typeof(T));
-        }
-
-        public ProcedureBase GetProcedure<T>() where T : ProcedureBase
-        {
-            return m_ProcedureManager.GetProcedure(typeof(T));
         }
     }
 }

@@ -7,26 +7,18 @@ using System.Collections.Generic;
 using GameFramework;
 using GameFramework.Resource;
 using UnityEngine;
+using UnityGameFramework.Runtime;
 
 namespace GameFramework.Resource
 {
     public enum LoadResourceStatus : byte
     {
-        Success = 0,
-        NotExist,
-        NotReady,
-        DependencyError,
-        TypeError,
-        AssetError
+        TypeError
     }
 
     public enum LoadResourceProgress : byte
     {
-        Unknown = 0,
-        ReadResource,
-        LoadResource,
-        LoadAsset,
-        LoadScene
+        LoadResource
     }
 
     public delegate void LoadAssetSuccessCallback(string assetName, object asset, float duration, object userData);
@@ -39,18 +31,8 @@ namespace GameFramework.Resource
 
     public sealed class LoadAssetCallbacks
     {
-        public LoadAssetCallbacks(LoadAssetSuccessCallback loadAssetSuccessCallback)
-            : this(loadAssetSuccessCallback, null)
+        public LoadAssetCallbacks(LoadAssetSuccessCallback loadAssetSuccessCallback, LoadAssetFailureCallback loadAssetFailureCallback = null)
         {
-        }
-
-        public LoadAssetCallbacks(LoadAssetSuccessCallback loadAssetSuccessCallback, LoadAssetFailureCallback loadAssetFailureCallback)
-        {
-            if (loadAssetSuccessCallback == null)
-            {
-                throw new GameFrameworkException("Load asset success callback is invalid.");
-            }
-
             LoadAssetSuccessCallback = loadAssetSuccessCallback;
             LoadAssetFailureCallback = loadAssetFailureCallback;
         }
@@ -62,18 +44,8 @@ namespace GameFramework.Resource
 
     public sealed class LoadSceneCallbacks
     {
-        public LoadSceneCallbacks(LoadSceneSuccessCallback loadSceneSuccessCallback)
-            : this(loadSceneSuccessCallback, null)
+        public LoadSceneCallbacks(LoadSceneSuccessCallback loadSceneSuccessCallback, LoadSceneFailureCallback loadSceneFailureCallback = null)
         {
-        }
-
-        public LoadSceneCallbacks(LoadSceneSuccessCallback loadSceneSuccessCallback, LoadSceneFailureCallback loadSceneFailureCallback)
-        {
-            if (loadSceneSuccessCallback == null)
-            {
-                throw new GameFrameworkException("Load scene success callback is invalid.");
-            }
-
             LoadSceneSuccessCallback = loadSceneSuccessCallback;
             LoadSceneFailureCallback = loadSceneFailureCallback;
         }
@@ -83,24 +55,18 @@ namespace GameFramework.Resource
         public LoadSceneFailureCallback LoadSceneFailureCallback { get; }
     }
 
+    /// <summary>
+    /// Progress report from an agent helper; nothing here reads the progress.
+    /// </summary>
     public sealed class LoadResourceAgentHelperUpdateEventArgs : GameFrameworkEventArgs
     {
-        public LoadResourceProgress Type { get; private set; }
-
-        public float Progress { get; private set; }
-
         public static LoadResourceAgentHelperUpdateEventArgs Create(LoadResourceProgress type, float progress)
         {
-            LoadResourceAgentHelperUpdateEventArgs e = ReferencePool.Acquire<LoadResourceAgentHelperUpdateEventArgs>();
-            e.Type = type;
-            e.Progress = progress;
-            return e;
+            return ReferencePool.Acquire<LoadResourceAgentHelperUpdateEventArgs>();
         }
 
         public override void Clear()
         {
-            Type = LoadResourceProgress.Unknown;
-            Progress = 0f;
         }
     }
 
@@ -137,52 +103,24 @@ namespace GameFramework.Resource
 
         public override void Clear()
         {
-            Status = LoadResourceStatus.Success;
             ErrorMessage = null;
         }
     }
 
-    /// <summary>
-    /// Loads one asset or scene at a time and reports through its three events.
-    /// </summary>
-    public interface ILoadResourceAgentHelper
-    {
-        event EventHandler<LoadResourceAgentHelperUpdateEventArgs> LoadResourceAgentHelperUpdate;
-
-        event EventHandler<LoadResourceAgentHelperLoadCompleteEventArgs> LoadResourceAgentHelperLoadComplete;
-
-        event EventHandler<LoadResourceAgentHelperErrorEventArgs> LoadResourceAgentHelperError;
-
-        void LoadAsset(string assetName, Type assetType, bool isScene);
-
-        void Reset();
-    }
-
     public interface IResourceManager
     {
-        int LoadResourceAgentHelperCount { get; }
-
-        int FreeAgentCount { get; }
-
-        int WaitingTaskCount { get; }
-
-        void AddLoadResourceAgentHelper(ILoadResourceAgentHelper loadResourceAgentHelper);
+        void AddLoadResourceAgentHelper(LoadResourceAgentHelperBase loadResourceAgentHelper);
 
         void LoadAsset(string assetName, LoadAssetCallbacks loadAssetCallbacks, object userData);
 
         void LoadAsset(string assetName, Type assetType, LoadAssetCallbacks loadAssetCallbacks, object userData);
 
-        void LoadAsset(string assetName, Type assetType, int priority, LoadAssetCallbacks loadAssetCallbacks, object userData);
-
         void LoadScene(string sceneAssetName, LoadSceneCallbacks loadSceneCallbacks, object userData);
-
-        void LoadScene(string sceneAssetName, int priority, LoadSceneCallbacks loadSceneCallbacks, object userData);
     }
 
     /// <summary>
-    /// Load tasks wait in priority order (higher first, then first come) until an agent is free;
-    /// the manager's update hands them out. A finished agent is reset and free again before the
-    /// caller's callback runs.
+    /// Load tasks wait in order until an agent is free; the manager's update hands them out. A
+    /// finished agent is reset and free again before the caller's callback runs.
     /// </summary>
     internal sealed class ResourceManager : GameFrameworkModule, IResourceManager
     {
@@ -191,7 +129,6 @@ namespace GameFramework.Resource
             public string AssetName;
             public Type AssetType;
             public bool IsScene;
-            public int Priority;
             public LoadAssetCallbacks AssetCallbacks;
             public LoadSceneCallbacks SceneCallbacks;
             public object UserData;
@@ -201,17 +138,16 @@ namespace GameFramework.Resource
         private sealed class LoadAgent
         {
             private readonly ResourceManager m_Manager;
+            private readonly LoadResourceAgentHelperBase m_Helper;
 
-            public LoadAgent(ResourceManager manager, ILoadResourceAgentHelper helper)
+            public LoadAgent(ResourceManager manager, LoadResourceAgentHelperBase helper)
             {
                 m_Manager = manager;
-                Helper = helper;
-                Helper.LoadResourceAgentHelperUpdate += OnUpdate;
-                Helper.LoadResourceAgentHelperLoadComplete += OnLoadComplete;
-                Helper.LoadResourceAgentHelperError += OnError;
+                m_Helper = helper;
+                m_Helper.LoadResourceAgentHelperUpdate += (sender, e) => { };
+                m_Helper.LoadResourceAgentHelperLoadComplete += OnLoadComplete;
+                m_Helper.LoadResourceAgentHelperError += OnError;
             }
-
-            public ILoadResourceAgentHelper Helper { get; }
 
             public LoadTask Task { get; private set; }
 
@@ -219,31 +155,20 @@ namespace GameFramework.Resource
             {
                 Task = task;
                 task.StartTime = m_Manager.m_Time;
-                Helper.LoadAsset(task.AssetName, task.AssetType, task.IsScene);
+                m_Helper.LoadAsset(task.AssetName, task.AssetType, task.IsScene);
             }
 
-            public void Stop()
+            private LoadTask Stop()
             {
-                if (Task != null)
-                {
-                    Task = null;
-                    Helper.Reset();
-                }
-            }
-
-            private void OnUpdate(object sender, LoadResourceAgentHelperUpdateEventArgs e)
-            {
+                LoadTask task = Task;
+                Task = null;
+                m_Helper.Reset();
+                return task;
             }
 
             private void OnLoadComplete(object sender, LoadResourceAgentHelperLoadCompleteEventArgs e)
             {
-                LoadTask task = Task;
-                if (task == null)
-                {
-                    return;
-                }
-
-                Stop();
+                LoadTask task = Stop();
                 float duration = m_Manager.m_Time - task.StartTime;
                 if (task.IsScene)
                 {
@@ -257,13 +182,7 @@ namespace GameFramework.Resource
 
             private void OnError(object sender, LoadResourceAgentHelperErrorEventArgs e)
             {
-                LoadTask task = Task;
-                if (task == null)
-                {
-                    return;
-                }
-
-                Stop();
+                LoadTask task = Stop();
                 if (task.IsScene && task.SceneCallbacks.LoadSceneFailureCallback != null)
                 {
                     task.SceneCallbacks.LoadSceneFailureCallback(task.AssetName, e.Status, e.ErrorMessage, task.UserData);
@@ -274,66 +193,35 @@ namespace GameFramework.Resource
                 }
                 else
                 {
-                    UnityGameFramework.Runtime.Log.Error("Load '{0}' failure, status '{1}', error message '{2}'.", task.AssetName, e.Status, e.ErrorMessage);
+                    Log.Error("Load '{0}' failure, status '{1}', error message '{2}'.", task.AssetName, e.Status, e.ErrorMessage);
                 }
             }
         }
 
         private readonly List<LoadAgent> m_Agents = new List<LoadAgent>();
-        private readonly List<LoadTask> m_WaitingTasks = new List<LoadTask>();
+        private readonly Queue<LoadTask> m_WaitingTasks = new Queue<LoadTask>();
         private float m_Time;
 
         internal override int Priority => 70;
 
-        public int LoadResourceAgentHelperCount => m_Agents.Count;
-
-        public int FreeAgentCount => m_Agents.FindAll(a => a.Task == null).Count;
-
-        public int WaitingTaskCount => m_WaitingTasks.Count;
-
-        public void AddLoadResourceAgentHelper(ILoadResourceAgentHelper loadResourceAgentHelper)
+        public void AddLoadResourceAgentHelper(LoadResourceAgentHelperBase loadResourceAgentHelper)
         {
-            if (loadResourceAgentHelper == null)
-            {
-                throw new GameFrameworkException("Load resource agent helper is invalid.");
-            }
-
             m_Agents.Add(new LoadAgent(this, loadResourceAgentHelper));
         }
 
         public void LoadAsset(string assetName, LoadAssetCallbacks loadAssetCallbacks, object userData)
         {
-            LoadAsset(assetName, null, 0, loadAssetCallbacks, userData);
+            LoadAsset(assetName, null, loadAssetCallbacks, userData);
         }
 
         public void LoadAsset(string assetName, Type assetType, LoadAssetCallbacks loadAssetCallbacks, object userData)
         {
-            LoadAsset(assetName, assetType, 0, loadAssetCallbacks, userData);
-        }
-
-        public void LoadAsset(string assetName, Type assetType, int priority, LoadAssetCallbacks loadAssetCallbacks, object userData)
-        {
-            if (loadAssetCallbacks == null)
-            {
-                throw new GameFrameworkException("Load asset callbacks is invalid.");
-            }
-
-            AddTask(new LoadTask { AssetName = assetName, AssetType = assetType, Priority = priority, AssetCallbacks = loadAssetCallbacks, UserData = userData });
+            m_WaitingTasks.Enqueue(new LoadTask { AssetName = assetName, AssetType = assetType, AssetCallbacks = loadAssetCallbacks, UserData = userData });
         }
 
         public void LoadScene(string sceneAssetName, LoadSceneCallbacks loadSceneCallbacks, object userData)
         {
-            LoadScene(sceneAssetName, 0, loadSceneCallbacks, userData);
-        }
-
-        public void LoadScene(string sceneAssetName, int priority, LoadSceneCallbacks loadSceneCallbacks, object userData)
-        {
-            if (loadSceneCallbacks == null)
-            {
-                throw new GameFrameworkException("Load scene callbacks is invalid.");
-            }
-
-            AddTask(new LoadTask { AssetName = sceneAssetName, IsScene = true, Priority = priority, SceneCallbacks = loadSceneCallbacks, UserData = userData });
+            m_WaitingTasks.Enqueue(new LoadTask { AssetName = sceneAssetName, IsScene = true, SceneCallbacks = loadSceneCallbacks, UserData = userData });
         }
 
         internal override void Update(float elapseSeconds, float realElapseSeconds)
@@ -348,34 +236,8 @@ namespace GameFramework.Resource
 
                 if (agent.Task == null)
                 {
-                    LoadTask task = m_WaitingTasks[0];
-                    m_WaitingTasks.RemoveAt(0);
-                    agent.Start(task);
+                    agent.Start(m_WaitingTasks.Dequeue());
                 }
-            }
-        }
-
-        internal override void Shutdown()
-        {
-            foreach (LoadAgent agent in m_Agents)
-            {
-                agent.Stop();
-            }
-
-            m_Agents.Clear();
-            m_WaitingTasks.Clear();
-        }
-
-        private void AddTask(LoadTask task)
-        {
-            int index = m_WaitingTasks.FindIndex(t => t.Priority < task.Priority);
-            if (index < 0)
-            {
-                m_WaitingTasks.Add(task);
-            }
-            else
-            {
-                m_WaitingTasks.Insert(index, task);
             }
         }
     }
@@ -384,9 +246,10 @@ namespace GameFramework.Resource
 namespace UnityGameFramework.Runtime
 {
     /// <summary>
-    /// A MonoBehaviour load agent helper, made by ResourceComponent as a child object.
+    /// Loads one asset or scene at a time and reports through its three events; made by
+    /// ResourceComponent as a child object.
     /// </summary>
-    public abstract class LoadResourceAgentHelperBase : MonoBehaviour, ILoadResourceAgentHelper
+    public abstract class LoadResourceAgentHelperBase : MonoBehaviour
     {
         public abstract event EventHandler<LoadResourceAgentHelperUpdateEventArgs> LoadResourceAgentHelperUpdate;
 
@@ -400,26 +263,13 @@ namespace UnityGameFramework.Runtime
     }
 
     /// <summary>
-    /// Loads assets from Resources (and scenes) through the resource manager. Start makes
-    /// m_LoadResourceAgentHelperCount agent helpers as child objects and hands them over.
+    /// Loads assets from Resources (and scenes) through the resource manager. Start makes three
+    /// DefaultLoadResourceAgentHelper agents as child objects and hands them over.
     /// </summary>
     [DisallowMultipleComponent]
     public sealed class ResourceComponent : GameFrameworkComponent
     {
-        [SerializeField]
-        private int m_LoadResourceAgentHelperCount = 3;
-
-        [SerializeField]
-        private string m_LoadResourceAgentHelperTypeName = "UnityGameFramework.Runtime.DefaultLoadResourceAgentHelper";
-
-        [SerializeField]
-        private LoadResourceAgentHelperBase m_CustomLoadResourceAgentHelper = null;
-
         private IResourceManager m_ResourceManager = null;
-
-        public int LoadResourceAgentHelperCount => m_ResourceManager.LoadResourceAgentHelperCount;
-
-        public int WaitingTaskCount => m_ResourceManager.WaitingTaskCount;
 
         protected override void Awake()
         {
@@ -429,41 +279,25 @@ namespace UnityGameFramework.Runtime
 
         private void Start()
         {
-            for (int i = 0; i < m_LoadResourceAgentHelperCount; i++)
+            for (int i = 0; i < 3; i++)
             {
-                LoadResourceAgentHelperBase helper = Helper.CreateHelper(m_LoadResourceAgentHelperTypeName, m_CustomLoadResourceAgentHelper);
-                if (helper == null)
-                {
-                    Log.Error("Can not create load resource agent helper.");
-                    return;
-                }
-
-                helper.name = "Load Resource Agent Helper - " + i;
-                Transform helperTransform = helper.transform;
-                helperTransform.SetParent(transform);
-                helperTransform.localScale = Vector3.one;
+                LoadResourceAgentHelperBase helper = new GameObject("Load Resource Agent Helper - " + i).AddComponent<DefaultLoadResourceAgentHelper>();
+                helper.transform.SetParent(transform);
                 m_ResourceManager.AddLoadResourceAgentHelper(helper);
             }
         }
 
-        public void LoadAsset(string assetName, LoadAssetCallbacks loadAssetCallbacks, object userData = null)
-        {
-            m_ResourceManager.LoadAsset(assetName, null, 0, loadAssetCallbacks, userData);
-        }
-
-        public void LoadAsset(string assetName, Type assetType, LoadAssetCallbacks loadAssetCallbacks, object userData = null)
-        {
-            m_ResourceManager.LoadAsset(assetName, assetType, 0, loadAssetCallbacks, userData);
-        }
-
+        /// <summary>
+        /// Loads go in order; the priority is not used.
+        /// </summary>
         public void LoadAsset(string assetName, Type assetType, int priority, LoadAssetCallbacks loadAssetCallbacks, object userData = null)
         {
-            m_ResourceManager.LoadAsset(assetName, assetType, priority, loadAssetCallbacks, userData);
+            m_ResourceManager.LoadAsset(assetName, assetType, loadAssetCallbacks, userData);
         }
 
         public void LoadAsset<T>(string assetName, LoadAssetCallbacks loadAssetCallbacks, object userData = null) where T : UnityEngine.Object
         {
-            m_ResourceManager.LoadAsset(assetName, typeof(T), 0, loadAssetCallbacks, userData);
+            m_ResourceManager.LoadAsset(assetName, typeof(T), loadAssetCallbacks, userData);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace GameFramework.Utility
             object ToObject(Type objectType, string json);
         }
 
-        private static IJsonHelper s_JsonHelper = null;
+        private static IJsonHelper s_JsonHelper;
 
         public static void SetJsonHelper(IJsonHelper jsonHelper)
         {
@@ -24,32 +24,17 @@ namespace GameFramework.Utility
 
         public static string ToJson(object obj)
         {
-            return GetHelper().ToJson(obj);
+            return s_JsonHelper.ToJson(obj);
         }
 
         public static T ToObject<T>(string json)
         {
-            return GetHelper().ToObject<T>(json);
+            return s_JsonHelper.ToObject<T>(json);
         }
 
         public static object ToObject(Type objectType, string json)
         {
-            if (objectType == null)
-            {
-                throw new GameFrameworkException("Object type is invalid.");
-            }
-
-            return GetHelper().ToObject(objectType, json);
-        }
-
-        private static IJsonHelper GetHelper()
-        {
-            if (s_JsonHelper == null)
-            {
-                throw new GameFrameworkException("JSON helper is invalid.");
-            }
-
-            return s_JsonHelper;
+            return s_JsonHelper.ToObject(objectType, json);
         }
     }
 
@@ -57,12 +42,7 @@ namespace GameFramework.Utility
     {
         public static string Format(string format, params object[] args)
         {
-            if (format == null)
-            {
-                throw new GameFrameworkException("Format is invalid.");
-            }
-
-            return args == null || args.Length == 0 ? format : string.Format(format, args);
+            return args.Length == 0 ? format : string.Format(format, args);
         }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Lean.Touch
 {
-    public class LeanTouch : MonoBehaviour
+    public static class LeanTouch
     {
         /// <summary>Fingers touching the screen, oldest first.</summary>
         public static List<LeanFinger> Fingers = new List<LeanFinger>();
@@ -33,58 +33,36 @@ namespace Lean.Touch
 
         private static void UpdateFingers()
         {
-            float deltaTime = Time.deltaTime;
             var lifted = new List<LeanFinger>();
             foreach (var finger in Fingers)
             {
-                finger.Down = false;
-                finger.LastScreenPosition = finger.ScreenPosition;
                 if (Fed.TryGetValue(finger.Index, out var feed))
                 {
                     finger.ScreenPosition = feed.position;
                     if (feed.touching)
                     {
-                        finger.Age += deltaTime;
                         continue;
                     }
                 }
 
-                finger.Set = false;
-                finger.Up = true;
                 lifted.Add(finger);
             }
 
             var downs = new List<LeanFinger>();
             foreach (var pair in Fed)
             {
-                if (!pair.Value.touching || Fingers.Exists(f => f.Index == pair.Key))
+                if (pair.Value.touching && !Fingers.Exists(f => f.Index == pair.Key))
                 {
-                    continue;
+                    downs.Add(new LeanFinger { Index = pair.Key, ScreenPosition = pair.Value.position });
                 }
-
-                var finger = new LeanFinger
-                {
-                    Index = pair.Key,
-                    StartScreenPosition = pair.Value.position,
-                    LastScreenPosition = pair.Value.position,
-                    ScreenPosition = pair.Value.position,
-                    Set = true,
-                    Down = true,
-                };
-                Fingers.Add(finger);
-                downs.Add(finger);
             }
 
             Fed.Clear();
-
-            foreach (var finger in downs)
-            {
-                OnFingerDown?.Invoke(finger);
-            }
-
+            Fingers.AddRange(downs);
+            downs.ForEach(f => OnFingerDown?.Invoke(f));
             foreach (var finger in Fingers.ToArray())
             {
-                if (finger.Set)
+                if (!lifted.Contains(finger))
                 {
                     OnFingerUpdate?.Invoke(finger);
                 }

@@ -13,22 +13,12 @@ namespace ByteDance.Union.PersonalPrivacySetting
 
         public void OpenPersonalPrivacySettingsWindow()
         {
-            if (IsShowing)
-            {
-                return;
-            }
-
             IsShowing = true;
             OnShow?.Invoke();
         }
 
         public void ClosePersonalPrivacySettingsWindow()
         {
-            if (!IsShowing)
-            {
-                return;
-            }
-
             IsShowing = false;
             OnClose?.Invoke();
         }

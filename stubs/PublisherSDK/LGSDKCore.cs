@@ -1,6 +1,5 @@
 // Stand-in for the publisher (Ohayoo / ByteDance LG) SDK's core (ByteDance.Union): Init signs this machine in and
-// answers success on the next frame with ids taken from this machine. Host side: NextInitError makes the next Init
-// fail with that code and message instead.
+// answers success on the next frame with ids taken from this machine.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -23,25 +22,14 @@ namespace ByteDance.Union
         /// <summary>True once an Init has answered success.</summary>
         public static bool IsInitialized { get; private set; }
 
-        /// <summary>Host side: when set, the next Init fails with it (then it is cleared).</summary>
-        public static (int code, string message)? NextInitError;
-
         public static void Init(Action<LGInitSuccessInfo> successCallback, Action<int, string> failCallback)
         {
-            var error = NextInitError;
-            NextInitError = null;
             Action answer = null;
             answer = () =>
             {
                 Engine.FrameWork -= answer;
-                if (error.HasValue)
-                {
-                    failCallback?.Invoke(error.Value.code, error.Value.message);
-                    return;
-                }
-
                 IsInitialized = true;
-                successCallback?.Invoke(CreateInfo());
+                successCallback(CreateInfo());
             };
             Engine.FrameWork += answer;
         }

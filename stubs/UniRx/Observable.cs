@@ -16,7 +16,7 @@ namespace UniRx
     }
 
     /// <summary>The frame clock: virtual time that moves only when a frame runs.</summary>
-    public static class FrameScheduler
+    internal static class FrameScheduler
     {
         public static readonly HistoricalScheduler Instance = new HistoricalScheduler();
 

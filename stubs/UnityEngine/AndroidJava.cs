@@ -14,12 +14,10 @@ namespace UnityEngine
     public class AndroidJavaObject
     {
         internal readonly string m_ClassName;
-        internal readonly object m_Instance;
 
-        internal AndroidJavaObject(string className, object instance)
+        internal AndroidJavaObject(string className)
         {
             m_ClassName = className;
-            m_Instance = instance;
         }
 
         public void Call(string methodName, params object[] args) => AndroidDevice.Invoke(this, methodName, false, args);
@@ -28,54 +26,40 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args) => Convert<T>(AndroidDevice.Invoke(this, methodName, true, args));
 
-        public T GetStatic<T>(string fieldName) => Convert<T>(AndroidDevice.Invoke(this, fieldName, true, Array.Empty<object>()));
-
-        private static T Convert<T>(object value)
-        {
-            if (value == null)
-            {
-                return default;
-            }
-            return value is T t ? t : (T)System.Convert.ChangeType(value, typeof(T));
-        }
+        private static T Convert<T>(object value) => value is T t ? t : (T)System.Convert.ChangeType(value, typeof(T));
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className)
-            : base(className, (object)null)
+            : base(className)
         {
         }
     }
 
-    /// <summary>The Java side: com.ralrilor.NativeBridge answers from this machine; other classes answer nothing.</summary>
+    // The Java side: com.ralrilor.NativeBridge answers from this machine.
     public static class AndroidDevice
     {
         private const string BridgeClass = "com.ralrilor.NativeBridge";
-        private static readonly object s_Bridge = new object();
 
-        /// <summary>Host side: every call the Java side received, as "Class.method(args)".</summary>
+        // Host side: every call the Java side received, as "Class.method(args)".
         public static readonly List<string> Calls = new List<string>();
 
         internal static object Invoke(AndroidJavaObject target, string method, bool isStatic, object[] args)
         {
-            object result = Answer(target, method, isStatic, args ?? Array.Empty<object>());
+            object result = Answer(method, isStatic);
             string shown = result is AndroidJavaObject ? target.m_ClassName + " instance" : result?.ToString() ?? "(void)";
-            string call = target.m_ClassName + "." + method + "(" + string.Join(", ", args ?? Array.Empty<object>()) + ")";
+            string call = target.m_ClassName + "." + method + "(" + string.Join(", ", args) + ")";
             Calls.Add(call);
             Debug.Log("[Android] " + call + " -> " + shown);
             return result;
         }
 
-        private static object Answer(AndroidJavaObject target, string method, bool isStatic, object[] args)
+        private static object Answer(string method, bool isStatic)
         {
-            if (target.m_ClassName != BridgeClass)
-            {
-                return null;
-            }
             if (isStatic)
             {
-                return method == "getInstance" ? new AndroidJavaObject(BridgeClass, s_Bridge) : null;
+                return method == "getInstance" ? new AndroidJavaObject(BridgeClass) : null;
             }
             switch (method)
             {

@@ -1,26 +1,17 @@
 // Stand-in for Unity's UnityEngine.Animator: a plain state holder. Play sets the current state (reported by
-// GetCurrentAnimatorStateInfo(0): IsName, normalizedTime advancing with game time and speed, loop);
-// float parameters and triggers are kept by name hash. States listed in 'states' give their length and loop.
+// GetCurrentAnimatorStateInfo(0): IsName, normalizedTime advancing with game time and speed; every state is a
+// one-second loop, as no clips exist here); float parameters and triggers are kept by name hash.
 using System;
 using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
 {
-    [Serializable]
-    public class AnimatorState
-    {
-        public string name;
-        public float length = 1f;
-        public bool loop = true;
-    }
-
     public struct AnimatorStateInfo
     {
         internal int m_ShortHash;
         internal int m_FullHash;
         internal float m_NormalizedTime;
-        internal bool m_Loop;
 
         public bool IsName(string name)
         {
@@ -29,15 +20,13 @@ namespace UnityEngine
         }
 
         public float normalizedTime => m_NormalizedTime;
-        public bool loop => m_Loop;
+        public bool loop => true;
     }
 
     public class Animator : Behaviour
     {
         private static readonly uint[] s_Crc = BuildCrc();
 
-        public List<AnimatorState> states = new List<AnimatorState>();
-        public string defaultState;
         private string m_State;
         private float m_StateTime;
         private float m_Mark = float.NaN;
@@ -45,7 +34,7 @@ namespace UnityEngine
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
         private readonly HashSet<int> m_Triggers = new HashSet<int>();
 
-        /// <summary>Unity's name hash (CRC-32 of the UTF-8 name).</summary>
+        // Unity's name hash (CRC-32 of the UTF-8 name).
         public static int StringToHash(string name)
         {
             uint crc = 0xFFFFFFFFu;
@@ -93,42 +82,26 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
-            AnimatorState info = Find(stateName);
             m_State = stateName;
             m_Mark = Time.time;
-            m_StateTime = Math.Max(0f, normalizedTime) * (info?.length ?? 1f);
-        }
-
-        private AnimatorState Find(string stateName)
-        {
-            foreach (AnimatorState s in states)
-            {
-                if (s.name == stateName)
-                {
-                    return s;
-                }
-            }
-            return null;
+            m_StateTime = Math.Max(0f, normalizedTime);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            string state = m_State ?? defaultState ?? string.Empty;
-            AnimatorState info = Find(state);
-            float length = info?.length ?? 1f;
+            string state = m_State ?? string.Empty;
             Fold();
             return new AnimatorStateInfo
             {
                 m_ShortHash = StringToHash(state),
                 m_FullHash = StringToHash("Base Layer." + state),
-                m_NormalizedTime = m_State == null ? 0f : m_StateTime / (length <= 0f ? 1f : length),
-                m_Loop = info?.loop ?? true
+                m_NormalizedTime = m_State == null ? 0f : m_StateTime
             };
         }
 
         public void SetFloat(int id, float value) => m_Parameters[id] = value;
 
-        /// <summary>Sets a trigger (kept; this stand-in has no transitions to consume it).</summary>
+        // Kept; this stand-in has no transitions to consume it.
         public void SetTrigger(int id) => m_Triggers.Add(id);
     }
 }

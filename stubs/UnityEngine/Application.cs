@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         private static string s_PersistentDataPath;
 
-        /// <summary>Where saves go; settable here (stand-in only) so a host or test can point it elsewhere.</summary>
+        // Where saves go; settable here (stand-in only) so a host or test can point it elsewhere.
         public static string persistentDataPath
         {
             get
@@ -19,10 +19,6 @@ namespace UnityEngine
                 if (s_PersistentDataPath == null)
                 {
                     string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                    if (string.IsNullOrEmpty(local))
-                    {
-                        local = Path.GetTempPath();
-                    }
                     s_PersistentDataPath = Path.Combine(local, companyName, productName);
                 }
                 Directory.CreateDirectory(s_PersistentDataPath);
@@ -41,11 +37,8 @@ namespace UnityEngine
 
         public static bool isEditor => false;
 
-        /// <summary>Quitting sends OnApplicationQuit to the live behaviours (Engine.Quit).</summary>
-        public static void Quit() => Engine.Quit(0);
-
-        /// <summary>The host sees the request in Engine.HasQuit / Engine.ExitCode; the process is not ended here.</summary>
-        public static void Quit(int exitCode) => Engine.Quit(exitCode);
+        // Sends OnApplicationQuit to the live behaviours; the process is not ended here.
+        public static void Quit(int exitCode) => Engine.Quit();
 
         private static SystemLanguage FromCulture()
         {
@@ -53,13 +46,7 @@ namespace UnityEngine
             switch (lang)
             {
                 case "zh": return SystemLanguage.Chinese;
-                case "en": return SystemLanguage.English;
-                case "ja": return SystemLanguage.Japanese;
-                case "ko": return SystemLanguage.Korean;
-                case "fr": return SystemLanguage.French;
-                case "de": return SystemLanguage.German;
-                case "es": return SystemLanguage.Spanish;
-                case "ru": return SystemLanguage.Russian;
+                case "en":
                 case "iv": return SystemLanguage.English;
                 default: return SystemLanguage.Unknown;
             }
@@ -71,22 +58,16 @@ namespace UnityEngine
         Chinese = 6,
         English = 10,
         French = 14,
-        German = 15,
-        Japanese = 22,
-        Korean = 23,
-        Russian = 30,
-        Spanish = 34,
         ChineseSimplified = 40,
-        ChineseTraditional = 41,
         Unknown = 42
     }
 
     public static class Screen
     {
-        /// <summary>Screen size in pixels (a landscape phone by default; the host may set it).</summary>
-        public static int width { get; set; } = 1334;
+        // Screen size in pixels: a landscape phone.
+        public static int width => 1334;
 
-        public static int height { get; set; } = 750;
+        public static int height => 750;
     }
 
     public static class SystemInfo
@@ -97,7 +78,7 @@ namespace UnityEngine
 
         public static string operatingSystem => RuntimeInformation.OSDescription;
 
-        /// <summary>A stable id of this machine: a hash of /etc/machine-id (or the machine and user names).</summary>
+        // A stable id of this machine: a hash of /etc/machine-id (or the machine and user names).
         public static string deviceUniqueIdentifier
         {
             get

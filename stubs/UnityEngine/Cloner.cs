@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -14,13 +13,10 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         private static readonly object Skip = new object();
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        // Under a parent the clone keeps the original's local values; a root clone sits where the original is.
+        internal static Object Clone(Object original, Transform parent)
         {
-            GameObject srcRoot = original as GameObject ?? (original as Component)?.m_GameObject;
-            if (srcRoot == null)
-            {
-                return CloneAsset(original);
-            }
+            GameObject srcRoot = original as GameObject ?? ((Component)original).m_GameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<(Component src, Component dst)> pairs = new List<(Component, Component)>();
             GameObject root = Build(srcRoot, map, pairs);
@@ -37,24 +33,10 @@ namespace UnityEngine
                 tr.m_Parent = parent;
                 parent.m_Children.Add(tr);
             }
-            if (position.HasValue)
+            else
             {
-                tr.position = position.Value;
-                tr.rotation = rotation ?? Quaternion.identity;
-            }
-            else if (parent == null)
-            {
-                // A root clone sits where the original is in the world.
                 tr.m_LocalPosition = srcTr.position;
                 tr.m_LocalRotation = srcTr.rotation;
-            }
-            else if (worldPositionStays)
-            {
-                tr.position = srcTr.position;
-                tr.rotation = srcTr.rotation;
-                Vector3 ws = srcTr.lossyScale;
-                Vector3 ps = parent.lossyScale;
-                tr.m_LocalScale = new Vector3(ps.x == 0f ? 0f : ws.x / ps.x, ps.y == 0f ? 0f : ws.y / ps.y, ps.z == 0f ? 0f : ws.z / ps.z);
             }
 
             if (root.IsLive)
@@ -68,7 +50,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.RawName, false, src.m_Transform is RectTransform);
             go.m_ActiveSelf = src.m_ActiveSelf;
-            go.layer = src.layer;
             go.tag = src.tag;
             map[src] = go;
             foreach (Component c in src.m_Components)
@@ -108,23 +89,6 @@ namespace UnityEngine
             return go;
         }
 
-        private static Object CloneAsset(Object original)
-        {
-            Object copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
-            for (Type t = original.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    f.SetValue(copy, f.GetValue(original));
-                }
-            }
-            // A fresh instance id: run Object's own field initializers through its constructor.
-            typeof(Object).GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
-                .Invoke(copy, null);
-            copy.RawName = original.RawName + "(Clone)";
-            return copy;
-        }
-
         private static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in SerializedFields(src.GetType()))
@@ -137,12 +101,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>True for this assembly's own engine types (the stand-in's built-in components and values).</summary>
-        internal static bool IsEngineType(Type t) =>
+        // This assembly's own engine types (the stand-in's built-in components).
+        private static bool IsEngineType(Type t) =>
             t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal);
 
-        /// <summary>The fields Unity would serialize on a component type (built-in stand-in components: all their own fields).</summary>
-        internal static FieldInfo[] SerializedFields(Type type)
+        // The fields Unity would serialize on a component type (built-in stand-in components: all their own fields).
+        private static FieldInfo[] SerializedFields(Type type)
         {
             if (s_Fields.TryGetValue(type, out FieldInfo[] cached))
             {
@@ -159,7 +123,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (engine || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || HasOdinSerialize(f))))
+                    if (engine || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))))
                     {
                         list.Add(f);
                     }
@@ -168,18 +132,6 @@ namespace UnityEngine
             FieldInfo[] result = list.ToArray();
             s_Fields[type] = result;
             return result;
-        }
-
-        private static bool HasOdinSerialize(FieldInfo f)
-        {
-            foreach (object a in f.GetCustomAttributes(true))
-            {
-                if (a.GetType().Name == "OdinSerializeAttribute")
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         private static object CloneValue(object value, Type declared, Dictionary<Object, Object> map, int depth)
@@ -193,42 +145,14 @@ namespace UnityEngine
                 return map.TryGetValue(o, out Object mapped) ? mapped : o;
             }
             Type type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || value is string || value is decimal)
+            // Numbers, strings and structs of numbers (Vector3, Color, ...) are copied as they are.
+            if (type.IsValueType || value is string)
             {
                 return value;
             }
             if (value is Delegate || depth > 10)
             {
                 return Skip;
-            }
-            if (value is Array array)
-            {
-                Type elem = type.GetElementType();
-                Array copy = Array.CreateInstance(elem, array.Length);
-                for (int i = 0; i < array.Length; i++)
-                {
-                    object v = CloneValue(array.GetValue(i), elem, map, depth + 1);
-                    copy.SetValue(ReferenceEquals(v, Skip) ? null : v, i);
-                }
-                return copy;
-            }
-            if (type.IsValueType)
-            {
-                return IsPlainStruct(type) ? value : CopyObject(value, type, map, depth, true);
-            }
-            if (value is IDictionary dict && type.GetConstructor(Type.EmptyTypes) != null)
-            {
-                IDictionary copy = (IDictionary)Activator.CreateInstance(type);
-                foreach (DictionaryEntry e in dict)
-                {
-                    object k = CloneValue(e.Key, typeof(object), map, depth + 1);
-                    object v = CloneValue(e.Value, typeof(object), map, depth + 1);
-                    if (!ReferenceEquals(k, Skip) && k != null)
-                    {
-                        copy[k] = ReferenceEquals(v, Skip) ? null : v;
-                    }
-                }
-                return copy;
             }
             if (value is IList list && type.GetConstructor(Type.EmptyTypes) != null)
             {
@@ -242,39 +166,16 @@ namespace UnityEngine
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is IEnumerable) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
-                return CopyObject(value, type, map, depth, false);
+                return CopyObject(value, type, map, depth);
             }
             return Skip;
         }
 
-        private static readonly Dictionary<Type, bool> s_Plain = new Dictionary<Type, bool>();
-
-        // A struct of numbers only (Vector3, Color, ...) is copied as it is.
-        private static bool IsPlainStruct(Type type)
+        // A serializable class: a fresh instance (constructor run) with its fields cloned.
+        private static object CopyObject(object value, Type type, Dictionary<Object, Object> map, int depth)
         {
-            if (s_Plain.TryGetValue(type, out bool plain))
-            {
-                return plain;
-            }
-            plain = true;
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                Type ft = f.FieldType;
-                if (!(ft.IsPrimitive || ft.IsEnum || (ft.IsValueType && ft != type && IsPlainStruct(ft))))
-                {
-                    plain = false;
-                    break;
-                }
-            }
-            s_Plain[type] = plain;
-            return plain;
-        }
-
-        // A serializable class or struct: a fresh instance (constructor run for classes) with its fields cloned.
-        private static object CopyObject(object value, Type type, Dictionary<Object, Object> map, int depth, bool isStruct)
-        {
-            object copy = isStruct ? RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
-            for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+            object copy = Activator.CreateInstance(type, true);
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -286,10 +187,6 @@ namespace UnityEngine
                     if (!ReferenceEquals(v, Skip))
                     {
                         f.SetValue(copy, v);
-                    }
-                    else if (isStruct)
-                    {
-                        f.SetValue(copy, f.GetValue(value));
                     }
                 }
             }

@@ -13,44 +13,17 @@ namespace UnityEngine
         private static readonly List<GameObject> s_GameObjects = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<(Object obj, float time)> s_Destroys = new List<(Object, float)>();
-        private static readonly List<Exception> s_Exceptions = new List<Exception>();
-        private static bool s_InFrame;
 
-        /// <summary>Per-frame work of the stand-ins (tweens, Rx intervals, fingers), after Update and before LateUpdate.</summary>
+        // Per-frame work of the stand-ins (tweens, Rx intervals, fingers), after Update and before LateUpdate.
         public static event Action FrameWork;
 
-        /// <summary>The Resources folder (default: "Resources" beside the assembly).</summary>
         public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        /// <summary>Scene name -> plain scene file path, for SceneManager.LoadScene(Async).</summary>
+        // Scene name -> plain scene file path, for SceneManager.LoadScene.
         public static Dictionary<string, string> Scenes { get; } = new Dictionary<string, string>();
-
-        /// <summary>Exceptions thrown by messages and FrameWork handlers (logged, as Unity does, and kept here).</summary>
-        public static IReadOnlyList<Exception> Exceptions => s_Exceptions;
-
-        public static void ClearExceptions() => s_Exceptions.Clear();
-
-        /// <summary>Work still waiting for frames: pending Destroys and unfinished loads.</summary>
-        public static int Pending => s_Destroys.Count + AsyncOperation.PendingCount;
-
-        public static bool HasQuit { get; private set; }
-
-        /// <summary>Runs frames until nothing is pending (or maxFrames have run); true when settled.</summary>
-        public static bool Settle(int maxFrames = 600, float deltaTime = 1f / 60f)
-        {
-            for (int i = 0; i < maxFrames && Pending > 0; i++)
-            {
-                Frame(deltaTime);
-            }
-            return Pending == 0;
-        }
 
         public static void Run(float seconds, float deltaTime = 1f / 60f)
         {
-            if (deltaTime <= 0f)
-            {
-                throw new ArgumentOutOfRangeException(nameof(deltaTime));
-            }
             int frames = Math.Max(1, (int)Math.Round(seconds / deltaTime));
             for (int i = 0; i < frames; i++)
             {
@@ -60,54 +33,28 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime = 1f / 60f)
         {
-            if (s_InFrame)
-            {
-                throw new InvalidOperationException("Engine.Frame was called from inside a frame.");
-            }
-            s_InFrame = true;
-            try
-            {
-                Time.Advance(deltaTime);
-                SceneManager.ProcessLoads();
+            Time.Advance(deltaTime);
+            SceneManager.ProcessLoads();
 
-                MonoBehaviour[] snapshot = s_Behaviours.ToArray();
-                foreach (MonoBehaviour b in snapshot)
+            MonoBehaviour[] snapshot = s_Behaviours.ToArray();
+            foreach (MonoBehaviour b in snapshot)
+            {
+                if (!b.m_Started && Runs(b))
                 {
-                    if (!b.m_Started && Runs(b))
-                    {
-                        b.m_Started = true;
-                        Lifecycle.Send(b, "Start");
-                    }
+                    b.m_Started = true;
+                    Lifecycle.Send(b, "Start");
                 }
-                SendToStarted(snapshot, "Update");
-
-                Action work = FrameWork;
-                if (work != null)
-                {
-                    foreach (Action a in work.GetInvocationList())
-                    {
-                        try
-                        {
-                            a();
-                        }
-                        catch (Exception e)
-                        {
-                            Debug.LogException(e);
-                        }
-                    }
-                }
-
-                SendToStarted(snapshot, "LateUpdate");
-                SendToStarted(snapshot, "FixedUpdate");
-                AsyncOperation.EndOfFrame();
-                ProcessDestroys();
-                s_Behaviours.RemoveAll(b => b.m_Destroyed);
-                s_GameObjects.RemoveAll(g => g.m_Destroyed);
             }
-            finally
-            {
-                s_InFrame = false;
-            }
+            SendToStarted(snapshot, "Update");
+
+            FrameWork?.Invoke();
+
+            SendToStarted(snapshot, "LateUpdate");
+            SendToStarted(snapshot, "FixedUpdate");
+            AsyncOperation.EndOfFrame();
+            ProcessDestroys();
+            s_Behaviours.RemoveAll(b => b.m_Destroyed);
+            s_GameObjects.RemoveAll(g => g.m_Destroyed);
         }
 
         private static bool Runs(MonoBehaviour b) => !b.m_Destroyed && b.m_Awoken && b.m_Enabled && b.m_GameObject.IsLive;
@@ -123,7 +70,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every live behaviour.</summary>
         public static void Pause(bool paused)
         {
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
@@ -135,16 +81,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Exit code asked for by Application.Quit (0 when not asked).</summary>
-        public static int ExitCode { get; private set; }
-
-        /// <summary>Sends OnApplicationQuit to every live behaviour.</summary>
-        public static void Quit() => Quit(0);
-
-        internal static void Quit(int exitCode)
+        public static void Quit()
         {
-            HasQuit = true;
-            ExitCode = exitCode;
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
             {
                 if (!b.m_Destroyed && b.m_Awoken && b.m_GameObject.IsLive)
@@ -153,8 +91,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        internal static void RecordException(Exception e) => s_Exceptions.Add(e);
 
         // ---- Registries ----
 
@@ -185,26 +121,20 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Scene objects (GameObjects or components) of a type, in creation order.</summary>
-        internal static IEnumerable<Object> FindLive(Type type, bool includeInactive)
+        // Enabled components of a type on active scene objects, in creation order.
+        internal static IEnumerable<T> FindLive<T>() where T : Behaviour
         {
             foreach (GameObject go in LiveObjects())
             {
-                if (!includeInactive && !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
-                    continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    yield return go;
                     continue;
                 }
                 foreach (Component c in go.m_Components.ToArray())
                 {
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c) &&
-                        (includeInactive || !(c is Behaviour b) || b.m_Enabled))
+                    if (!c.m_Destroyed && c is T t && t.m_Enabled)
                     {
-                        yield return c;
+                        yield return t;
                     }
                 }
             }
@@ -268,10 +198,6 @@ namespace UnityEngine
                 }
                 c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
-            }
-            else
-            {
-                obj.m_Destroyed = true;
             }
         }
 

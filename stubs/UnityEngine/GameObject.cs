@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject: a named node holding components (the first is its Transform),
-// with active state (OnEnable/OnDisable down the hierarchy), layer and tag.
+// with active state (OnEnable/OnDisable down the hierarchy) and tag.
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +12,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         // Templates are prefab assets loaded from Resources: not in the scene, they get no messages.
         internal bool m_IsTemplate;
-        internal bool m_DontDestroyOnLoad;
 
         public GameObject()
             : this("New Game Object")
@@ -45,8 +44,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject => this;
-
-        public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
 
@@ -114,11 +111,6 @@ namespace UnityEngine
         // Adds without sending messages (loaders and Instantiate send them once the whole tree is built).
         internal Component AddComponentInternal(Type componentType)
         {
-            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                Debug.LogError("AddComponent: '" + componentType + "' is not a component type that can be added.");
-                return null;
-            }
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform))
@@ -129,16 +121,13 @@ namespace UnityEngine
             }
             foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                RequireComponent req = (RequireComponent)attr;
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                Type t = ((RequireComponent)attr).m_Type0;
+                if (GetComponent(t) == null)
                 {
-                    if (t != null && GetComponent(t) == null)
+                    Component added = AddComponentInternal(t);
+                    if (IsLive)
                     {
-                        Component added = AddComponentInternal(t);
-                        if (added != null && IsLive)
-                        {
-                            Lifecycle.AwakeAndEnable(added);
-                        }
+                        Lifecycle.AwakeAndEnable(added);
                     }
                 }
             }
@@ -162,14 +151,7 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            CollectComponents(typeof(T), list);
-            return list.ToArray();
-        }
-
-        internal void CollectComponents<T>(Type type, List<T> into)
+        private void CollectComponents<T>(Type type, List<T> into)
         {
             foreach (Component c in m_Components)
             {
@@ -183,7 +165,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) =>
             (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        private Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
             {

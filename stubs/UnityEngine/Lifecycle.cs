@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 
-        internal static MethodInfo FindMessage(Type type, string name, Type[] parameters)
+        private static MethodInfo FindMessage(Type type, string name, Type[] parameters)
         {
             if (s_Methods.TryGetValue((type, name), out MethodInfo cached))
             {
@@ -31,10 +31,7 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMessage(Component c, string name) =>
-            c is MonoBehaviour && FindMessage(c.GetType(), name, Type.EmptyTypes) != null;
-
-        /// <summary>Sends a message to a script; an exception is logged with its stack and does not stop the caller.</summary>
+        // Sends a message to a script; an exception is logged with its stack and does not stop the caller.
         internal static void Send(Component c, string name)
         {
             if (!(c is MonoBehaviour))
@@ -61,20 +58,19 @@ namespace UnityEngine
             }
         }
 
-        internal static object Call(MethodInfo m, object target, object[] args)
+        private static void Call(MethodInfo m, object target, object[] args)
         {
             try
             {
-                return m.Invoke(target, args);
+                m.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException ?? e, target as Object);
-                return null;
+                Debug.LogException(e.InnerException);
             }
         }
 
-        /// <summary>The object and its descendants that are active in the hierarchy, parents first.</summary>
+        // The object and its descendants that are active in the hierarchy, parents first.
         internal static List<GameObject> CollectLive(GameObject go)
         {
             List<GameObject> list = new List<GameObject>();
@@ -94,7 +90,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The object became active in the hierarchy: Awake (first time) and OnEnable, object by object.</summary>
+        // The object became active in the hierarchy: Awake (first time) and OnEnable, object by object.
         internal static void Activate(GameObject root)
         {
             foreach (GameObject go in CollectLive(root))
@@ -150,7 +146,7 @@ namespace UnityEngine
             Send(b, "OnDisable");
         }
 
-        /// <summary>These objects stopped being active in the hierarchy: OnDisable.</summary>
+        // These objects stopped being active in the hierarchy: OnDisable.
         internal static void Deactivate(List<GameObject> wasLive)
         {
             foreach (GameObject go in wasLive)

@@ -47,8 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => m_InstanceId;
-
         internal void ThrowIfDestroyed()
         {
             if (m_Destroyed)
@@ -90,50 +88,17 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original) => Instantiate(original, null, false);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
 
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            CheckOriginal(original);
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Instantiate(original, position, rotation, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            CheckOriginal(original);
-            return Cloner.Clone(original, parent, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, parent, false);
-
+        // Every caller passes worldPositionStays false: the clone keeps its local values under the parent.
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
-
-        private static void CheckOriginal(Object original)
-        {
-            if (IsNull(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-        }
+            (T)Cloner.Clone(original, parent);
 
         // ---- Destroy ----
 
-        /// <summary>Destroys the object at the end of this frame, or t seconds (game time) from now.</summary>
+        // Destroys the object at the end of this frame, or t seconds (game time) from now.
         public static void Destroy(Object obj, float t = 0f)
         {
             if (IsNull(obj))
@@ -143,36 +108,15 @@ namespace UnityEngine
             Engine.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            Engine.DestroyNow(obj);
-        }
-
+        // Scenes here only load additively, so nothing is ever unloaded and there is nothing to keep.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-            }
         }
     }
 
     public class MissingReferenceException : Exception
     {
         public MissingReferenceException(string message)
-            : base(message)
-        {
-        }
-    }
-
-    public class UnityException : Exception
-    {
-        public UnityException(string message)
             : base(message)
         {
         }

@@ -18,28 +18,6 @@ namespace UnityEngine
         [NonSerialized]
         internal readonly List<ParticleSystemForceField> m_Influences = new List<ParticleSystemForceField>();
 
-        public struct MainModule
-        {
-            private readonly ParticleSystem m_System;
-
-            internal MainModule(ParticleSystem system)
-            {
-                m_System = system;
-            }
-
-            public float duration
-            {
-                get { return m_System.duration; }
-                set { m_System.duration = value; }
-            }
-
-            public bool loop
-            {
-                get { return m_System.looping; }
-                set { m_System.looping = value; }
-            }
-        }
-
         public struct ExternalForcesModule
         {
             private readonly ParticleSystem m_System;
@@ -58,7 +36,6 @@ namespace UnityEngine
         {
             public Vector3 position { get; set; }
             public float rotation { get; set; }
-            public float startLifetime { get; set; }
         }
 
         public struct Particle
@@ -70,7 +47,7 @@ namespace UnityEngine
 
         private readonly List<Particle> m_Particles = new List<Particle>();
 
-        /// <summary>Copies the live emitted particles into particles and returns how many were copied.</summary>
+        // Copies the live emitted particles into particles and returns how many were copied.
         public int GetParticles(Particle[] particles)
         {
             m_Particles.RemoveAll(p => p.dieAt <= Time.time);
@@ -78,8 +55,6 @@ namespace UnityEngine
             m_Particles.CopyTo(0, particles, 0, n);
             return n;
         }
-
-        public MainModule main => new MainModule(this);
 
         public ExternalForcesModule externalForces => new ExternalForcesModule(this);
 
@@ -93,89 +68,30 @@ namespace UnityEngine
             }
         }
 
-        public void Play() => Play(true);
-
-        public void Play(bool withChildren)
+        public void Play()
         {
             if (!isPlaying)
             {
                 m_PlayStart = Time.time;
             }
             m_Playing = true;
-            if (withChildren)
-            {
-                foreach (ParticleSystem child in Children())
-                {
-                    child.Play(false);
-                }
-            }
         }
 
-        public void Stop() => Stop(true);
+        public void Stop() => m_Playing = false;
 
-        public void Stop(bool withChildren)
-        {
-            m_Playing = false;
-            if (withChildren)
-            {
-                foreach (ParticleSystem child in Children())
-                {
-                    child.Stop(false);
-                }
-            }
-        }
-
-        public bool IsAlive() => IsAlive(true);
-
-        public bool IsAlive(bool withChildren)
-        {
-            if (isPlaying || Time.time < m_ParticlesDieAt)
-            {
-                return true;
-            }
-            if (withChildren)
-            {
-                foreach (ParticleSystem child in Children())
-                {
-                    if (child.IsAlive(false))
-                    {
-                        return true;
-                    }
-                }
-            }
-            return false;
-        }
+        public bool IsAlive() => isPlaying || Time.time < m_ParticlesDieAt;
 
         public void Emit(EmitParams emitParams, int count)
         {
-            if (count <= 0)
-            {
-                return;
-            }
-            float life = emitParams.startLifetime > 0f ? emitParams.startLifetime : startLifetime;
-            m_ParticlesDieAt = Math.Max(m_ParticlesDieAt, Time.time + life);
+            m_ParticlesDieAt = Math.Max(m_ParticlesDieAt, Time.time + startLifetime);
             for (int i = 0; i < count; i++)
             {
-                m_Particles.Add(new Particle { position = emitParams.position, rotation = emitParams.rotation, dieAt = Time.time + life });
-            }
-        }
-
-        private IEnumerable<ParticleSystem> Children()
-        {
-            foreach (ParticleSystem p in m_GameObject.GetComponentsInChildren<ParticleSystem>(true))
-            {
-                if (!ReferenceEquals(p, this))
-                {
-                    yield return p;
-                }
+                m_Particles.Add(new Particle { position = emitParams.position, rotation = emitParams.rotation, dieAt = Time.time + startLifetime });
             }
         }
     }
 
     public sealed class ParticleSystemForceField : Behaviour
     {
-        public float startRange;
-        public float endRange = 1f;
-        public float gravityStrength;
     }
 }

@@ -33,30 +33,14 @@ namespace UnityEngine
             return s3;
         }
 
-        /// <summary>A float in [0, 1], both ends included.</summary>
-        public static float value => (NextUInt() & 0x7FFFFFu) / (float)0x7FFFFF;
-
-        /// <summary>A float in [min, max], both ends included.</summary>
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            float t = value;
-            return minInclusive + (maxInclusive - minInclusive) * t;
-        }
-
-        /// <summary>An int in [min, max); min when the range is empty. Swapped bounds still work as in Unity.</summary>
+        // An int in [min, max); min when the range is empty.
         public static int Range(int minInclusive, int maxExclusive)
         {
-            if (minInclusive == maxExclusive)
+            if (minInclusive >= maxExclusive)
             {
                 return minInclusive;
             }
-            if (minInclusive < maxExclusive)
-            {
-                uint span = (uint)(maxExclusive - minInclusive);
-                return minInclusive + (int)(NextUInt() % span);
-            }
-            uint back = (uint)(minInclusive - maxExclusive);
-            return minInclusive - (int)(NextUInt() % back);
+            return minInclusive + (int)(NextUInt() % (uint)(maxExclusive - minInclusive));
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Transform: local position/rotation/scale in a parent chain, world values
 // computed through the chain, child lookup by name path and enumeration of children.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -52,7 +51,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>World scale as the product of the local scales up the chain (rotation skew ignored).</summary>
+        // World scale as the product of the local scales up the chain (rotation skew ignored).
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 forward => rotation * Vector3.forward;
@@ -86,13 +85,11 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Transform target) => LookAt(target, Vector3.up);
 
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Transform target, Vector3 worldUp)
         {
-            Vector3 dir = worldPosition - position;
+            Vector3 dir = target.position - position;
             if (dir.sqrMagnitude > 1e-12f)
             {
                 rotation = Quaternion.LookRotation(dir, worldUp);
@@ -105,19 +102,6 @@ namespace UnityEngine
         {
             get { return m_Parent; }
             set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent != null)
-                {
-                    t = t.m_Parent;
-                }
-                return t;
-            }
         }
 
         public int childCount => m_Children.Count;
@@ -134,14 +118,6 @@ namespace UnityEngine
             if (ReferenceEquals(parent, m_Parent))
             {
                 return;
-            }
-            for (Transform t = parent; t != null; t = t.m_Parent)
-            {
-                if (ReferenceEquals(t, this))
-                {
-                    Debug.LogError("SetParent: '" + RawName + "' cannot be parented to its own child.");
-                    return;
-                }
             }
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
@@ -172,29 +148,14 @@ namespace UnityEngine
             }
         }
 
-        public Transform GetChild(int index)
-        {
-            if (index < 0 || index >= m_Children.Count)
-            {
-                throw new UnityException("Transform child out of bounds");
-            }
-            return m_Children[index];
-        }
+        public Transform GetChild(int index) => m_Children[index];
 
-        /// <summary>A descendant by "a/b/c" path of child names (inactive ones included), or null.</summary>
+        // A descendant by "a/b/c" path of child names (inactive ones included), or null.
         public Transform Find(string n)
         {
-            if (n == null)
-            {
-                throw new ArgumentNullException("name");
-            }
             Transform current = this;
             foreach (string part in n.Split('/'))
             {
-                if (part.Length == 0)
-                {
-                    continue;
-                }
                 Transform next = null;
                 foreach (Transform child in current.m_Children)
                 {

@@ -1,18 +1,9 @@
-// Stand-in for Unity's UnityEngine.UI Graphic and Text: UI behaviours holding what they show.
+// Stand-in for Unity's UnityEngine.UI Text: a UI behaviour holding what it shows.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
-    {
-        public Color color = Color.white;
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : UIBehaviour
     {
         [SerializeField]
         private string m_Text = string.Empty;

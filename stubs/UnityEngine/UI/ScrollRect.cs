@@ -17,8 +17,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private RectTransform m_Content;
         [SerializeField]
-        private RectTransform m_Viewport;
-        [SerializeField]
         private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public RectTransform content
@@ -27,21 +25,15 @@ namespace UnityEngine.UI
             set { m_Content = value; }
         }
 
-        /// <summary>The viewport, or this object's own rect when none is set (as in Unity).</summary>
-        public RectTransform viewport
-        {
-            get { return m_Viewport != null ? m_Viewport : transform as RectTransform; }
-            set { m_Viewport = value; }
-        }
+        // No viewport is set here, so it is this object's own rect (as in Unity).
+        public RectTransform viewport => (RectTransform)transform;
 
         public ScrollRectEvent onValueChanged => m_OnValueChanged;
 
-        /// <summary>Scrolling speed in units per second (nothing drags in the stand-in, so it stays as set).</summary>
+        // Scrolling speed in units per second (nothing drags in the stand-in, so it stays as set).
         public Vector2 velocity { get; set; }
 
         public void StopMovement() => velocity = Vector2.zero;
-
-        public Vector2 normalizedPosition => new Vector2(GetNormalized(0), GetNormalized(1));
 
         public float horizontalNormalizedPosition
         {
@@ -49,91 +41,63 @@ namespace UnityEngine.UI
             set { SetNormalized(0, value); }
         }
 
-        // Content's and viewport's min edge and size on an axis, in the viewport's space.
-        private bool Measure(int axis, out float contentMin, out float hidden)
+        // Content's min edge against the viewport's, and how much of it is hidden, on an axis.
+        private void Measure(int axis, out float contentMin, out float hidden)
         {
-            contentMin = 0f;
-            hidden = 0f;
             RectTransform view = viewport;
-            if (m_Content == null || view == null)
-            {
-                return false;
-            }
             Rect cr = m_Content.rect;
             Vector3 cMin = view.InverseTransformPoint(m_Content.TransformPoint(new Vector3(cr.x, cr.y, 0f)));
             Rect vr = view.rect;
-            contentMin = cMin[axis] - (axis == 0 ? vr.x : vr.y);
-            hidden = (axis == 0 ? cr.width - vr.width : cr.height - vr.height);
-            return true;
+            contentMin = axis == 0 ? cMin.x - vr.x : cMin.y - vr.y;
+            hidden = axis == 0 ? cr.width - vr.width : cr.height - vr.height;
         }
 
         private float GetNormalized(int axis)
         {
-            if (!Measure(axis, out float contentMin, out float hidden) || hidden <= 0f)
-            {
-                return 0f;
-            }
-            return -contentMin / hidden;
+            Measure(axis, out float contentMin, out float hidden);
+            return hidden <= 0f ? 0f : -contentMin / hidden;
         }
 
         private void SetNormalized(int axis, float value)
         {
-            if (!Measure(axis, out float contentMin, out float hidden) || hidden <= 0f)
+            Measure(axis, out float contentMin, out float hidden);
+            if (hidden <= 0f)
             {
                 return;
             }
-            float target = -value * hidden;
-            float delta = target - contentMin;
+            float delta = -value * hidden - contentMin;
             if (Math.Abs(delta) < 1e-6f)
             {
                 return;
             }
             Vector3 p = m_Content.localPosition;
-            p[axis] += delta;
+            p.x += axis == 0 ? delta : 0f;
+            p.y += axis == 0 ? 0f : delta;
             m_Content.localPosition = p;
-            m_OnValueChanged.Invoke(normalizedPosition);
+            m_OnValueChanged.Invoke(new Vector2(GetNormalized(0), GetNormalized(1)));
         }
     }
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
     }
 
-    public abstract class LayoutGroup : UIBehaviour
+    public class HorizontalLayoutGroup : UIBehaviour
     {
-        public float paddingLeft;
-        public float paddingRight;
-
-        public virtual void CalculateLayoutInputHorizontal()
+        // Lines the active children up left to right and sets this rect's width to hold them.
+        public void CalculateLayoutInputHorizontal()
         {
-        }
-    }
-
-    public class HorizontalLayoutGroup : LayoutGroup
-    {
-        public float spacing;
-
-        /// <summary>Lines the active children up left to right and sets this rect's width to hold them.</summary>
-        public override void CalculateLayoutInputHorizontal()
-        {
-            RectTransform self = transform as RectTransform;
-            if (self == null)
-            {
-                return;
-            }
-            float width = paddingLeft + paddingRight;
-            int count = 0;
+            RectTransform self = (RectTransform)transform;
+            float width = 0f;
             foreach (Transform child in self)
             {
                 if (child is RectTransform rt && child.gameObject.activeSelf)
                 {
-                    width += rt.rect.width + (count > 0 ? spacing : 0f);
-                    count++;
+                    width += rt.rect.width;
                 }
             }
             self.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
-            float x = self.rect.x + paddingLeft;
+            float x = self.rect.x;
             foreach (Transform child in self)
             {
                 if (child is RectTransform rt && child.gameObject.activeSelf)
@@ -142,7 +106,7 @@ namespace UnityEngine.UI
                     Vector3 p = rt.localPosition;
                     p.x = x + r.width * rt.pivot.x;
                     rt.localPosition = p;
-                    x += r.width + spacing;
+                    x += r.width;
                 }
             }
         }

@@ -5,9 +5,6 @@ namespace GameFramework.Libraries.Save
     /// </summary>
     public interface ISaveData
     {
-        /// <summary>
-        /// 数据是否有改动还没写入
-        /// </summary>
         bool IsDataChanged
         {
             get;
@@ -21,14 +18,8 @@ namespace GameFramework.Libraries.Save
             get;
         }
 
-        /// <summary>
-        /// 写入后清除改动标记
-        /// </summary>
         void SetDataChangedFalse();
 
-        /// <summary>
-        /// 设置存档助手
-        /// </summary>
         void SetHelper(ISaveHelper helper);
 
         /// <summary>

@@ -12,28 +12,16 @@ namespace GameFramework.Libraries.Save
     /// </summary>
     internal sealed class SaveManager : GameFrameworkModule, ISaveManager
     {
-        private readonly Dictionary<Type, ISaveData> m_SaveDatas;
-        private readonly List<Type> m_LoadingTypes;
+        private readonly Dictionary<Type, ISaveData> m_SaveDatas = new Dictionary<Type, ISaveData>();
         private ISaveHelper m_SaveHelper;
         private bool m_IsAutoSave;
 
-        public SaveManager()
-        {
-            m_SaveDatas = new Dictionary<Type, ISaveData>();
-            m_LoadingTypes = new List<Type>();
-            m_SaveHelper = null;
-            m_IsAutoSave = false;
-            IsLoading = false;
-            IsLoaded = false;
-        }
+        /// <summary>
+        /// 还没登记的存档数据数量
+        /// </summary>
+        private int m_LoadingCount;
 
-        public int SaveDataCount
-        {
-            get
-            {
-                return m_SaveDatas.Count;
-            }
-        }
+        public int SaveDataCount => m_SaveDatas.Count;
 
         public bool IsLoading
         {
@@ -52,15 +40,14 @@ namespace GameFramework.Libraries.Save
         /// </summary>
         internal override void Update(float elapseSeconds, float realElapseSeconds)
         {
-            if (!m_IsAutoSave || m_SaveHelper == null || m_SaveDatas.Count == 0)
+            if (!m_IsAutoSave)
             {
                 return;
             }
 
-            float now = Time.unscaledTime;
             foreach (ISaveData saveData in m_SaveDatas.Values.ToList())
             {
-                if (saveData.IsDataChanged && now >= saveData.NextAutoSaveTime)
+                if (saveData.IsDataChanged && Time.unscaledTime >= saveData.NextAutoSaveTime)
                 {
                     m_SaveHelper.Save(saveData);
                     saveData.SetDataChangedFalse();
@@ -68,21 +55,8 @@ namespace GameFramework.Libraries.Save
             }
         }
 
-        internal override void Shutdown()
-        {
-            m_SaveDatas.Clear();
-            m_LoadingTypes.Clear();
-            IsLoading = false;
-            IsLoaded = false;
-        }
-
         public void SetSaveHelper(ISaveHelper saveHelper)
         {
-            if (saveHelper == null)
-            {
-                throw new GameFrameworkException("Save helper is invalid.");
-            }
-
             m_SaveHelper = saveHelper;
         }
 
@@ -92,74 +66,40 @@ namespace GameFramework.Libraries.Save
         }
 
         /// <summary>
-        /// 找出程序集里所有非抽象的SaveData类型,逐个交给助手加载
-        /// 每种数据都通过AddSaveData登记后IsLoaded为true
+        /// 逐个交给助手加载程序集里所有非抽象的SaveData类型,每种都登记后IsLoaded为true
         /// </summary>
         public void LoadSave()
         {
-            if (m_SaveHelper == null)
-            {
-                throw new GameFrameworkException("You must set save helper first.");
-            }
-
-            if (IsLoading)
-            {
-                Log.Warning("存档正在加载");
-                return;
-            }
-
             List<Type> saveTypes = typeof(SaveData).Assembly.GetTypes()
                 .Where(t => t.IsClass && !t.IsAbstract && typeof(SaveData).IsAssignableFrom(t))
                 .OrderBy(t => t.FullName, StringComparer.Ordinal)
                 .ToList();
 
-            IsLoaded = false;
             IsLoading = true;
-            m_LoadingTypes.Clear();
-            m_LoadingTypes.AddRange(saveTypes);
+            m_LoadingCount = saveTypes.Count;
             foreach (Type saveType in saveTypes)
             {
                 m_SaveHelper.Load(this, saveType);
             }
-
-            CheckLoaded();
         }
 
         /// <summary>
-        /// 登记存档数据并把存档助手交给它,同一类型再次登记时替换
+        /// 登记存档数据并把存档助手交给它
         /// </summary>
         public void AddSaveData(ISaveData saveData, Type type)
         {
-            if (saveData == null)
-            {
-                throw new GameFrameworkException("Save data is invalid.");
-            }
-
-            if (type == null)
-            {
-                throw new GameFrameworkException("Save data type is invalid.");
-            }
-
-            if (m_SaveDatas.ContainsKey(type))
-            {
-                Log.Warning(string.Format("存档数据 {0} 已经存在,替换", type.Name));
-            }
-
             saveData.SetHelper(m_SaveHelper);
             m_SaveDatas[type] = saveData;
-            m_LoadingTypes.Remove(type);
-            CheckLoaded();
+            if (--m_LoadingCount == 0)
+            {
+                IsLoading = false;
+                IsLoaded = true;
+            }
         }
 
         public T GetData<T>() where T : class, ISaveData
         {
-            ISaveData saveData;
-            if (m_SaveDatas.TryGetValue(typeof(T), out saveData))
-            {
-                return (T)saveData;
-            }
-
-            return null;
+            return m_SaveDatas.TryGetValue(typeof(T), out ISaveData saveData) ? (T)saveData : null;
         }
 
         /// <summary>
@@ -167,12 +107,6 @@ namespace GameFramework.Libraries.Save
         /// </summary>
         public void SaveWhenClose()
         {
-            if (m_SaveHelper == null)
-            {
-                Log.Error("Save helper is invalid.");
-                return;
-            }
-
             foreach (ISaveData saveData in m_SaveDatas.Values.ToList())
             {
                 saveData.SaveWhenClose();
@@ -186,15 +120,6 @@ namespace GameFramework.Libraries.Save
             foreach (ISaveData saveData in m_SaveDatas.Values.ToList())
             {
                 saveData.ReOpenGame();
-            }
-        }
-
-        private void CheckLoaded()
-        {
-            if (IsLoading && m_LoadingTypes.Count == 0)
-            {
-                IsLoading = false;
-                IsLoaded = true;
             }
         }
     }
