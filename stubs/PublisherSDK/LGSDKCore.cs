@@ -1,4 +1,4 @@
-// Stand-in for the publisher (Ohayoo / ByteDance LG) SDK's core (ByteDance.Union): Init signs this machine in and
+// Stand-in for the publisher SDK's core (ByteDance.Union): Init signs this machine in and
 // answers success on the next frame with ids taken from this machine.
 using System;
 using System.Security.Cryptography;
