@@ -16,7 +16,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Boots the game once per test run, as the example does: the launcher scene, the GameScene file,
-    /// saves in a fresh temporary folder. Static registries live for the process, so tests share it.
+    /// saves in a fresh temporary folder, a fixed random seed. Static registries live for the process, so tests share it.
     /// </summary>
     public static class GameBoot
     {
@@ -31,7 +31,7 @@ namespace Game.Tests
             }
 
             s_Booted = true;
-            UnityEngine.Random.InitState(Environment.GetEnvironmentVariable("GAME_SEED") is string seed ? int.Parse(seed) : 1);
+            UnityEngine.Random.InitState(1);
             Application.persistentDataPath = DataPath;
             Engine.Scenes["Launcher"] = Path.Combine(AppContext.BaseDirectory, "Launcher.scene");
             Engine.Scenes["GameScene"] = Path.Combine(AppContext.BaseDirectory, "GameScene.scene");
