@@ -1,6 +1,7 @@
 // The host's view of customers and workers (the game logs little of what they do): each frame it looks at the
 // shown entities and prints each step once — arrival, queueing, paying at the counter, wanting food, being served,
-// paying at the table, leaving; workers' arrival, model and the food they carry — and a summary at the end.
+// paying at the table, queueing and paying at the bar, leaving; workers' arrival, model and the food they carry — and a
+// summary at the end.
 using System;
 using System.Collections.Generic;
 using Core.Base;
@@ -17,7 +18,7 @@ namespace Example
 {
     public static class CustomerWatch
     {
-        private static readonly string[] Steps = { "arrives", "queues", "pays at the counter", "sits and wants", "is served", "eats, pays at the table and walks out" };
+        private static readonly string[] Steps = { "arrives", "queues", "pays at the counter", "sits and wants", "is served", "eats, pays at the table and walks out", "queues at the bar", "pays at the bar and drinks" };
         private static readonly Dictionary<int, (int Stage, EnumHandObj Food)> s_Customers = new Dictionary<int, (int, EnumHandObj)>();
         private static readonly Dictionary<int, string> s_Workers = new Dictionary<int, string>();
         private static readonly int[] s_Count = new int[Steps.Length + 1];
@@ -30,6 +31,7 @@ namespace Example
             }
 
             Room hall = SystemManager.GetSystem<BuildSystem>().GetRoom(EnumRoom.Hall)[0];
+            List<Room> bar = SystemManager.GetSystem<BuildSystem>().GetRoom(EnumRoom.Bar);
             var shown = new HashSet<int>();
             foreach (Entity e in MyGameEntry.Entity.GetEntities("Entities/Customer"))
             {
@@ -47,6 +49,8 @@ namespace Example
                     2 => c.WantHandObj != EnumHandObj.Default,
                     3 => c.WantHandObj == EnumHandObj.Default,
                     4 => c.TargetPointId == -1,
+                    5 => bar.Count > 0 && bar[0].Queue.InQueue(c),
+                    6 => !bar[0].Queue.InQueue(c),
                     _ => false
                 };
                 s_Customers[e.Id] = next ? Print(e.Id, (s.Stage + 1, s.Stage == 2 ? c.WantHandObj : s.Food)) : s;

@@ -249,5 +249,52 @@ namespace Game.Tests
             Engine.Run(0.5f);
             Assert.Equal(existed ? 1 : 0, Workers(1301).Count);
         }
+
+        [Fact]
+        public void Job7_TheBunnyWorksTheBarWhereCustomersWhoAteQueuePayAndDrink()
+        {
+            var player = PlayerAtCounter(out var old);
+            var save = MyGameEntry.Save.GetSaveData<BuildingSaveData>();
+            var fields = new[] { "_unLockContentId", "_mapExp", "_unLockWorkerId" }.Select(n => typeof(BuildingSaveData)
+                .GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)).ToArray();
+            var saved = fields.Select(f => f.GetValue(save) is List<int> l ? new List<int>(l) : f.GetValue(save)).ToArray();
+            float money0 = Money();
+            Build.Unlock(2000); // its room 2100 and bar 2101 come with it
+            Build.Unlock(2301);
+            var bar = Build.GetRoom(EnumRoom.Bar)[0];
+            int counter = bar.GetWorkerPointIDs(EnumWorkerPoint.BarCounter)[0];
+            EntityWorker bunny = null;
+            try
+            {
+                Assert.True(RunUntil(() => (bunny = EntityUtils.GetWorkerEntity(2301)) != null && bar.IsMeUsing(counter, bunny.gameObject), 5));
+                EntityCustomer c = null;
+                Assert.True(RunUntil(() => (c = Customers().FirstOrDefault(bar.Queue.InQueue)) != null, 90));
+                float money = Money();
+                Assert.True(RunUntil(() => !bar.Queue.InQueue(c), 60));
+                Assert.True(Money() >= money + 100);
+                var bills = bar.transform.Find("MoneyPoint");
+                int before = bills.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+                Assert.True(RunUntil(() => c.TargetPointId == -1, 20));
+                Assert.Equal(before + 2, bills.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+            }
+            finally
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    fields[i].SetValue(save, saved[i]);
+                }
+
+                Build.Unlock(1000); // already unlocked: only re-runs LoadArea
+                RunUntil(() => bar.Queue.GetQueueCount() == 0, 60);
+                if (bunny != null)
+                {
+                    EntityUtils.HideEntity(bunny);
+                    bar.UnUse(counter);
+                }
+
+                MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money, money0 - Money());
+                player.position = old;
+            }
+        }
     }
 }
