@@ -111,7 +111,7 @@ namespace Game.Tests
 
             Assert.True(RunUntil(() => hand.childCount == 0, 10));
             Assert.StartsWith(want.ToString(), Dining.GetWaitForPointUsingObject(customer.TargetPointId).name);
-            Assert.True(RunUntil(() => Flat(waiter.transform.position, Build.GetWorkerPos(1000, EnumWorker.Waiter)) <= 0.3f, 10));
+            Assert.True(RunUntil(() => Flat(waiter.transform.position, Build.GetWorkerPos(0, EnumWorker.Waiter)) <= 0.3f, 10));
             Assert.Single(Workers(1311));
             player.position = old;
         }
@@ -284,7 +284,7 @@ namespace Game.Tests
                     fields[i].SetValue(save, saved[i]);
                 }
 
-                Build.Unlock(1000); // already unlocked: only re-runs LoadArea
+                Build.Unlock(0); // already unlocked: only re-runs LoadArea
                 RunUntil(() => bar.Queue.GetQueueCount() == 0, 60);
                 if (bunny != null)
                 {

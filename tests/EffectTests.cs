@@ -66,7 +66,7 @@ namespace Game.Tests
             a.position = new Vector3(-3, 0, 2);
             b.position = new Vector3(3, 0, 5);
             fx.AddWantIcon(MyEnum.EnumHandObj.Pizza, a, Up2);
-            fx.AddWantIcon(MyEnum.EnumHandObj.Sushi, b, Up2);
+            fx.AddWantIcon(MyEnum.EnumHandObj.Hamburger, b, Up2);
             Engine.Frame();
 
             Transform Icon(Transform target, string food)
@@ -77,7 +77,7 @@ namespace Game.Tests
             }
 
             var iconA = Icon(a, "pizza");
-            var iconB = Icon(b, "sushi");
+            var iconB = Icon(b, "hamburger");
             Assert.NotSame(iconA, iconB);
             for (int i = 1; i <= 3; i++)
             {

@@ -77,7 +77,7 @@ namespace Game.Tests
             SetF(Building, "_unLockWorkerId", new List<int>((List<int>) s[2]));
             SetF(Building, "_hasCostMoneyById", new Dictionary<int, int>((Dictionary<int, int>) s[3]));
             SetMoney((float) s[4]);
-            Bs.Unlock(1000); // already unlocked: only re-runs LoadArea
+            Bs.Unlock(0); // already unlocked: only re-runs LoadArea
             foreach (var room in Bs.AllRooms)
             {
                 room.LoadRoom();
@@ -311,17 +311,17 @@ namespace Game.Tests
                 Engine.Run(2f); // pays all it has: 200 of 500
                 Assert.Equal(200, Building.GetHasCost(1202));
                 Assert.Equal(0, Money);
-                SetMoney(1000);
+                SetMoney(400); // with the 200 paid, enough for the 500
                 marker.Init(1202); // as a restart loads it, the player 2 away
                 Stand(spot + new Vector3(0, 0, 1));
                 Engine.Run(0.5f);
-                Assert.Equal(1000, Money);
+                Assert.Equal(400, Money);
                 Assert.Equal(200, Building.GetHasCost(1202));
 
                 Stand(spot);
                 Engine.Run(2f);
                 Assert.True(Building.IsUnlock(1202));
-                Assert.Equal(700, Money);
+                Assert.Equal(100, Money);
                 Assert.Equal(0, Building.GetHasCost(1202));
             }
             finally
@@ -404,7 +404,7 @@ namespace Game.Tests
         {
             Stand(CounterSpot);
             var saved = Snapshot();
-            GameObject area1 = Area(1000).showObj, area2 = Area(2000).showObj, fence = Area(2000).hideObjs[0];
+            GameObject area0 = Area(0).showObj, area2 = Area(2000).showObj, fence = Area(2000).hideObjs[0];
             try
             {
                 RoomOf(1100).LvUpFacility();
@@ -428,11 +428,12 @@ namespace Game.Tests
                 Assert.False(fence.activeSelf);
 
                 Bs.ResetBuilding();
-                Assert.False(area1.activeSelf || area2.activeSelf);
+                Assert.True(area0.activeSelf); // the starting area stays
+                Assert.False(area2.activeSelf);
                 Assert.True(fence.activeSelf);
 
                 Bs.ShowAllArea();
-                Assert.True(area1.activeSelf && area2.activeSelf);
+                Assert.True(area0.activeSelf && area2.activeSelf);
                 Assert.False(fence.activeSelf);
                 Assert.True(RoomOf(1200).transform.Find("Tables/Table2").gameObject.activeSelf);
                 Assert.False(RoomOf(1200).transform.Find("Tables/Table1").gameObject.activeSelf);

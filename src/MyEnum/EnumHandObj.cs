@@ -23,13 +23,18 @@ namespace MyEnum
         Pizza = 2,
 
         /// <summary>
-        /// 寿司
+        /// 饮料
         /// </summary>
-        Sushi = 3,
+        Drink = 3,
 
         /// <summary>
-        /// 没有准备好东西的点
+        /// 毛巾
         /// </summary>
-        None = -1,
+        Towel = 4,
+
+        /// <summary>
+        /// 没有准备好东西的点,和Default是同一个值(字段默认值)
+        /// </summary>
+        None = Default,
     }
 }

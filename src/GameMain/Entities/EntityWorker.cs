@@ -229,6 +229,7 @@ namespace GameMain.Entities
                     switch (_state)
                     {
                         case State.Idle:
+                            _waiterWillSendCustomers.RemoveAll(e => e.WantHandObj == EnumHandObj.None);//已经被别人送过了
                             if (_waiterState == WaiterState.Take &&
                                 _waiterWillSendCustomers.Count < 3 &&
                                 EntityUtils.waitingFoodCustomer.Count > _waiterWillSendCustomers.Count &&

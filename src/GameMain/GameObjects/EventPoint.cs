@@ -71,7 +71,7 @@ namespace GameMain.GameObjects
                 _timer += Time.deltaTime;
                 if (_timer > 0.5f)
                 {
-                    float target = Mathf.Min(_myCost, MyGameEntry.Save.GetSaveData<FrequentSaveData>().GetCurrency(EnumCurrency.Money));
+                    float target = Mathf.Min(_myCost, _initHasCost + MyGameEntry.Save.GetSaveData<FrequentSaveData>().GetCurrency(EnumCurrency.Money));
 
                     if (target > _initHasCost)
                     {
