@@ -12,6 +12,11 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// Jobs 6 and 7. In file order: the last two unlock the receptionist and the bar's area and bunny as a player pays
+    /// their markers, and those unlocks stay for the tests after them.
+    /// </summary>
+    [TestCaseOrderer("Game.Tests.DeclarationOrder", "Game.Tests")]
     public class CustomerWorkerTests
     {
         private static BuildSystem Build => SystemManager.GetSystem<BuildSystem>();
@@ -25,6 +30,15 @@ namespace Game.Tests
             .Select(e => (EntityWorker)e.Logic).Where(w => w.Contains(contentId)).ToList();
 
         private static float Money() => MyGameEntry.Save.GetSaveData<FrequentSaveData>().GetCurrency(EnumCurrency.Money);
+
+        private static void SetMoney(float value) =>
+            MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money, value - Money());
+
+        private static Transform Top(Transform t) => t.parent == null ? t : Top(t.parent);
+
+        /// <summary>The unlock markers for id in the scene part that holds room (a used one is on its way out).</summary>
+        private static List<EventPoint> Markers(Room room, int id) => Top(room.transform).GetComponentsInChildren<EventPoint>()
+            .Where(e => e.ID == id && !e.IsUsed).ToList();
 
         private static bool RunUntil(Func<bool> done, float seconds)
         {
@@ -213,14 +227,14 @@ namespace Game.Tests
         [Fact]
         public void AnUnlockedWorkerIsSpawnedOnceFoundByItsChainWorksTheCounterAndShowsItsLevelModel()
         {
-            GameBoot.EnsureBooted();
-            var ids = MyGameEntry.Save.GetSaveData<BuildingSaveData>().UnLockWorkerId;
-            var before = ids.ToList();
-            bool existed = Workers(1301).Count > 0;
-            // As BuildingSaveData.Unlock lists a worker (without the experience and markers a real unlock brings).
-            ids.RemoveAll(id => id == 1301 || id == 1302);
-            ids.Add(1301);
-            Engine.Run(1f);
+            var player = PlayerAtCounter(out var old);
+            Assert.Empty(Workers(1301));
+            var spot = Build.GetWorkerPos(0, EnumWorker.Receptionist); // its markers stand on its worker point
+            Assert.Empty(Markers(Hall, 1302)); // the higher level waits for the lower
+            SetMoney(200);
+            player.position = spot;
+            Assert.True(RunUntil(() => Workers(1301).Count == 1, 5));
+            Engine.Run(0.5f);
             var receptionist = Assert.Single(Workers(1301));
             Assert.Same(receptionist, EntityUtils.GetWorkerEntity(1301));
             Assert.Same(receptionist, EntityUtils.GetWorkerEntity(1302));
@@ -231,70 +245,46 @@ namespace Game.Tests
 
             int counter = Hall.GetWorkerPointIDs(EnumWorkerPoint.Counter)[0];
             Assert.True(RunUntil(() => Hall.IsMeUsing(counter, receptionist.gameObject), 3));
+            Assert.True(RunUntil(() => Markers(Hall, 1302).Count == 1, 1)); // its chain's next marker, once
 
-            ids[ids.IndexOf(1301)] = 1302;
+            SetMoney(800);
+            Assert.True(RunUntil(() => Workers(1302).Count == 1, 5));
             Engine.Run(0.5f);
             Assert.Same(receptionist, Assert.Single(Workers(1302)));
             Assert.True(model.Find("Worker_Lv2").gameObject.activeSelf);
             Assert.False(model.Find("Worker_Lv1").gameObject.activeSelf);
-
-            ids.Clear();
-            ids.AddRange(before);
-            if (!existed)
-            {
-                EntityUtils.HideEntity(receptionist);
-                Hall.UnUse(counter);
-            }
-
-            Engine.Run(0.5f);
-            Assert.Equal(existed ? 1 : 0, Workers(1301).Count);
+            Assert.Empty(Markers(Hall, 1302));
+            player.position = old;
         }
 
         [Fact]
         public void Job7_TheBunnyWorksTheBarWhereCustomersWhoAteQueuePayAndDrink()
         {
             var player = PlayerAtCounter(out var old);
-            var save = MyGameEntry.Save.GetSaveData<BuildingSaveData>();
-            var fields = new[] { "_unLockContentId", "_mapExp", "_unLockWorkerId" }.Select(n => typeof(BuildingSaveData)
-                .GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)).ToArray();
-            var saved = fields.Select(f => f.GetValue(save) is List<int> l ? new List<int>(l) : f.GetValue(save)).ToArray();
-            float money0 = Money();
-            Build.Unlock(2000); // its room 2100 and bar 2101 come with it
-            Build.Unlock(2301);
-            var bar = Build.GetRoom(EnumRoom.Bar)[0];
+            var bar = Build.AllRooms.Find(r => r.roomId == EnumRoom.Bar);
+            // The receptionist's two levels brought map level 2, which the area's marker waits for.
+            var area = Build.GetNearestEventPoint(bar.transform.position);
+            Assert.Equal(2000, area.ID);
+            SetMoney(2000);
+            player.position = area.transform.position;
+            Assert.True(RunUntil(() => bar.IsUnlock, 5)); // its room 2100 and bar 2101 come with it
+            Assert.True(RunUntil(() => Markers(bar, 2301).Count == 1, 3));
+            SetMoney(500);
+            player.position = Build.GetWorkerPos(2000, EnumWorker.Bunny);
             int counter = bar.GetWorkerPointIDs(EnumWorkerPoint.BarCounter)[0];
             EntityWorker bunny = null;
-            try
-            {
-                Assert.True(RunUntil(() => (bunny = EntityUtils.GetWorkerEntity(2301)) != null && bar.IsMeUsing(counter, bunny.gameObject), 5));
-                EntityCustomer c = null;
-                Assert.True(RunUntil(() => (c = Customers().FirstOrDefault(bar.Queue.InQueue)) != null, 90));
-                float money = Money();
-                Assert.True(RunUntil(() => !bar.Queue.InQueue(c), 60));
-                Assert.True(Money() >= money + 100);
-                var bills = bar.transform.Find("MoneyPoint");
-                int before = bills.Cast<Transform>().Count(t => t.gameObject.activeSelf);
-                Assert.True(RunUntil(() => c.TargetPointId == -1, 20));
-                Assert.Equal(before + 2, bills.Cast<Transform>().Count(t => t.gameObject.activeSelf));
-            }
-            finally
-            {
-                for (int i = 0; i < 3; i++)
-                {
-                    fields[i].SetValue(save, saved[i]);
-                }
+            Assert.True(RunUntil(() => (bunny = EntityUtils.GetWorkerEntity(2301)) != null && bar.IsMeUsing(counter, bunny.gameObject), 5));
+            player.position = old;
 
-                Build.Unlock(0); // already unlocked: only re-runs LoadArea
-                RunUntil(() => bar.Queue.GetQueueCount() == 0, 60);
-                if (bunny != null)
-                {
-                    EntityUtils.HideEntity(bunny);
-                    bar.UnUse(counter);
-                }
-
-                MyGameEntry.Save.GetSaveData<FrequentSaveData>().AddCurrency(EnumCurrency.Money, money0 - Money());
-                player.position = old;
-            }
+            EntityCustomer c = null;
+            Assert.True(RunUntil(() => (c = Customers().FirstOrDefault(bar.Queue.InQueue)) != null, 90));
+            float money = Money();
+            Assert.True(RunUntil(() => !bar.Queue.InQueue(c), 60));
+            Assert.True(Money() >= money + 100);
+            var bills = bar.transform.Find("MoneyPoint");
+            int before = bills.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+            Assert.True(RunUntil(() => c.TargetPointId == -1, 20));
+            Assert.Equal(before + 2, bills.Cast<Transform>().Count(t => t.gameObject.activeSelf));
         }
     }
 }

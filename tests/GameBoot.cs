@@ -50,4 +50,14 @@ namespace Game.Tests
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections) =>
             testCollections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
     }
+
+    /// <summary>
+    /// Runs a class's tests in file order, for classes whose tests leave the shared game changed (unlocks stay), so each
+    /// test finds what the ones before it left.
+    /// </summary>
+    public class DeclarationOrder : Xunit.Sdk.ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase =>
+            testCases.OrderBy(t => ((IReflectionMethodInfo) t.TestMethod.Method).MethodInfo.MetadataToken);
+    }
 }

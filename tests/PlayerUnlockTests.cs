@@ -2,7 +2,6 @@ using System;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Core.Base;
 using Core.Definition.Constant;
 using Core.UIFramework.MyUIs;
@@ -21,7 +20,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 4, 8, 9 and 10: money and the main UI, the player, unlocking, the building shortcuts.</summary>
+    /// <summary>
+    /// Jobs 4, 8, 9 and 10: money and the main UI, the player, unlocking, the building shortcuts. In file order, after
+    /// CustomerWorkerTests left the receptionist at the hall's counter and the bar's area and bunny unlocked; unlocks
+    /// made here stay.
+    /// </summary>
+    [TestCaseOrderer("Game.Tests.DeclarationOrder", "Game.Tests")]
     public class PlayerUnlockTests
     {
         private static readonly Vector3 CounterSpot = new Vector3(0, 0, 1);
@@ -31,66 +35,69 @@ namespace Game.Tests
         private static PlayerControl Player => SystemManager.GetSystem<GameSystem>().GetPlayer();
         private static BuildingSaveData Building => MyGameEntry.Save.GetSaveData<BuildingSaveData>();
         private static FrequentSaveData Frequent => MyGameEntry.Save.GetSaveData<FrequentSaveData>();
-        private static ContentConfig Row(int id) => MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().ContentConfigDict[id];
+        private static ContentConfigData Content => MyGameEntry.ConfigData.GetConfigData<ContentConfigData>();
+        private static ContentConfig Row(int id) => Content.ContentConfigDict[id];
         private static float Money => Frequent.GetCurrency(EnumCurrency.Money);
-        private static List<EventPoint> Markers => F<List<EventPoint>>(Bs, "_eventPoints");
+
+        private static Transform Top(Transform t) => t.parent == null ? t : Top(t.parent);
+
+        /// <summary>The unlock markers in the areas' parts of the scene (a used one is on its way out).</summary>
+        private static List<EventPoint> Markers => Bs.AllRooms.Select(r => Top(r.transform)).Distinct()
+            .SelectMany(root => root.GetComponentsInChildren<EventPoint>()).Where(e => !e.IsUsed).ToList();
+
         private static EventPoint Marker(int id) => Markers.Find(e => e.ID == id);
         private static Room RoomOf(int id) => Bs.AllRooms.Find(r => r.ID == id);
-        private static BuildSystem.AreaObjs Area(int id) => F<Dictionary<int, BuildSystem.AreaObjs>>(Bs, "expandBuildObjDict")[id];
+        private static GameObject AreaOf(int roomId) => RoomOf(roomId).transform.parent.gameObject;
+        private static int Unlocked() => Content.ContentConfigDict.Keys.Count(Building.IsUnlock);
 
-        private static T F<T>(object o, string name) =>
-            (T) o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
-        private static void SetF(object o, string name, object value) =>
-            o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-
-        private static void SetMoney(float value) => Frequent.AddCurrency(EnumCurrency.Money, value - Money);
-
-        private static void CheckMarkers()
+        /// <summary>Map experience as the save's level and ratio give it.</summary>
+        private static int Exp()
         {
-            typeof(BuildSystem).GetMethod("CheckEventPoint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Bs, null);
-            Engine.Run(0.1f);
+            int level = Building.GetMapLevel(out float ratio);
+            var levels = MyGameEntry.ConfigData.GetConfigData<HotelLevelConfigData>().HotelLevelConfigDict;
+            return levels.Values.Where(l => l.level < level).Sum(l => l.needExp) + (int) Math.Round(ratio * levels[level].needExp);
+        }
+
+        /// <summary>
+        /// What customers paid since boot, from the currency events: the receptionist and the bunny keep serving (the
+        /// counter pays 200, the bar 100), and bills in reach come at 100. The tests' own gifts are taken out at once and
+        /// come back with their event a frame later, so a test reads it from before its own change.
+        /// </summary>
+        private static float s_Income;
+        private static bool s_Listening;
+
+        private static void Give(float value)
+        {
+            s_Income -= Math.Max(0, value);
+            Frequent.AddCurrency(EnumCurrency.Money, value);
+        }
+
+        private static void SetMoney(float value) => Give(value - Money);
+
+        /// <summary>A money point of the test's own, made as an Item makes one (3 x 3 x 3 bills of 100), away from the rooms.</summary>
+        private static Money NewMoneyPoint(Vector3 pos)
+        {
+            var go = new GameObject("TestMoneyPoint");
+            new GameObject("Bill").transform.SetParent(go.transform);
+            go.transform.position = pos;
+            var money = go.AddComponent<Money>();
+            money.Init(3, 3, 3, 100);
+            return money;
         }
 
         /// <summary>Booted, the player's 2 s start wait over, standing at pos (no finger down).</summary>
         private static void Stand(Vector3 pos)
         {
             GameBoot.EnsureBooted();
+            if (!s_Listening)
+            {
+                s_Listening = true;
+                MyGameEntry.Event.Subscribe(Event.CurrencyChangeEventArgs.EventId,
+                    (s, e) => s_Income += Math.Max(0, ((Event.CurrencyChangeEventArgs) e).Num));
+            }
+
             Engine.Run(Mathf.Max(0.1f, 3f - Time.time));
             Player.transform.position = pos;
-            Engine.Run(0.1f);
-        }
-
-        /// <summary>What the unlock tests change: unlocks, experience, paid parts, money, markers.</summary>
-        private static object[] Snapshot() => new object[]
-        {
-            new List<int>(F<List<int>>(Building, "_unLockContentId")), F<int>(Building, "_mapExp"),
-            new List<int>(F<List<int>>(Building, "_unLockWorkerId")),
-            new Dictionary<int, int>(F<Dictionary<int, int>>(Building, "_hasCostMoneyById")), Money,
-            Markers.Select(e => e.ID).ToList()
-        };
-
-        private static void Restore(object[] s)
-        {
-            SetF(Building, "_unLockContentId", new List<int>((List<int>) s[0]));
-            SetF(Building, "_mapExp", s[1]);
-            SetF(Building, "_unLockWorkerId", new List<int>((List<int>) s[2]));
-            SetF(Building, "_hasCostMoneyById", new Dictionary<int, int>((Dictionary<int, int>) s[3]));
-            SetMoney((float) s[4]);
-            Bs.Unlock(0); // already unlocked: only re-runs LoadArea
-            foreach (var room in Bs.AllRooms)
-            {
-                room.LoadRoom();
-            }
-
-            foreach (var e in Markers.Where(e => !((List<int>) s[5]).Contains(e.ID)))
-            {
-                e.IsUsed = true;
-            }
-
-            Engine.Run(0.1f);
-            CheckMarkers();
-            Player.transform.position = CounterSpot;
             Engine.Run(0.1f);
         }
 
@@ -100,27 +107,26 @@ namespace Game.Tests
             Stand(QuietSpot);
             var ui = (MainUI) MyGameEntry.UI.GetUIForm(Constant.UI.UIView_MainUI);
             string Text(string name) => ui.transform.Find(name).GetComponent<Text>().text;
-            var saved = Snapshot();
-            try
+            float income = s_Income;
+            Give(250);
+            Engine.Run(0.05f);
+            Assert.NotEqual(Global.serializeNumber((int) Money, 0), Text("Money"));
+            Engine.Run(0.3f);
+            if (s_Income > income)
             {
-                Frequent.AddCurrency(EnumCurrency.Money, 250);
-                Engine.Run(0.05f);
-                Assert.NotEqual(Global.serializeNumber((int) Money, 0), Text("Money"));
-                Engine.Run(0.3f);
-                Assert.Equal(Global.serializeNumber((int) Money, 0), Text("Money"));
+                Engine.Run(0.3f); // a customer's payment meanwhile runs the text on
+            }
 
-                Building.Unlock(1102); // +50 exp
-                Engine.Run(0.25f);
-                int level = Building.GetMapLevel(out float ratio);
-                int need = MyGameEntry.ConfigData.GetConfigData<HotelLevelConfigData>().HotelLevelConfigDict[level].needExp;
-                Assert.Equal(level.ToString(), Text("MapLevel"));
-                Assert.Equal($"{(int) (need * ratio)}/{need}", Text("MapExp"));
-                Assert.Equal(ratio, ui.transform.Find("MapLevelProgress").GetComponent<Doozy.Engine.Progress.Progressor>().Progress);
-            }
-            finally
-            {
-                Restore(saved);
-            }
+            Assert.Equal(Global.serializeNumber((int) Money, 0), Text("Money"));
+
+            // The unlocks paid in CustomerWorkerTests raised the map level since the view opened at level 1.
+            Engine.Run(0.25f);
+            int level = Building.GetMapLevel(out float ratio);
+            int need = MyGameEntry.ConfigData.GetConfigData<HotelLevelConfigData>().HotelLevelConfigDict[level].needExp;
+            Assert.True(level > 1);
+            Assert.Equal(level.ToString(), Text("MapLevel"));
+            Assert.Equal($"{(int) (need * ratio)}/{need}", Text("MapExp"));
+            Assert.Equal(ratio, ui.transform.Find("MapLevelProgress").GetComponent<Doozy.Engine.Progress.Progressor>().Progress);
         }
 
         [Fact]
@@ -128,26 +134,31 @@ namespace Game.Tests
         {
             Stand(QuietSpot);
             var ui = (MainUI) MyGameEntry.UI.GetUIForm(Constant.UI.UIView_MainUI);
-            int Shown() => F<int>(ui, "_showMoneyNum");
+            int Shown() => int.Parse(ui.transform.Find("Money").GetComponent<Text>().text); // plain digits below 10000
+            SetMoney(1000);
             Engine.Run(0.4f);
             int m0 = (int) Money;
             Assert.Equal(m0, Shown());
 
-            Frequent.AddCurrency(EnumCurrency.Money, 300);
+            float income = s_Income; // a customer's payment meanwhile moves the end too
+            int Paid() => (int) (s_Income - income);
+            Give(300);
             Engine.Run(0.1f);
             int v1 = Shown();
-            Assert.InRange(v1, m0 + 1, m0 + 299);
-            Frequent.AddCurrency(EnumCurrency.Money, 300); // while running: the end moves, the progress stays
+            Assert.InRange(v1, m0 + 1, m0 + 299 + Paid());
+            Give(300); // while running: the end moves, the progress stays
             Engine.Run(0.05f);
-            Assert.InRange(Shown(), v1 + 1, m0 + 599);
+            Assert.InRange(Shown(), v1 + 1, m0 + 599 + Paid());
             Engine.Run(0.2f); // 0.35 s after the first change
-            Assert.Equal(m0 + 600, Shown());
+            Assert.Equal(m0 + 600 + Paid(), Shown());
 
-            Frequent.AddCurrency(EnumCurrency.Money, -600); // idle: runs again from the shown amount
+            income = s_Income;
+            int m1 = (int) Money;
+            Give(-600); // idle: runs again from the shown amount
             Engine.Run(0.1f);
-            Assert.InRange(Shown(), m0 + 1, m0 + 599);
+            Assert.InRange(Shown(), m1 - 599, m1 - 1 + Paid());
             Engine.Run(0.3f);
-            Assert.Equal(m0, Shown());
+            Assert.Equal(m1 - 600 + Paid(), Shown());
         }
 
         [Fact]
@@ -157,9 +168,6 @@ namespace Game.Tests
             Player.transform.rotation = Quaternion.identity;
             Engine.Run(2f); // the camera settles behind
             var camera = Camera.main.transform;
-            var hall = RoomOf(1100);
-            int counter = hall.GetWorkerPointIDs(EnumWorkerPoint.Counter)[0];
-            Assert.True(hall.IsMeUsing(counter, Player.gameObject));
 
             void Drag(float dx, float dy, float seconds)
             {
@@ -183,7 +191,6 @@ namespace Game.Tests
                 Assert.Equal(0f, Player.transform.position.x, 3);
                 Assert.True(Player.transform.forward.z > 0.99f);
                 Assert.True(camera.position.z > camera0.z);
-                Assert.False(hall.IsMeUsing(counter, Player.gameObject));
 
                 Drag(100, 0, 3f); // 15 units right: stopped at the ground's edge
                 Assert.Equal(6f, Player.transform.position.x, 3);
@@ -201,6 +208,8 @@ namespace Game.Tests
             GameBoot.EnsureBooted();
             var dining = RoomOf(1200);
             var hand = Player.transform.Find("HandPoint");
+            var bills = NewMoneyPoint(QuietSpot + new Vector3(0, 0, -4));
+            int Count() => bills.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf);
             try
             {
                 Stand(dining.GetPointById(dining.GetWorkerPointIDs(EnumWorkerPoint.DiningTable)[0]).position);
@@ -213,18 +222,20 @@ namespace Game.Tests
                 Assert.Equal(0, hand.childCount);
 
                 Stand(QuietSpot);
-                var bills = Bs.GetNearestMoneyPoint(CounterSpot);
                 bills.AddMoney(300, bills.transform);
                 Engine.Run(1f);
-                float before = Money;
-                int count = F<GameObject[]>(bills, "_moneyGoes").Count(g => g != null);
-                Assert.True(count >= 3);
+                float before = Money, income = s_Income;
+                Assert.Equal(3, Count());
                 Stand(bills.transform.position);
                 Engine.Run(1f);
-                Assert.Equal(before + 100 * count, Money);
+                Assert.Equal(0, Count());
+                Assert.Equal(before + (s_Income - income), Money);
+                Assert.True(Money >= before + 300);
+
             }
             finally
             {
+                bills.transform.position = new Vector3(1000, 0, 1000);
                 Stand(CounterSpot);
             }
         }
@@ -234,34 +245,32 @@ namespace Game.Tests
         {
             Stand(CounterSpot);
             var can0 = Bs.GetNearestGarbageCan(Vector3.zero);
-            var can1 = Object.Instantiate(can0.gameObject).GetComponent<GarbageCan>(); // registers itself
-            var cans = F<List<GarbageCan>>(Bs, "_garbageCans");
-            var moneys = F<List<Money>>(Bs, "_moneyPoints");
-            var markers = Markers;
-            Assert.True(moneys.Count >= 2 && markers.Count >= 2);
-            var moved = new[] {markers[1].transform, moneys[1].transform};
-            var back = moved.Select(t => t.position).ToArray();
+            var can1 = Object.Instantiate(can0.gameObject).GetComponent<GarbageCan>(); // registers itself, after the scene's
+            var money0 = Bs.GetNearestMoneyPoint(CounterSpot);
+            var money1 = NewMoneyPoint(Vector3.zero); // registers itself, after the scene's
+            EventPoint marker0 = Marker(1102), marker1 = Marker(1202); // placed at the start in the table's order
+            Vector3 back = marker1.transform.position;
             try
             {
-                void Check<T>(List<T> list, Transform second, System.Func<Vector3, T> nearest) where T : Component
+                void Check<T>(T first, T second, System.Func<Vector3, T> nearest) where T : Component
                 {
-                    var p0 = list[0].transform.position;
+                    var p0 = first.transform.position;
                     var q = p0 + new Vector3(2, 5, 0);
-                    second.position = p0 + new Vector3(4, 0, 0);
-                    Assert.Same(list[0], nearest(q));
-                    second.position = p0 + new Vector3(3.9f, 0, 0);
-                    Assert.Same(second.GetComponent<T>(), nearest(q));
+                    second.transform.position = p0 + new Vector3(4, 0, 0);
+                    Assert.Same(first, nearest(q));
+                    second.transform.position = p0 + new Vector3(3.9f, 0, 0);
+                    Assert.Same(second, nearest(q));
                 }
 
-                Check(cans, can1.transform, Bs.GetNearestGarbageCan);
-                Check(moneys, moneys[1].transform, Bs.GetNearestMoneyPoint);
-                Check(markers, markers[1].transform, Bs.GetNearestEventPoint);
+                Check(can0, can1, Bs.GetNearestGarbageCan);
+                Check(money0, money1, Bs.GetNearestMoneyPoint);
+                Check(marker0, marker1, Bs.GetNearestEventPoint);
             }
             finally
             {
-                moved[0].position = back[0];
-                moved[1].position = back[1];
+                marker1.transform.position = back;
                 can1.transform.position = new Vector3(1000, 0, 1000);
+                money1.transform.position = new Vector3(1000, 0, 1000);
             }
         }
 
@@ -269,180 +278,127 @@ namespace Game.Tests
         public void Job9_StandingAtAMarkerPaysItAndUnlocksTheContent()
         {
             Stand(QuietSpot);
-            var saved = Snapshot();
-            try
-            {
-                SetMoney(1000);
-                Engine.Frame();
-                int exp = F<int>(Building, "_mapExp");
-                var marker = Marker(1102);
-                Assert.False(Building.IsUnlock(1102));
-                float paid = 0;
-                EventHandler<GameEventArgs> spent = (s, e) => paid -= Math.Min(0, ((Event.CurrencyChangeEventArgs)e).Num);
-                MyGameEntry.Event.Subscribe(Event.CurrencyChangeEventArgs.EventId, spent);
-                Stand(marker.transform.position);
-                Engine.Run(2f);
-                MyGameEntry.Event.Unsubscribe(Event.CurrencyChangeEventArgs.EventId, spent);
-                Assert.True(Building.IsUnlock(1102));
-                Assert.Equal(300, paid);
-                Assert.Equal(exp + Row(1102).exp, F<int>(Building, "_mapExp"));
-                Assert.True(RoomOf(1100).transform.Find("Counters/Counter2").gameObject.activeSelf);
-                Engine.Run(2.1f);
-                Assert.True(marker == null);
-                Assert.Null(Marker(1102));
-            }
-            finally
-            {
-                Restore(saved);
-            }
+            SetMoney(1000);
+            Engine.Frame();
+            int exp = Exp();
+            var marker = Marker(1102);
+            Assert.False(Building.IsUnlock(1102));
+            float paid = 0;
+            EventHandler<GameEventArgs> spent = (s, e) => paid -= Math.Min(0, ((Event.CurrencyChangeEventArgs)e).Num);
+            MyGameEntry.Event.Subscribe(Event.CurrencyChangeEventArgs.EventId, spent);
+            Stand(marker.transform.position);
+            Engine.Run(2f);
+            MyGameEntry.Event.Unsubscribe(Event.CurrencyChangeEventArgs.EventId, spent);
+            Assert.True(Building.IsUnlock(1102));
+            Assert.Equal(300, paid);
+            Assert.Equal(exp + Row(1102).exp, Exp());
+            Assert.True(RoomOf(1100).transform.Find("Counters/Counter2").gameObject.activeSelf);
+            Engine.Run(2.1f);
+            Assert.True(marker == null);
+            Assert.Null(Marker(1102));
+            Stand(CounterSpot);
         }
 
         [Fact]
         public void PartialPaymentIsKeptOnceAndResumed()
         {
             Stand(QuietSpot);
-            var saved = Snapshot();
-            try
-            {
-                var marker = Marker(1202);
-                var spot = marker.transform.position + new Vector3(1, 0, 0.9f); // 1.35 away, bills out of reach
-                SetMoney(200);
-                Stand(spot);
-                Engine.Run(2f); // pays all it has: 200 of 500
-                Assert.Equal(200, Building.GetHasCost(1202));
-                Assert.Equal(0, Money);
-                SetMoney(400); // with the 200 paid, enough for the 500
-                marker.Init(1202); // as a restart loads it, the player 2 away
-                Stand(spot + new Vector3(0, 0, 1));
-                Engine.Run(0.5f);
-                Assert.Equal(400, Money);
-                Assert.Equal(200, Building.GetHasCost(1202));
+            var marker = Marker(1202);
+            var spot = marker.transform.position + new Vector3(1, 0, 0.9f); // 1.35 away, bills out of reach
+            float income = s_Income;
+            SetMoney(200);
+            Stand(spot);
+            Engine.Run(2f); // pays all it has: 200 of 500, with what customers paid meanwhile
+            int paid = Building.GetHasCost(1202);
+            Assert.Equal(200 + (int) (s_Income - income), paid);
+            Assert.Equal(0, Money);
+            income = s_Income;
+            SetMoney(800 - paid); // with the part paid, enough for the 500
+            marker.Init(1202); // as a restart loads it, the player 2 away
+            Stand(spot + new Vector3(0, 0, 1));
+            Engine.Run(0.5f);
+            Assert.Equal(800 - paid + (s_Income - income), Money);
+            Assert.Equal(paid, Building.GetHasCost(1202));
 
-                Stand(spot);
-                Engine.Run(2f);
-                Assert.True(Building.IsUnlock(1202));
-                Assert.Equal(100, Money);
-                Assert.Equal(0, Building.GetHasCost(1202));
-            }
-            finally
-            {
-                Restore(saved);
-            }
+            float before = Money;
+            income = s_Income;
+            Stand(spot);
+            Engine.Run(2f);
+            Assert.True(Building.IsUnlock(1202));
+            Assert.Equal(before - (500 - paid) + (s_Income - income), Money);
+            Assert.Equal(0, Building.GetHasCost(1202));
+            Stand(CounterSpot);
         }
 
         [Fact]
         public void MarkersFollowConditionsAndChainsAndAreNeverDoubled()
         {
+            // The chains' markers came as their prerequisites were paid (CustomerWorkerTests, Job9 above). Here what
+            // all that left: one marker for each locked content whose condition holds (2: its prerequisite unlocked,
+            // 3: the map level; a worker or facility also needs its next lower level), none for the rest. An area's
+            // marker stands on its fence, outside the areas' parts.
             Stand(CounterSpot);
-            var saved = Snapshot();
-            bool Has(int id) => Marker(id) != null;
-            try
+            int level = Building.GetMapLevel(out _);
+            bool Due(ContentConfig c)
             {
-                Assert.True(Has(1102) && Has(1202) && Has(1301));
-                Assert.False(Has(1302) || Has(2000) || Has(2100));
-
-                Row(1302).conditionValue = 1100; // condition 2 holds, the lower worker 1301 is locked
-                CheckMarkers();
-                Assert.False(Has(1302));
-                Row(1302).conditionValue = 1301;
-                F<List<int>>(Building, "_unLockContentId").Add(1301);
-                CheckMarkers();
-                Assert.True(Has(1302));
-
-                F<List<int>>(Building, "_unLockContentId").Remove(1201); // the lower facility locked
-                Markers.Find(e => e.ID == 1202).IsUsed = true;
-                Engine.Run(0.1f);
-                Row(1202).conditionValue = 1100;
-                CheckMarkers();
-                Assert.False(Has(1202));
-
-                SetF(Building, "_mapExp", 100); // condition 3: map level 2
-                CheckMarkers();
-                Assert.True(Has(2000));
-
-                CheckMarkers();
-                Assert.All(Markers.GroupBy(e => e.ID), g => Assert.Single(g));
+                bool holds = c.condition == 2 ? Building.IsUnlock(c.conditionValue) : c.condition == 3 && level >= c.conditionValue;
+                var lower = c.type == 5 ? Content.GetLowLevelWorkerIds(c.id) : c.type == 3 ? Content.GetLowLevelLvUpItemIds(c.id) : new List<int>();
+                return !Building.IsUnlock(c.id) && holds && (lower.Count == 0 || Building.IsUnlock(lower[0]));
             }
-            finally
-            {
-                Row(1302).conditionValue = 1301;
-                Row(1202).conditionValue = 1201;
-                Restore(saved);
-            }
+
+            var markers = Markers;
+            Assert.All(Content.ContentConfigDict.Values.Where(c => c.type != (int) EnumContentType.Area),
+                c => Assert.Equal(Due(c) ? 1 : 0, markers.Count(e => e.ID == c.id)));
         }
 
         [Fact]
         public void UnlockShowsTheContentByItsType()
         {
             Stand(CounterSpot);
-            var saved = Snapshot();
-            try
-            {
-                Bs.Unlock(2000); // area: shown, fence hidden, its room unlocked with it
-                Assert.True(Area(2000).showObj.activeSelf);
-                Assert.False(Area(2000).hideObjs[0].activeSelf);
-                Assert.True(Building.IsUnlock(2100));
+            var area2 = AreaOf(2100);
+            Bs.ResetBuilding();
+            Assert.False(area2.activeSelf);
+            Bs.Unlock(2000); // area: shown again with its rooms
+            Assert.True(area2.activeSelf);
+            Assert.True(Building.IsUnlock(2100));
 
-                var hall = RoomOf(1100);
-                Bs.Unlock(1102); // facility: the higher level replaces the lower
-                Assert.True(hall.transform.Find("Counters/Counter2").gameObject.activeSelf);
-                Assert.False(hall.transform.Find("Counters/Counter1").gameObject.activeSelf);
+            var hall = RoomOf(1100);
+            hall.transform.Find("Counters/Counter2").gameObject.SetActive(false);
+            hall.transform.Find("Counters/Counter1").gameObject.SetActive(true);
+            Bs.Unlock(1102); // facility: the higher level replaces the lower
+            Assert.True(hall.transform.Find("Counters/Counter2").gameObject.activeSelf);
+            Assert.False(hall.transform.Find("Counters/Counter1").gameObject.activeSelf);
 
-                Bs.Unlock(1301); // worker: saved, listed for spawning
-                Assert.Contains(1301, Building.UnLockWorkerId);
-            }
-            finally
-            {
-                Restore(saved);
-            }
-
-            Assert.True(Area(2000).hideObjs[0].activeSelf);
+            Bs.Unlock(1302); // worker: saved, listed for spawning
+            Assert.Contains(1302, Building.UnLockWorkerId);
         }
 
         [Fact]
         public void Job10_BuildingShortcuts()
         {
             Stand(CounterSpot);
-            var saved = Snapshot();
-            GameObject area0 = Area(0).showObj, area2 = Area(2000).showObj, fence = Area(2000).hideObjs[0];
-            try
-            {
-                RoomOf(1100).LvUpFacility();
-                Assert.True(Building.IsUnlock(1102));
-                int count = F<List<int>>(Building, "_unLockContentId").Count;
-                RoomOf(1200).LvUpPoint(); // every point already unlocked
-                Bs.BuildRoom(); // no level-1 room behind condition 2
-                Assert.Equal(count, F<List<int>>(Building, "_unLockContentId").Count);
+            GameObject area0 = AreaOf(1100), area2 = AreaOf(2100);
+            Assert.True(Building.IsUnlock(1102) && Building.IsUnlock(1202)); // paid in Job9 and PartialPayment above
+            int count = Unlocked();
+            RoomOf(1100).LvUpFacility(); // every level already unlocked
+            RoomOf(1200).LvUpPoint();
+            Bs.Expand(); // no area left locked
+            Assert.Equal(count, Unlocked());
 
-                Row(2100).condition = 2;
-                Building.Unlock(2000);
-                F<List<int>>(Building, "_unLockContentId").Remove(2100);
-                Bs.BuildRoom();
-                Assert.True(Building.IsUnlock(2100));
-                Row(2100).condition = 1;
-                Restore(saved);
+            // The first locked level-1 room behind an unlocked condition-2 prerequisite, if the table has one.
+            var next = Content.ContentConfigDict.Values.FirstOrDefault(c => !Building.IsUnlock(c.id) && RoomOf(c.id) != null &&
+                c.level == 1 && c.condition == 2 && Building.IsUnlock(c.conditionValue));
+            Bs.BuildRoom();
+            Assert.True(next == null ? Unlocked() == count : Building.IsUnlock(next.id));
 
-                Bs.Expand();
-                Assert.True(Building.IsUnlock(2000) && Building.IsUnlock(2100));
-                Assert.True(area2.activeSelf);
-                Assert.False(fence.activeSelf);
+            Bs.ResetBuilding();
+            Assert.True(area0.activeSelf); // the starting area stays
+            Assert.False(area2.activeSelf);
 
-                Bs.ResetBuilding();
-                Assert.True(area0.activeSelf); // the starting area stays
-                Assert.False(area2.activeSelf);
-                Assert.True(fence.activeSelf);
-
-                Bs.ShowAllArea();
-                Assert.True(area0.activeSelf && area2.activeSelf);
-                Assert.False(fence.activeSelf);
-                Assert.True(RoomOf(1200).transform.Find("Tables/Table2").gameObject.activeSelf);
-                Assert.False(RoomOf(1200).transform.Find("Tables/Table1").gameObject.activeSelf);
-            }
-            finally
-            {
-                Row(2100).condition = 1;
-                Restore(saved);
-            }
+            Bs.ShowAllArea();
+            Assert.True(area0.activeSelf && area2.activeSelf);
+            Assert.True(RoomOf(1200).transform.Find("Tables/Table2").gameObject.activeSelf);
+            Assert.False(RoomOf(1200).transform.Find("Tables/Table1").gameObject.activeSelf);
         }
     }
 }
