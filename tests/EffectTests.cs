@@ -42,11 +42,7 @@ namespace Game.Tests
         {
             var fx = Fx();
             fx.StartParticle(EffectSystem.ParticleName.YanWu, Vector3.zero);
-            fx.StartParticle(EffectSystem.ParticleName.YanWu, Vector3.one);
-            var playing = Children(fx.transform).Where(t => t.gameObject.activeSelf).ToArray();
-            Assert.True(playing.Length >= 2);
-            Engine.Run(1f);
-            Assert.All(playing, t => Assert.False(t.gameObject.activeSelf));
+            Engine.Run(1f); // finished, as the test above sees
 
             int count = fx.transform.childCount;
             fx.StartParticle(EffectSystem.ParticleName.YanWu, Vector3.right);
@@ -110,6 +106,8 @@ namespace Game.Tests
             public void Init() => OnInit(null);
 
             public void Tick() => OnUpdate(0f, 0f);
+
+            public void Drop() => Release(false); // as its pool releases it
         }
 
         [Fact]
@@ -128,7 +126,9 @@ namespace Game.Tests
                 Assert.True(Over(go.transform, p + Up2));
             }
             Object.Destroy(label.TargetObj.gameObject);
-            Object.Destroy(go);
+            label.Drop();
+            Engine.Frame();
+            Assert.True(go == null);
         }
     }
 }

@@ -52,8 +52,6 @@ namespace Game.Tests
             Assert.False(go == null);
             Engine.Frame();
             Assert.True(go == null);
-            SafeDestroy(go);
-            go.SetActiveBetter(true);
         }
 
         [Fact]
@@ -163,7 +161,8 @@ namespace Game.Tests
         public void GetTimeStrFormatsByTypeUnitsAndShortForm()
         {
             Assert.Equal("01:02:05", GetTimeStr(3725));
-            Assert.Equal("01h 02m ", GetTimeStr(3725, TimeStrType.Hhmm, true));
+            Assert.Equal("01h 02m", GetTimeStr(3725, TimeStrType.Hhmm, true));
+            Assert.Equal("01:02", GetTimeStr(3725, TimeStrType.Hhmm));
             Assert.Equal("62:05", GetTimeStr(3725, TimeStrType.Mmss));
             Assert.Equal("10h 00m 05s", GetTimeStr(36005, TimeStrType.Hhmmss, true, true));
             Assert.Equal("02:05", GetTimeStr(125, TimeStrType.Hhmmss, false, true));

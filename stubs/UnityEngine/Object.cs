@@ -98,11 +98,18 @@ namespace UnityEngine
 
         // ---- Destroy ----
 
-        // Destroys the object at the end of this frame, or t seconds (game time) from now.
+        // Destroys the object at the end of this frame, or t seconds (game time) from now. A Transform is refused,
+        // as Unity refuses it: an error is logged and the object stays.
         public static void Destroy(Object obj, float t = 0f)
         {
             if (IsNull(obj))
             {
+                return;
+            }
+            if (obj is Transform)
+            {
+                Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, " +
+                               "please call 'Destroy' on the game object instead. Destroying the transform component is not allowed.");
                 return;
             }
             Engine.QueueDestroy(obj, t);

@@ -97,7 +97,7 @@ namespace GameMain.GameUtility
 
             if (useMin)
             {
-                string m_unit = useUnit ? "m " : ":";
+                string m_unit = useUnit ? (useSecond ? "m " : "m") : (useSecond ? ":" : "");
                 if (m >= 10)
                 {
                     d = StringBuilder(d, m, m_unit);

@@ -38,7 +38,7 @@ namespace GameMain.Entities.InGameUI
 
         protected override void Release(bool isShutdown)
         {
-            Object.Destroy((Object) Target);
+            Object.Destroy(((Transform) Target).gameObject);
         }
     }
 
