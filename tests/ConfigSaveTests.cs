@@ -201,23 +201,16 @@ namespace Game.Tests
                 }
             };
             MyGameEntry.Event.Subscribe(BuildAreaUpdateEventArgs.EventId, handler);
-            try
-            {
-                var chained = Content.ContentConfigDict.Values.First(c => c.condition == 1 && !data.IsUnlock(c.id));
-                var first = Content.ContentConfigDict[chained.conditionValue];
-                int exp = Exp(data);
-                data.SetDataChangedFalse();
-                data.Unlock(first.id);
-                Assert.True(data.IsUnlock(chained.id));
-                Assert.True(data.IsDataChanged);
-                AssertLevelOf(data, exp + first.exp + chained.exp);
-                Engine.Frame();
-                Assert.Contains(chained.id, fired);
-            }
-            finally
-            {
-                MyGameEntry.Event.Unsubscribe(BuildAreaUpdateEventArgs.EventId, handler);
-            }
+            var chained = Content.ContentConfigDict.Values.First(c => c.condition == 1 && !data.IsUnlock(c.id));
+            var first = Content.ContentConfigDict[chained.conditionValue];
+            int exp = Exp(data);
+            data.SetDataChangedFalse();
+            data.Unlock(first.id);
+            Assert.True(data.IsUnlock(chained.id));
+            Assert.True(data.IsDataChanged);
+            AssertLevelOf(data, exp + first.exp + chained.exp);
+            Engine.Frame();
+            Assert.Contains(chained.id, fired);
 
             var higher = Content.ContentConfigDict.Values.First(c => c.type == 5 && Content.GetLowLevelWorkerIds(c.id).Count > 0);
             int lower = Content.GetLowLevelWorkerIds(higher.id)[0];
@@ -249,7 +242,6 @@ namespace Game.Tests
             data.AddCurrency(EnumCurrency.Money, 0);
             data.AddCurrency(EnumCurrency.Money, -(start + 50));
             Engine.Frame();
-            MyGameEntry.Event.Unsubscribe(CurrencyChangeEventArgs.EventId, handler);
 
             Assert.Equal(0, data.GetCurrency(EnumCurrency.Money));
             Assert.Equal(new[] { -(start + 50) }, fired);

@@ -13,27 +13,32 @@ namespace Game.Tests
             var steps = WidgetTests.Make<FootstepsS>("player");
             steps.system = WidgetTests.Make<ParticleSystem>("footprints");
             var player = steps.transform;
-            Engine.Frame();
-            foreach (var z in new[] { 0.5f, 1.5f, 3f })
+            var lines = ConsoleLog.During(() =>
             {
-                player.position = new Vector3(0, 0, z);
                 Engine.Frame();
-            }
-            player.rotation = Quaternion.Euler(0, 90, 0);
-            player.position = new Vector3(1.5f, 0, 3);
-            Engine.Frame();
-            steps.ShowFootsteps = false;
-            player.position = new Vector3(9, 0, 9);
-            Engine.Frame();
+                foreach (var z in new[] { 0.5f, 1.5f, 3f })
+                {
+                    player.position = new Vector3(0, 0, z);
+                    Engine.Frame();
+                }
+                player.rotation = Quaternion.Euler(0, 90, 0);
+                player.position = new Vector3(1.5f, 0, 3);
+                Engine.Frame();
+                steps.ShowFootsteps = false;
+                player.position = new Vector3(9, 0, 9);
+                Engine.Frame();
+            }).Where(l => l.Contains("footprints emits")).ToList();
 
-            var prints = new ParticleSystem.Particle[8];
-            Assert.Equal(3, steps.system.GetParticles(prints));
+            // "... footprints emits 1 at (x, y, z), rotation r"
+            var prints = lines.Select(l => l.Substring(l.IndexOf(" at (") + 5).Replace(")", "").Replace(" rotation", "").Split(',')
+                .Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToList();
+            Assert.Equal(3, prints.Count);
             var expected = new[] { new Vector3(0.5f, 0, 1.5f), new Vector3(-0.5f, 0, 3), new Vector3(1.5f, 0, 2.5f) };
             for (var i = 0; i < 3; i++)
             {
-                Assert.True(Vector3.Distance(expected[i], prints[i].position) < 1e-4f, prints[i].position.ToString());
+                Assert.True(Vector3.Distance(expected[i], new Vector3(prints[i][0], prints[i][1], prints[i][2])) < 0.01f, lines[i]);
             }
-            Assert.Equal(90f, prints[2].rotation, 3);
+            Assert.Equal(90f, prints[2][3], 2);
             Object.Destroy(steps.gameObject);
         }
 

@@ -23,6 +23,9 @@ namespace Game.Tests
         public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         private static bool s_Booted;
 
+        /// <summary>The console lines of the boot (also shown as they come).</summary>
+        public static List<string> BootLog { get; private set; }
+
         public static void EnsureBooted()
         {
             if (s_Booted)
@@ -35,12 +38,40 @@ namespace Game.Tests
             Application.persistentDataPath = DataPath;
             Engine.Scenes["Launcher"] = Path.Combine(AppContext.BaseDirectory, "Launcher.scene");
             Engine.Scenes["GameScene"] = Path.Combine(AppContext.BaseDirectory, "GameScene.scene");
-            SceneManager.LoadScene("Launcher");
-            for (int i = 0; i < 600 && !(MyGameEntry.Procedure?.CurrentProcedure is ProcedureGame &&
-                                         MyGameEntry.UI.HasUIForm(Constant.UI.UIView_MainUI)); i++)
+            BootLog = ConsoleLog.During(() =>
             {
-                Engine.Frame();
+                SceneManager.LoadScene("Launcher");
+                for (int i = 0; i < 600 && !(MyGameEntry.Procedure?.CurrentProcedure is ProcedureGame &&
+                                             MyGameEntry.UI.HasUIForm(Constant.UI.UIView_MainUI)); i++)
+                {
+                    Engine.Frame();
+                }
+            });
+            BootLog.ForEach(Console.WriteLine);
+        }
+    }
+
+    /// <summary>
+    /// The console lines written while an action runs: the stand-ins log there what no Unity member shows (the Java
+    /// bridge's calls, particles emitted).
+    /// </summary>
+    public static class ConsoleLog
+    {
+        public static List<string> During(Action action)
+        {
+            TextWriter shown = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try
+            {
+                action();
             }
+            finally
+            {
+                Console.SetOut(shown);
+            }
+
+            return written.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).ToList();
         }
     }
 

@@ -284,11 +284,12 @@ namespace Game.Tests
             var marker = Marker(1102);
             Assert.False(Building.IsUnlock(1102));
             float paid = 0;
-            EventHandler<GameEventArgs> spent = (s, e) => paid -= Math.Min(0, ((Event.CurrencyChangeEventArgs)e).Num);
-            MyGameEntry.Event.Subscribe(Event.CurrencyChangeEventArgs.EventId, spent);
+            bool counting = true;
+            MyGameEntry.Event.Subscribe(Event.CurrencyChangeEventArgs.EventId,
+                (s, e) => paid -= counting ? Math.Min(0, ((Event.CurrencyChangeEventArgs) e).Num) : 0);
             Stand(marker.transform.position);
             Engine.Run(2f);
-            MyGameEntry.Event.Unsubscribe(Event.CurrencyChangeEventArgs.EventId, spent);
+            counting = false;
             Assert.True(Building.IsUnlock(1102));
             Assert.Equal(300, paid);
             Assert.Equal(exp + Row(1102).exp, Exp());

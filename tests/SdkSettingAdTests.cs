@@ -18,8 +18,6 @@ namespace Game.Tests
 {
     public class SdkSettingAdTests
     {
-        private const string Bridge = "com.ralrilor.NativeBridge.";
-
         private sealed class FailingAdHelper : AdHelperBase
         {
             public override void LoadAd(IAdManager adManager)
@@ -38,11 +36,11 @@ namespace Game.Tests
         {
             GameBoot.EnsureBooted();
 
-            Assert.True(LGSDKCore.IsInitialized);
-            Assert.Contains(Bridge + "hideSplashImage()", AndroidDevice.Calls);
-            Assert.True(MonoSingleton<NetworkManager>.GetInstance().IsNetworkStarted);
-            LGAbsRealName.GlobalRealNameFailCallback(1, "x");
-            Assert.EndsWith("(实名认证失败)", AndroidDevice.Calls[AndroidDevice.Calls.Count - 1]);
+            int splash = GameBoot.BootLog.FindIndex(l => l.Contains("[Android] ") && l.EndsWith(".hideSplashImage() -> (void)"));
+            Assert.InRange(splash, 0, GameBoot.BootLog.Count - 1);
+            Assert.Contains("网络启动", GameBoot.BootLog[splash + 1]);
+            var toast = ConsoleLog.During(() => LGAbsRealName.GlobalRealNameFailCallback(1, "x"));
+            Assert.Contains(toast, l => l.Contains("[Android] ") && l.EndsWith("(实名认证失败) -> (void)"));
         }
 
         [Fact]
@@ -75,29 +73,16 @@ namespace Game.Tests
         [Fact]
         public void AdsLoadAndWatchThroughTheDefaultHelper()
         {
-            var (events, handler) = Subscribe(LoadAdSuccessEventArgs.EventId, WatchAdSuccessEventArgs.EventId);
+            var events = Subscribe(LoadAdSuccessEventArgs.EventId, WatchAdSuccessEventArgs.EventId);
+            var userdata = new object();
             MyGameEntry.AD.LoadAd();
-            int id = MyGameEntry.AD.WatchAd(2, "coins");
+            int id = MyGameEntry.AD.WatchAd(2, userdata);
+            int next = MyGameEntry.AD.WatchAd(5, null);
             Engine.Frame();
-            Unsubscribe(handler, LoadAdSuccessEventArgs.EventId, WatchAdSuccessEventArgs.EventId);
 
             Assert.True(MyGameEntry.AD.IsLoaded());
-            Assert.Equal(new object[] { "LoadAdSuccessEventArgs", (2, id, (object)"coins") }, events);
-        }
-
-        [Fact]
-        public void EachWatchGetsTheNextIdAndKeepsItsUserdata()
-        {
-            var (events, handler) = Subscribe(WatchAdSuccessEventArgs.EventId);
-            var first = new object();
-            int id1 = MyGameEntry.AD.WatchAd(1, first);
-            int id2 = MyGameEntry.AD.WatchAd(5, null);
-            Engine.Frame();
-            Unsubscribe(handler, WatchAdSuccessEventArgs.EventId);
-
-            Assert.Equal(id1 + 1, id2);
-            Assert.Equal(new object[] { (1, id1, first), (5, id2, (object)null) }, events);
-            Assert.Same(first, (((int, int, object))events[0]).Item3);
+            Assert.Equal(id + 1, next); // each request its own id
+            Assert.Equal(new object[] { "LoadAdSuccessEventArgs", (2, id, userdata), (5, next, (object)null) }, events);
         }
 
         [Fact]
@@ -106,7 +91,7 @@ namespace Game.Tests
             GameBoot.EnsureBooted();
             var manager = GameFrameworkEntry.GetModule<IAdManager>();
             var failing = new GameObject("Failing Ad Helper").AddComponent<FailingAdHelper>();
-            var (events, handler) = Subscribe(LoadAdFailureEventArgs.EventId, WatchAdFailureEventArgs.EventId);
+            var events = Subscribe(LoadAdFailureEventArgs.EventId, WatchAdFailureEventArgs.EventId);
             manager.SetAdHelper(failing);
             try
             {
@@ -117,7 +102,6 @@ namespace Game.Tests
             }
             finally
             {
-                Unsubscribe(handler, LoadAdFailureEventArgs.EventId, WatchAdFailureEventArgs.EventId);
                 manager.SetAdHelper(MyGameEntry.AD.GetComponentInChildren<DefaultAdHelper>());
                 Object.Destroy(failing.gameObject);
                 MyGameEntry.AD.LoadAd();
@@ -130,16 +114,28 @@ namespace Game.Tests
         [Fact]
         public void NativeBridgeCallsReachTheJavaBridge()
         {
-            Assert.Equal("local", NativeBridgeManager.GetChannel());
-            Assert.Equal(SystemInfo.deviceUniqueIdentifier, NativeBridgeManager.GetDeviceID());
-            Assert.Equal(NativeBridgeManager.GetDeviceID(), NativeBridgeManager.GetUid());
-            Assert.NotEmpty(NativeBridgeManager.GetUa());
-            Assert.NotEmpty(NativeBridgeManager.GetSign());
-            NativeBridgeManager.IsDebug();
-            NativeBridgeManager.getAddTips();
-            NativeBridgeManager.CheckPermission();
-            Assert.Equal(new[] { "GetSign()", "IsDebug()", "showAddictionDialog()", "checkPermission()" },
-                AndroidDevice.Calls.GetRange(AndroidDevice.Calls.Count - 4, 4).ConvertAll(c => c.Substring(Bridge.Length)));
+            GameBoot.EnsureBooted();
+            var answers = new List<object>();
+            var calls = ConsoleLog.During(() =>
+            {
+                answers.Add(NativeBridgeManager.GetChannel());
+                answers.Add(NativeBridgeManager.GetDeviceID());
+                answers.Add(NativeBridgeManager.GetUid());
+                answers.Add(NativeBridgeManager.GetUa());
+                answers.Add(NativeBridgeManager.GetSign());
+                answers.Add(NativeBridgeManager.IsDebug());
+                NativeBridgeManager.getAddTips();
+                NativeBridgeManager.CheckPermission();
+            }).FindAll(l => l.Contains("[Android] "));
+
+            // Each call reaches the bridge, and what the bridge answers is what the caller gets.
+            var methods = new[] { "GetChannel", "GetDeviceID", "GetDeviceID", "GetUa", "GetSign", "IsDebug", "showAddictionDialog", "checkPermission" };
+            Assert.Equal(methods.Length, calls.Count);
+            for (int i = 0; i < methods.Length; i++)
+            {
+                Assert.EndsWith("." + methods[i] + "() -> " + (i < answers.Count ? answers[i] : "(void)"), calls[i]);
+            }
+
             Assert.Equal((Application.version, SystemInfo.deviceModel, SystemInfo.operatingSystem),
                 (NativeBridgeManager.GetVer(), NativeBridgeManager.getDev(), NativeBridgeManager.getOS()));
         }
@@ -152,8 +148,9 @@ namespace Game.Tests
             return Assert.IsType<Setting>(MyGameEntry.UI.GetUIForm(Constant.UI.UIView_Setting));
         }
 
-        // Records what each event carries (the args go back to the pool after dispatch).
-        private static (List<object>, System.EventHandler<GameEventArgs>) Subscribe(params int[] ids)
+        // Records what each event carries (the args go back to the pool after dispatch); a test reads it right after
+        // its frame, and later events go to a list that nothing reads.
+        private static List<object> Subscribe(params int[] ids)
         {
             GameBoot.EnsureBooted();
             var events = new List<object>();
@@ -169,15 +166,7 @@ namespace Game.Tests
                 MyGameEntry.Event.Subscribe(id, handler);
             }
 
-            return (events, handler);
-        }
-
-        private static void Unsubscribe(System.EventHandler<GameEventArgs> handler, params int[] ids)
-        {
-            foreach (int id in ids)
-            {
-                MyGameEntry.Event.Unsubscribe(id, handler);
-            }
+            return events;
         }
     }
 }

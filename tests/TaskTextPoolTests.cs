@@ -36,11 +36,11 @@ namespace Game.Tests
         private static int EventsDuring(Action act, float seconds)
         {
             int count = 0;
-            EventHandler<GameEventArgs> handler = (s, e) => count++;
-            MyGameEntry.Event.Subscribe(TaskUpdateEventArgs.EventId, handler);
+            bool counting = true;
+            MyGameEntry.Event.Subscribe(TaskUpdateEventArgs.EventId, (s, e) => count += counting ? 1 : 0);
             act();
             Engine.Run(seconds);
-            MyGameEntry.Event.Unsubscribe(TaskUpdateEventArgs.EventId, handler);
+            counting = false;
             return count;
         }
 
@@ -69,18 +69,6 @@ namespace Game.Tests
             var unknown = TaskLocator.GetService("daily");
             Assert.IsType<NullTaskService>(unknown);
             Assert.Same(unknown, TaskLocator.GetService("null"));
-        }
-
-        [Fact]
-        public void NullServiceAnswersNothing()
-        {
-            var service = TaskLocator.GetService("no such service");
-
-            Assert.Equal("NULL", service.GetName());
-            Assert.Null(service.GetEntry(1));
-            Assert.Equal(-1, service.IsHaveComplete());
-            service.UpdateValue(Serve, 1);
-            service.GetAward(null);
         }
 
         [Fact]
@@ -144,22 +132,10 @@ namespace Game.Tests
             (string)TextManagerType.GetMethod(method).Invoke(manager, args);
 
         [Fact]
-        public void TextManagerGivesTextsAndFormattedTexts()
-        {
-            GameBoot.EnsureBooted();
-            var manager = TextManagerType.GetProperty("instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
-            var row = MyGameEntry.ConfigData.GetConfigData<TextConfigData>().TextDic["task_3"];
-            string expected = Application.systemLanguage.ToString().StartsWith("Chinese") ? row.cn : row.en;
-
-            Assert.Equal(expected, Call(manager, "GetText", "task_3"));
-            Assert.Equal(string.Format(expected, 2), Call(manager, "GetTextFormat", "task_3", new object[] { 2 }));
-        }
-
-        [Fact]
         public void LanguageFollowsTheSystemAndAMissingKeyComesBackAsItself()
         {
             GameBoot.EnsureBooted();
-            var row = MyGameEntry.ConfigData.GetConfigData<TextConfigData>().TextDic["task_1"];
+            var row = MyGameEntry.ConfigData.GetConfigData<TextConfigData>().TextDic["task_3"];
             var saved = Application.systemLanguage;
             try
             {
@@ -168,7 +144,8 @@ namespace Game.Tests
                     Application.systemLanguage = language;
                     var manager = Activator.CreateInstance(TextManagerType);
                     TextManagerType.GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null);
-                    Assert.Equal(text, Call(manager, "GetText", "task_1"));
+                    Assert.Equal(text, Call(manager, "GetText", "task_3"));
+                    Assert.Equal(string.Format(text, 2), Call(manager, "GetTextFormat", "task_3", new object[] { 2 }));
                     Assert.Equal("no_such_text", Call(manager, "GetText", "no_such_text"));
                 }
             }

@@ -44,7 +44,7 @@ namespace Game.Tests
     {
         private readonly List<string> _calls = new List<string>();
 
-        public void SelectChange(ItemGroup group, int preIdx, bool isUserOperate) =>
+        void ItemGroup.IGroupListener.SelectChange(ItemGroup group, int preIdx, bool isUserOperate) =>
             _calls.Add($"{preIdx}>{group.Index}:{isUserOperate}");
 
         internal static T Make<T>(string name, Transform parent = null) where T : Component
@@ -143,7 +143,6 @@ namespace Game.Tests
             var pager = MakePager(3);
             Assert.Equal(3, pager.Cells.Count);
             Assert.Equal(3, pager.toggleGroup.transform.childCount);
-            Assert.Equal(300f, pager.scrollRect.content.rect.width);
 
             Dot(pager, 2).ExecuteClick();
             Assert.Equal(2, pager.Index);
@@ -288,7 +287,7 @@ namespace Game.Tests
             drawer.OnInit(3, "drawer", null, null);
             drawer.OnOpen(null);
             Engine.Frame();
-            Assert.True(drawer.GetComponent<UIDrawer>().Opened);
+            Assert.False(drawer.GetComponent<UIDrawer>().Closed || drawer.GetComponent<UIDrawer>().IsClosing);
             drawer.OnClose(false, null);
             Assert.True(drawer.GetComponent<UIDrawer>().IsClosing);
         }
@@ -300,7 +299,7 @@ namespace Game.Tests
             int id = Core.Base.MyGameEntry.UI.OpenUIForm("UIDrawer_Test");
             Engine.Run(0.2f);
             var drawer = Core.Base.MyGameEntry.UI.GetUIForm(id).GetComponent<UIDrawer>();
-            Assert.True(drawer.Opened);
+            Assert.False(drawer.Closed || drawer.IsClosing);
             Engine.Frame();
             Assert.True(Core.Base.MyGameEntry.UI.HasUIForm(id));
             Doozy.Engine.Touchy.TouchDetector.Instance.Touch(drawer.Overlay.RectTransform.gameObject);

@@ -17,7 +17,6 @@ namespace Doozy.Engine.UI
 
         public UIViewBehavior OpenBehavior => ShowBehavior;
         public UIViewBehavior CloseBehavior => HideBehavior;
-        public bool Opened => IsVisible;
         public bool IsClosing => IsHiding;
         public bool Closed => IsHidden;
 

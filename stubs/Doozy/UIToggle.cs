@@ -1,6 +1,6 @@
 // Stand-in for Doozy UI Manager's UIToggle (Doozy.Engine.UI): IsOn with Unity's ToggleGroup rule (turning one on
 // turns off the others under the same ToggleGroup, found up the parent chain); a click (ExecuteClick) changes IsOn
-// and raises OnClick.OnToggleOn or OnToggleOff.
+// and raises OnClick.OnToggleOn when it turns on.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,7 +11,6 @@ namespace Doozy.Engine.UI
     public class UIToggleBehavior
     {
         public UIAction OnToggleOn = new UIAction();
-        public UIAction OnToggleOff = new UIAction();
     }
 
     public class UIToggle : MonoBehaviour
@@ -63,17 +62,13 @@ namespace Doozy.Engine.UI
             }
         }
 
-        /// <summary>A tap: in a group it turns the toggle on, alone it flips it; then raises the matching action.</summary>
+        /// <summary>A tap: in a group it turns the toggle on, alone it flips it; turned on, it raises OnToggleOn.</summary>
         public void ExecuteClick()
         {
             IsOn = Group != null || !IsOn;
             if (IsOn)
             {
                 OnClick.OnToggleOn.Invoke();
-            }
-            else
-            {
-                OnClick.OnToggleOff.Invoke();
             }
         }
     }

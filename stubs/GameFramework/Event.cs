@@ -19,8 +19,6 @@ namespace GameFramework.Event
     {
         void Subscribe(int id, EventHandler<GameEventArgs> handler);
 
-        void Unsubscribe(int id, EventHandler<GameEventArgs> handler);
-
         void Fire(object sender, GameEventArgs e);
     }
 
@@ -44,14 +42,6 @@ namespace GameFramework.Event
             }
 
             list.Add(handler);
-        }
-
-        public void Unsubscribe(int id, EventHandler<GameEventArgs> handler)
-        {
-            if (m_Handlers.TryGetValue(id, out List<EventHandler<GameEventArgs>> list))
-            {
-                list.Remove(handler);
-            }
         }
 
         public void Fire(object sender, GameEventArgs e)
@@ -97,11 +87,6 @@ namespace UnityGameFramework.Runtime
         public void Subscribe(int id, EventHandler<GameEventArgs> handler)
         {
             m_EventManager.Subscribe(id, handler);
-        }
-
-        public void Unsubscribe(int id, EventHandler<GameEventArgs> handler)
-        {
-            m_EventManager.Unsubscribe(id, handler);
         }
 
         /// <summary>

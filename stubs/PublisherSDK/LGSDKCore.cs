@@ -19,16 +19,12 @@ namespace ByteDance.Union
     {
         private static readonly string SessionId = Guid.NewGuid().ToString("N");
 
-        /// <summary>True once an Init has answered success.</summary>
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Action<LGInitSuccessInfo> successCallback, Action<int, string> failCallback)
         {
             Action answer = null;
             answer = () =>
             {
                 Engine.FrameWork -= answer;
-                IsInitialized = true;
                 successCallback(CreateInfo());
             };
             Engine.FrameWork += answer;

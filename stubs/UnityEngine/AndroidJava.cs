@@ -1,8 +1,7 @@
 // Stand-in for Unity's UnityEngine.AndroidJavaClass / AndroidJavaObject: calls are handed to a stand-in of
-// the app's Java class com.ralrilor.NativeBridge, a "device" answering with plain values from this machine.
+// the app's Java bridge class (the one the game names), a "device" answering with plain values from this machine.
 // Every call is logged to the console.
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -37,29 +36,24 @@ namespace UnityEngine
         }
     }
 
-    // The Java side: com.ralrilor.NativeBridge answers from this machine.
-    public static class AndroidDevice
+    // The Java side: the bridge class answers from this machine.
+    internal static class AndroidDevice
     {
-        private const string BridgeClass = "com.ralrilor.NativeBridge";
-
-        // Host side: every call the Java side received, as "Class.method(args)".
-        public static readonly List<string> Calls = new List<string>();
-
         internal static object Invoke(AndroidJavaObject target, string method, bool isStatic, object[] args)
         {
-            object result = Answer(method, isStatic);
+            object result = Answer(target, method, isStatic);
             string shown = result is AndroidJavaObject ? target.m_ClassName + " instance" : result?.ToString() ?? "(void)";
             string call = target.m_ClassName + "." + method + "(" + string.Join(", ", args) + ")";
-            Calls.Add(call);
             Debug.Log("[Android] " + call + " -> " + shown);
             return result;
         }
 
-        private static object Answer(string method, bool isStatic)
+        private static object Answer(AndroidJavaObject target, string method, bool isStatic)
         {
             if (isStatic)
             {
-                return method == "getInstance" ? new AndroidJavaObject(BridgeClass) : null;
+                // The bridge's instance, of the class the game asked for.
+                return method == "getInstance" ? new AndroidJavaObject(target.m_ClassName) : null;
             }
             switch (method)
             {

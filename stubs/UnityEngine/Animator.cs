@@ -1,8 +1,6 @@
 // Stand-in for Unity's UnityEngine.Animator: a plain state holder. Play sets the current state (reported by
-// GetCurrentAnimatorStateInfo(0): IsName, normalizedTime advancing with game time and speed; every state is a
-// one-second loop, as no clips exist here); float parameters and triggers are kept by name hash.
-using System;
-using System.Collections.Generic;
+// GetCurrentAnimatorStateInfo(0).IsName). No clips or transitions exist here: every state loops, so its time is
+// not kept, and parameters and triggers change nothing.
 using System.Text;
 
 namespace UnityEngine
@@ -11,7 +9,6 @@ namespace UnityEngine
     {
         internal int m_ShortHash;
         internal int m_FullHash;
-        internal float m_NormalizedTime;
 
         public bool IsName(string name)
         {
@@ -19,7 +16,8 @@ namespace UnityEngine
             return h == m_ShortHash || h == m_FullHash;
         }
 
-        public float normalizedTime => m_NormalizedTime;
+        // Read only for a state that does not loop.
+        public float normalizedTime => 0f;
         public bool loop => true;
     }
 
@@ -28,11 +26,6 @@ namespace UnityEngine
         private static readonly uint[] s_Crc = BuildCrc();
 
         private string m_State;
-        private float m_StateTime;
-        private float m_Mark = float.NaN;
-        private float m_Speed = 1f;
-        private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
-        private readonly HashSet<int> m_Triggers = new HashSet<int>();
 
         // Unity's name hash (CRC-32 of the UTF-8 name).
         public static int StringToHash(string name)
@@ -60,48 +53,29 @@ namespace UnityEngine
             return table;
         }
 
-        public float speed
-        {
-            get { return m_Speed; }
-            set
-            {
-                Fold();
-                m_Speed = value;
-            }
-        }
-
-        // Adds the time played at the old speed since the last mark.
-        private void Fold()
-        {
-            if (!float.IsNaN(m_Mark))
-            {
-                m_StateTime += (Time.time - m_Mark) * m_Speed;
-            }
-            m_Mark = Time.time;
-        }
+        public float speed { get; set; } = 1f;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
             m_State = stateName;
-            m_Mark = Time.time;
-            m_StateTime = Math.Max(0f, normalizedTime);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             string state = m_State ?? string.Empty;
-            Fold();
             return new AnimatorStateInfo
             {
                 m_ShortHash = StringToHash(state),
-                m_FullHash = StringToHash("Base Layer." + state),
-                m_NormalizedTime = m_State == null ? 0f : m_StateTime
+                m_FullHash = StringToHash("Base Layer." + state)
             };
         }
 
-        public void SetFloat(int id, float value) => m_Parameters[id] = value;
+        public void SetFloat(int id, float value)
+        {
+        }
 
-        // Kept; this stand-in has no transitions to consume it.
-        public void SetTrigger(int id) => m_Triggers.Add(id);
+        public void SetTrigger(int id)
+        {
+        }
     }
 }

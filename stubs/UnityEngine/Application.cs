@@ -19,7 +19,7 @@ namespace UnityEngine
                 if (s_PersistentDataPath == null)
                 {
                     string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                    s_PersistentDataPath = Path.Combine(local, companyName, productName);
+                    s_PersistentDataPath = Path.Combine(local, "UnityGame");
                 }
                 Directory.CreateDirectory(s_PersistentDataPath);
                 return s_PersistentDataPath;
@@ -28,10 +28,6 @@ namespace UnityEngine
         }
 
         public static string version { get; set; } = "1.0.0";
-
-        private const string productName = "SweetResort";
-
-        private const string companyName = "DefaultCompany";
 
         public static SystemLanguage systemLanguage { get; set; } = FromCulture();
 

@@ -80,8 +80,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => !m_Destroyed && m_Enabled && m_GameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

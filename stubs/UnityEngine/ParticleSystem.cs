@@ -1,8 +1,8 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem and ParticleSystemForceField: a plain state holder.
 // A played system is playing for its duration (or until stopped, when looping) and alive while playing or
-// while emitted particles (GetParticles) live; playOnAwake plays it when its object becomes active.
+// while emitted particles live; playOnAwake plays it when its object becomes active. Each Emit is logged to the
+// console, as nothing here draws the particles.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -15,21 +15,17 @@ namespace UnityEngine
         private bool m_Playing;
         private float m_PlayStart;
         private float m_ParticlesDieAt = float.NegativeInfinity;
-        [NonSerialized]
-        internal readonly List<ParticleSystemForceField> m_Influences = new List<ParticleSystemForceField>();
 
+        // Force fields only bend particles in flight, which nothing here draws.
         public struct ExternalForcesModule
         {
-            private readonly ParticleSystem m_System;
-
-            internal ExternalForcesModule(ParticleSystem system)
+            public void AddInfluence(ParticleSystemForceField field)
             {
-                m_System = system;
             }
 
-            public void AddInfluence(ParticleSystemForceField field) => m_System.m_Influences.Add(field);
-
-            public void RemoveAllInfluences() => m_System.m_Influences.Clear();
+            public void RemoveAllInfluences()
+            {
+            }
         }
 
         public struct EmitParams
@@ -38,25 +34,7 @@ namespace UnityEngine
             public float rotation { get; set; }
         }
 
-        public struct Particle
-        {
-            public Vector3 position { get; set; }
-            public float rotation { get; set; }
-            internal float dieAt;
-        }
-
-        private readonly List<Particle> m_Particles = new List<Particle>();
-
-        // Copies the live emitted particles into particles and returns how many were copied.
-        public int GetParticles(Particle[] particles)
-        {
-            m_Particles.RemoveAll(p => p.dieAt <= Time.time);
-            int n = Math.Min(m_Particles.Count, particles.Length);
-            m_Particles.CopyTo(0, particles, 0, n);
-            return n;
-        }
-
-        public ExternalForcesModule externalForces => new ExternalForcesModule(this);
+        public ExternalForcesModule externalForces => new ExternalForcesModule();
 
         public bool isPlaying => m_Playing && (looping || Time.time < m_PlayStart + duration);
 
@@ -84,10 +62,8 @@ namespace UnityEngine
         public void Emit(EmitParams emitParams, int count)
         {
             m_ParticlesDieAt = Math.Max(m_ParticlesDieAt, Time.time + startLifetime);
-            for (int i = 0; i < count; i++)
-            {
-                m_Particles.Add(new Particle { position = emitParams.position, rotation = emitParams.rotation, dieAt = Time.time + startLifetime });
-            }
+            Debug.Log("[ParticleSystem] " + name + " emits " + count + " at " + emitParams.position + ", rotation " +
+                      emitParams.rotation.ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity's prefab and scene deserialization (no public Unity type): builds GameObject trees from
-// the plain JSON prefab / scene files described in the contract — names, active flags, tags, local positions
-// and rotations, components by full type name and their fields by name, with references by path inside the file
-// ({"ref": "A/B", "component": "T"}) and to other Resources assets ({"asset": "Path"}).
+// plain JSON prefab / scene files, which stand here for Unity's editor assets. A file is {"objects": [...]}: each
+// object has its name, active flag, tag, local position and rotation, children, components by full type name and
+// their serialized fields by name, with references by path inside the file ({"ref": "A/B", "component": "T"})
+// and to other Resources assets ({"asset": "Path"}).
 using System;
 using System.Collections;
 using System.Collections.Generic;

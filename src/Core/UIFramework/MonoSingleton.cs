@@ -51,7 +51,6 @@ namespace Core.UIFramework
         /// </summary>
         protected virtual void Init()
         {
-            Debug.Log(typeof(T).Name + " 初始化");
         }
     }
 }

@@ -4,12 +4,12 @@ using UnityEngine.EventSystems;
 namespace Core.UIFramework.Utils
 {
     /// <summary>
-    /// UGUI按下/抬起的监听,挂在要监听的物体上
+    /// UGUI按下的监听,挂在要监听的物体上
     /// </summary>
-    public class UGUIEventListener : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    public class UGUIEventListener : MonoBehaviour, IPointerDownHandler
     {
         /// <summary>
-        /// 按下(true)或抬起(false)的回调
+        /// 按下的回调(isPressed为true)
         /// </summary>
         public delegate void BoolDelegate(GameObject go, bool isPressed);
 
@@ -34,14 +34,6 @@ namespace Core.UIFramework.Utils
             if (onPress != null)
             {
                 onPress(gameObject, true);
-            }
-        }
-
-        public void OnPointerUp(PointerEventData eventData)
-        {
-            if (onPress != null)
-            {
-                onPress(gameObject, false);
             }
         }
     }

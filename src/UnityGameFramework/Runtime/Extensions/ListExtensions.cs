@@ -12,7 +12,7 @@ namespace UnityGameFramework.Runtime.Extensions
         /// </summary>
         public static T Random<T>(this List<T> list)
         {
-            if (list == null || list.Count == 0)
+            if (list.Count == 0)
             {
                 return default(T);
             }
