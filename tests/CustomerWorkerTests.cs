@@ -57,6 +57,26 @@ namespace Game.Tests
 
         private static float Flat(Vector3 a, Vector3 b) => new Vector2(a.x - b.x, a.z - b.z).magnitude;
 
+        private static int Bills(Room room) => room.transform.Find("MoneyPoint").Cast<Transform>().Count(t => t.gameObject.activeSelf);
+
+        /// <summary>A customer standing at the room's point (path from the room), within seconds; before is called each frame until then.</summary>
+        private static EntityCustomer CustomerAt(Room room, string point, float seconds, Action before = null)
+        {
+            EntityCustomer c = null;
+            Transform t = room.transform.Find(point);
+            Assert.True(RunUntil(() => (c = Customers().FirstOrDefault(x => Flat(x.transform.position, t.position) < 0.01f)) != null || Do(before), seconds));
+            return c;
+        }
+
+        private static bool Do(Action action)
+        {
+            action?.Invoke();
+            return false;
+        }
+
+        private static bool InShowerModel(EntityCustomer c) =>
+            c.GetComponentsInChildren<Transform>(true).First(t => t.name == "洗澡状态").gameObject.activeSelf;
+
         /// <summary>Boots and puts the player at the hall's counter (as the scene has it), so customers get through.</summary>
         private static Transform PlayerAtCounter(out Vector3 old)
         {
@@ -98,7 +118,8 @@ namespace Game.Tests
             Assert.Equal(before + 2, bills());
             Assert.False(Dining.IsMeUsing(seat, c.gameObject));
 
-            Assert.True(RunUntil(() => !c.gameObject.activeSelf, 10));
+            // then the vending machine and the spa, open from the start (the tests below follow those steps)
+            Assert.True(RunUntil(() => !c.gameObject.activeSelf, 90));
             Assert.DoesNotContain(c, Customers());
             Assert.True(Flat(c.transform.position, Vector3.zero) <= 0.2f);
             player.position = old;
@@ -127,6 +148,32 @@ namespace Game.Tests
             Assert.StartsWith(want.ToString(), Dining.GetWaitForPointUsingObject(customer.TargetPointId).name);
             Assert.True(RunUntil(() => Flat(waiter.transform.position, Build.GetWorkerPos(0, EnumWorker.Waiter)) <= 0.3f, 10));
             Assert.Single(Workers(1311));
+            player.position = old;
+        }
+
+        [Fact]
+        public void TheWaiterGoesOnServingAfterThePlayerServesTheCustomerItSetOffFor()
+        {
+            var player = PlayerAtCounter(out var old);
+            var waiter = EntityUtils.GetWorkerEntity(1311);
+            Assert.True(RunUntil(() => EntityUtils.waitingFoodCustomer.Count > 0, 90));
+            var first = EntityUtils.waitingFoodCustomer[0];
+            Engine.Frame(); // the waiter sets off for it
+            var take = Dining.GetPointById(Dining.GetWorkerPointIDs(EnumWorkerPoint.DiningTable, first.WantHandObj));
+            var put = Dining.GetPointById(Dining.GetWorkerPointIDs(EnumWorkerPoint.PutFood)[0]);
+            var hand = player.Find("HandPoint");
+            player.position = take.position;
+            Assert.True(RunUntil(() => hand.childCount > 0, 1));
+            player.position = put.position;
+            Assert.True(RunUntil(() => first.WantHandObj == EnumHandObj.Default, 1)); // the player served it first
+            Assert.True(Flat(waiter.transform.position, put.position) > 1f);
+            PlayerAtCounter(out _);
+
+            Assert.True(RunUntil(() => EntityUtils.waitingFoodCustomer.Count > 0, 90));
+            var next = EntityUtils.waitingFoodCustomer[0];
+            Assert.NotSame(first, next);
+            Assert.True(RunUntil(() => next.WantHandObj == EnumHandObj.Default, 20)); // the waiter brought it
+            Assert.Equal(0, hand.childCount);
             player.position = old;
         }
 
@@ -265,6 +312,9 @@ namespace Game.Tests
             // The receptionist's two levels brought map level 2, which the area's marker waits for.
             var area = Build.GetNearestEventPoint(bar.transform.position);
             Assert.Equal(2000, area.ID);
+            Assert.False(bar.gameObject.activeInHierarchy); // locked: hidden, and standing on its ground is no fault
+            Assert.DoesNotContain(ConsoleLog.During(() => { player.position = bar.transform.position; Engine.Run(0.5f); }),
+                l => l.Contains("Exception"));
             SetMoney(2000);
             player.position = area.transform.position;
             Assert.True(RunUntil(() => bar.IsUnlock, 5)); // its room 2100 and bar 2101 come with it
@@ -285,6 +335,83 @@ namespace Game.Tests
             int before = bills.Cast<Transform>().Count(t => t.gameObject.activeSelf);
             Assert.True(RunUntil(() => c.TargetPointId == -1, 20));
             Assert.Equal(before + 2, bills.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void Job6_ACustomerWhoAteDrinksAtTheVendingMachineTakingADrinkAndPaysThere()
+        {
+            GameBoot.EnsureBooted();
+            var sale = Build.GetRoom(EnumRoom.SaleRoom)[0];
+            var machine = sale.GetItem(false, 1401);
+            var c = CustomerAt(sale, "BuyPoint", 120);
+            int stock = machine.GetObjCount(), before = Bills(sale);
+            Assert.True(stock > 0);
+            Assert.True(RunUntil(() => c.TargetPointId == -1, 6));
+            Assert.Equal(stock - 1, machine.GetObjCount());
+            Assert.Equal(before + 2, Bills(sale));
+        }
+
+        [Fact]
+        public void Job6_ACustomerTakesATowelChangesForThePoolWithTheEffectBathesPaysAndChangesBack()
+        {
+            GameBoot.EnsureBooted();
+            var spa = Build.GetRoom(EnumRoom.Spa)[0];
+            var rack = spa.GetItem(true, 1511);
+            int towels = 0, before = Bills(spa);
+            var c = CustomerAt(spa, "TowelRack/Take", 150, () => towels = rack.GetObjCount()); // takes it as it arrives
+            Vector3 at = c.transform.position;
+            Assert.True(RunUntil(() => InShowerModel(c), 1));
+            Assert.Equal(towels - 1, rack.GetObjCount());
+            Assert.Contains(SystemManager.GetSystem<EffectSystem>().GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying && p.transform.position == at);
+
+            Assert.Same(c, CustomerAt(spa, "PoolSeat", 10));
+            Assert.True(RunUntil(() => c.TargetPointId == -1, 11));
+            Assert.Equal(before + 2, Bills(spa));
+            Assert.False(InShowerModel(c));
+        }
+
+        [Fact]
+        public void Job6_OnceTheHotelRoomIsPaidACustomerUsesTheToiletShowersSleepsAndPaysThere()
+        {
+            var player = PlayerAtCounter(out var old);
+            var hotel = Build.AllRooms.Find(r => r.roomId == EnumRoom.HotelRoom);
+            var walls = hotel.transform.Find("Walls").gameObject;
+            Assert.False(hotel.IsUnlock || walls.activeSelf);
+            SetMoney(300);
+            player.position = Assert.Single(Markers(hotel, 1700)).transform.position;
+            Assert.True(RunUntil(() => hotel.IsUnlock, 5)); // the room appears with its beds
+            Assert.True(walls.activeSelf && hotel.transform.Find("Beds/Bed1").gameObject.activeSelf);
+            player.position = old;
+
+            var c = CustomerAt(hotel, "ToiletSpot", 150);
+            int before = Bills(hotel);
+            Assert.Same(c, CustomerAt(hotel, "ShowerSpot", 10));
+            Assert.True(InShowerModel(c));
+            Assert.Same(c, CustomerAt(hotel, "BedSpot", 10));
+            Assert.False(InShowerModel(c));
+            Assert.True(RunUntil(() => c.TargetPointId == -1, 11));
+            Assert.Equal(before + 2, Bills(hotel));
+            Assert.Equal(0, hotel.UsedCustomerCount);
+        }
+
+        [Fact]
+        public void Job7_TheMoverBringsDrinksAndTowelsFromTheUtilityRoomWhenTheMachineOrRackIsEmpty()
+        {
+            GameBoot.EnsureBooted();
+            var mover = EntityUtils.GetWorkerEntity(1621);
+            var hand = mover.GetComponentsInChildren<Transform>().First(t => t.name == "DJ");
+            var utility = Build.GetRoom(EnumRoom.UtilityRoom)[0];
+            foreach (var (item, kind, stock) in new[]
+                     {
+                         (Build.GetRoom(EnumRoom.SaleRoom)[0].GetItem(false, 1401), EnumHandObj.Drink, "DrinkStock/Take"),
+                         (Build.GetRoom(EnumRoom.Spa)[0].GetItem(true, 1511), EnumHandObj.Towel, "TowelStock/Take")
+                     })
+            {
+                Assert.True(RunUntil(() => item.GetObjCount() == 0, 150));
+                Assert.True(RunUntil(() => hand.Cast<Transform>().Any(t => t.name.StartsWith(kind.ToString())), 20));
+                Assert.True(Flat(mover.transform.position, utility.transform.Find(stock).position) <= 0.7f);
+                Assert.True(RunUntil(() => item.GetObjCount() > 0, 20));
+            }
         }
     }
 }

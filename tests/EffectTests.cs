@@ -34,7 +34,7 @@ namespace Game.Tests
             var go = Children(fx.transform).Single(t => t.gameObject.activeSelf && t.position == pos);
             Assert.True(go.GetComponent<ParticleSystem>().isPlaying);
             Engine.Run(1f);
-            Assert.False(go.gameObject.activeSelf);
+            Assert.False(go.gameObject.activeSelf && go.position == pos); // finished (a customer's change of clothes may reuse it)
         }
 
         [Fact]
@@ -43,6 +43,10 @@ namespace Game.Tests
             var fx = Fx();
             fx.StartParticle(EffectSystem.ParticleName.YanWu, Vector3.zero);
             Engine.Run(1f); // finished, as the test above sees
+            while (Children(fx.transform).All(t => t.gameObject.activeSelf))
+            {
+                Engine.Frame(); // a customer's effect took the pooled one meanwhile
+            }
 
             int count = fx.transform.childCount;
             fx.StartParticle(EffectSystem.ParticleName.YanWu, Vector3.right);

@@ -192,9 +192,9 @@ namespace Game.Tests
                 Assert.True(Player.transform.forward.z > 0.99f);
                 Assert.True(camera.position.z > camera0.z);
 
-                Drag(100, 0, 3f); // 15 units right: stopped at the ground's edge
-                Assert.Equal(6f, Player.transform.position.x, 3);
-                Assert.True(Player.transform.forward.x > 0.99f);
+                Drag(-100, 0, 3f); // 15 units left: stopped at the ground's edge
+                Assert.Equal(-6f, Player.transform.position.x, 3);
+                Assert.True(Player.transform.forward.x < -0.99f);
             }
             finally
             {
