@@ -375,6 +375,71 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job9_APointAppearsWhenItsMarkerIsPaid()
+        {
+            Stand(CounterSpot);
+            var hotel = RoomOf(1700); // paid in CustomerWorkerTests, which brought the marker of its clean point
+            var spot = hotel.transform.Find("Clean/Spot").gameObject;
+            Assert.False(spot.activeSelf);
+            Assert.Empty(hotel.GetWorkerPointIDs(EnumWorkerPoint.CleanPoint));
+            SetMoney(100);
+            Stand(Marker(1711).transform.position);
+            Engine.Run(2f);
+            Assert.True(Building.IsUnlock(1711));
+            Assert.True(spot.activeSelf);
+            Assert.Single(hotel.GetWorkerPointIDs(EnumWorkerPoint.CleanPoint));
+            Stand(CounterSpot);
+        }
+
+        [Fact]
+        public void Job8_ThePlayerTakesDrinksAndTowelsRestocksTheMachineAndTheRackAndCleansTheHotelRoom()
+        {
+            Stand(CounterSpot);
+            var hand = Player.transform.Find("HandPoint");
+            var utility = RoomOf(1600).transform;
+            Item machine = RoomOf(1400).GetItem(false, 1401), rack = RoomOf(1500).GetItem(true, 1511);
+            int Carried(string kind) => hand.Cast<Transform>().Count(t => t.name.StartsWith(kind));
+            bool RunUntil(Func<bool> done, float seconds)
+            {
+                for (float t = 0; !done(); t += 1f / 60f)
+                {
+                    if (t > seconds)
+                    {
+                        return false;
+                    }
+
+                    Engine.Frame();
+                }
+
+                return true;
+            }
+
+            Stand(utility.Find("DrinkStock/Take").position);
+            Assert.True(RunUntil(() => Carried("Drink") == 1, 0.6f));
+            Stand(utility.Find("TowelStock/Take").position);
+            Assert.True(RunUntil(() => Carried("Towel") == 2, 1.2f));
+
+            // Customers take from the machine and the rack; the mover fills only an empty one.
+            Assert.True(RunUntil(() => machine.GetObjCount() > 0 && machine.GetObjCount() < 3, 90));
+            Stand(machine.transform.parent.parent.Find("PutPoint").position);
+            Assert.Equal(3, machine.GetObjCount()); // one drink fills it
+            Assert.Equal(0, Carried("Drink"));
+            Assert.True(RunUntil(() => rack.GetObjCount() > 0 && rack.GetObjCount() < 3, 90));
+            int towels = rack.GetObjCount();
+            Stand(rack.transform.Find("Put").position);
+            Assert.Equal(Math.Min(3, towels + 2), rack.GetObjCount()); // one each, while there is room
+            Assert.Equal(2 - (rack.GetObjCount() - towels), Carried("Towel"));
+
+            var hotel = RoomOf(1700);
+            int clean = hotel.GetWorkerPointIDs(EnumWorkerPoint.CleanPoint)[0];
+            Stand(hotel.GetPointById(clean).position);
+            Assert.True(hotel.IsMeUsing(clean, Player.gameObject));
+            Stand(hotel.GetPointById(clean).position + new Vector3(-1, 0, 0)); // a step away, still in the room
+            Assert.False(hotel.IsUsing(clean));
+            Stand(CounterSpot);
+        }
+
+        [Fact]
         public void Job10_BuildingShortcuts()
         {
             Stand(CounterSpot);
