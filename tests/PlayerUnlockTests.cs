@@ -314,11 +314,11 @@ namespace Game.Tests
             Assert.Equal(200 + (int) (s_Income - income), paid);
             Assert.Equal(0, Money);
             income = s_Income;
-            SetMoney(800 - paid); // with the part paid, enough for the 500
+            SetMoney(550 - paid); // less than the 500, enough with the part paid
             marker.Init(1202); // as a restart loads it, the player 2 away
             Stand(spot + new Vector3(0, 0, 1));
             Engine.Run(0.5f);
-            Assert.Equal(800 - paid + (s_Income - income), Money);
+            Assert.Equal(550 - paid + (s_Income - income), Money);
             Assert.Equal(paid, Building.GetHasCost(1202));
 
             float before = Money;
