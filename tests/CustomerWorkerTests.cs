@@ -9,6 +9,7 @@ using GameMain.Save;
 using MyEnum;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameBoot;
 
 namespace Game.Tests
 {
@@ -39,21 +40,6 @@ namespace Game.Tests
         /// <summary>The unlock markers for id in the scene part that holds room (a used one is on its way out).</summary>
         private static List<EventPoint> Markers(Room room, int id) => Top(room.transform).GetComponentsInChildren<EventPoint>()
             .Where(e => e.ID == id && !e.IsUsed).ToList();
-
-        private static bool RunUntil(Func<bool> done, float seconds)
-        {
-            for (float t = 0f; !done(); t += 1f / 60f)
-            {
-                if (t > seconds)
-                {
-                    return false;
-                }
-
-                Engine.Frame();
-            }
-
-            return true;
-        }
 
         private static float Flat(Vector3 a, Vector3 b) => new Vector2(a.x - b.x, a.z - b.z).magnitude;
 

@@ -49,6 +49,22 @@ namespace Game.Tests
             });
             BootLog.ForEach(Console.WriteLine);
         }
+
+        /// <summary>Runs frames until done, at most seconds of game time; whether it came.</summary>
+        public static bool RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0f; !done(); t += 1f / 60f)
+            {
+                if (t > seconds)
+                {
+                    return false;
+                }
+
+                Engine.Frame();
+            }
+
+            return true;
+        }
     }
 
     /// <summary>

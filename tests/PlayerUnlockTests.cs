@@ -17,6 +17,7 @@ using MyEnum;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameBoot;
 
 namespace Game.Tests
 {
@@ -399,21 +400,6 @@ namespace Game.Tests
             var utility = RoomOf(1600).transform;
             Item machine = RoomOf(1400).GetItem(false, 1401), rack = RoomOf(1500).GetItem(true, 1511);
             int Carried(string kind) => hand.Cast<Transform>().Count(t => t.name.StartsWith(kind));
-            bool RunUntil(Func<bool> done, float seconds)
-            {
-                for (float t = 0; !done(); t += 1f / 60f)
-                {
-                    if (t > seconds)
-                    {
-                        return false;
-                    }
-
-                    Engine.Frame();
-                }
-
-                return true;
-            }
-
             Stand(utility.Find("DrinkStock/Take").position);
             Assert.True(RunUntil(() => Carried("Drink") == 1, 0.6f));
             Stand(utility.Find("TowelStock/Take").position);
