@@ -83,8 +83,7 @@ namespace Game.Tests
             {
                 Assert.False(string.IsNullOrEmpty(timer.OfflineTime));
                 Assert.Equal(timer.OfflineTime, Json.ToObject<TimerSaveData>(Saved("TimerSaveData")).OfflineTime);
-                // LoadDone adds the game's test money (100000) on every load.
-                Assert.Equal(money + 100000, Fresh<FrequentSaveData>(Saved("FrequentSaveData")).GetCurrency(EnumCurrency.Money));
+                Assert.Equal(money, Fresh<FrequentSaveData>(Saved("FrequentSaveData")).GetCurrency(EnumCurrency.Money));
                 var loaded = Fresh<BuildingSaveData>(Saved("BuildingSaveData"));
                 Assert.All(Content.ContentConfigDict.Keys, id => Assert.Equal(building.IsUnlock(id), loaded.IsUnlock(id)));
                 Assert.Equal(building.GetMapLevel(out float ratio), loaded.GetMapLevel(out float loadedRatio));

@@ -399,5 +399,27 @@ namespace Game.Tests
                 Assert.True(RunUntil(() => item.GetObjCount() > 0, 20));
             }
         }
+
+        [Fact]
+        public void TheMoverCarryingTowelsPastAnEmptyMachineFirstOnItsListTakesThemToTheRack()
+        {
+            GameBoot.EnsureBooted();
+            var hand = EntityUtils.GetWorkerEntity(1621).GetComponentsInChildren<Transform>().First(t => t.name == "DJ");
+            Item machine = Build.GetRoom(EnumRoom.SaleRoom)[0].GetItem(false, 1401), rack = Build.GetRoom(EnumRoom.Spa)[0].GetItem(true, 1511);
+            void Stock(Item item, int count)
+            {
+                while (item.GetObjCount() < count) item.AddObj();
+                while (item.GetObjCount() > count) item.ReduceObj();
+            }
+
+            int Towels() => hand.Cast<Transform>().Count(t => t.name.StartsWith("Towel"));
+            Assert.True(RunUntil(() => Towels() == 3 || Do(() => { Stock(machine, Math.Max(1, machine.GetObjCount())); Stock(rack, 0); }), 60));
+            Stock(rack, 3); // the player restocks the rack, then customers drink the machine and take the towels
+            Stock(machine, 0);
+            Engine.Frame();
+            Stock(rack, 0);
+            Assert.True(RunUntil(() => Towels() == 0, 20));
+            Assert.Equal(3, rack.GetObjCount());
+        }
     }
 }

@@ -166,6 +166,9 @@ namespace Game.Tests
         public void Job8_DragMovesThePlayerOnTheGroundFacingTheMoveAndTheCameraFollows()
         {
             Stand(CounterSpot);
+            var gone = new GameObject("PlayerOfAnEarlierScene").AddComponent<PlayerControl>();
+            gone.OnStart();
+            Object.Destroy(gone.gameObject);
             Player.transform.rotation = Quaternion.identity;
             Engine.Run(2f); // the camera settles behind
             var camera = Camera.main.transform;
@@ -223,15 +226,15 @@ namespace Game.Tests
                 Assert.Equal(0, hand.childCount);
 
                 Stand(QuietSpot);
-                bills.AddMoney(300, bills.transform);
+                bills.AddMoney(2800, bills.transform); // one more than the 27 places: a fourth layer
                 Engine.Run(1f);
                 float before = Money, income = s_Income;
-                Assert.Equal(3, Count());
+                Assert.Equal(28, Count());
                 Stand(bills.transform.position);
                 Engine.Run(1f);
                 Assert.Equal(0, Count());
                 Assert.Equal(before + (s_Income - income), Money);
-                Assert.True(Money >= before + 300);
+                Assert.True(Money >= before + 2800);
 
             }
             finally
@@ -305,6 +308,7 @@ namespace Game.Tests
         public void PartialPaymentIsKeptOnceAndResumed()
         {
             Stand(QuietSpot);
+            Engine.Run(0.4f); // bills still flying from the counter land first
             var marker = Marker(1202);
             var spot = marker.transform.position + new Vector3(1, 0, 0.9f); // 1.35 away, bills out of reach
             float income = s_Income;

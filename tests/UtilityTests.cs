@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Base;
 using GameMain.Config;
+using GameMain.GameObjects;
 using GameMain.GameUtility;
 using GameMain.Save;
 using UnityEngine;
@@ -141,6 +142,16 @@ namespace Game.Tests
             Assert.False(InSector(Vector3.zero, Vector3.forward, 5, 90, other));
             Assert.True(InSector2D(new Vector3(0, -4, 0), Vector3.forward, 2.5f, 90, new Vector3(1, 3, 2)));
             Assert.False(InSector(new Vector3(0, -4, 0), Vector3.forward, 2.5f, 90, other));
+
+            Assert.True(PointOnVectorLeft(Vector3.forward, new Vector3(-1, 3, 1)));
+            Assert.False(PointOnVectorLeft(Vector3.forward, new Vector3(1, 0, -1)));
+            var boxes = new[] { new Vector3(2, 0, 0), new Vector3(4, 0, 0) }.Select(c =>
+            {
+                var box = new GameObject("box");
+                box.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(c, Vector3.one * 2) };
+                return box.AddComponent<Money>();
+            }).ToArray<MonoBehaviour>();
+            Assert.Equal(new Vector3(5, 1, 1), Global.RecalculateBounds(boxes).max);
         }
 
         [Fact]

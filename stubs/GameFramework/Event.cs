@@ -19,6 +19,8 @@ namespace GameFramework.Event
     {
         void Subscribe(int id, EventHandler<GameEventArgs> handler);
 
+        void Unsubscribe(int id, EventHandler<GameEventArgs> handler);
+
         void Fire(object sender, GameEventArgs e);
     }
 
@@ -42,6 +44,14 @@ namespace GameFramework.Event
             }
 
             list.Add(handler);
+        }
+
+        public void Unsubscribe(int id, EventHandler<GameEventArgs> handler)
+        {
+            if (m_Handlers.TryGetValue(id, out List<EventHandler<GameEventArgs>> list))
+            {
+                list.Remove(handler);
+            }
         }
 
         public void Fire(object sender, GameEventArgs e)
@@ -87,6 +97,11 @@ namespace UnityGameFramework.Runtime
         public void Subscribe(int id, EventHandler<GameEventArgs> handler)
         {
             m_EventManager.Subscribe(id, handler);
+        }
+
+        public void Unsubscribe(int id, EventHandler<GameEventArgs> handler)
+        {
+            m_EventManager.Unsubscribe(id, handler);
         }
 
         /// <summary>

@@ -379,9 +379,11 @@ namespace GameMain.Entities
                                         var targetPointIdInfo = _targetIds.Find(e => e.Item1.ItemObjIsEmpty(e.Item2) && e.Item1.IsNeedObj(e.Item2, valueTuple.handObjType));
                                         if (targetPointIdInfo.Item1 != null)
                                         {
+                                            _targetRoom = targetPointIdInfo.Item1;
                                             SearchPointAndWalk(targetPointIdInfo.Item2);
                                             _waiterState = WaiterState.Put;
                                             _targetIds.Remove(targetPointIdInfo);
+                                            break;
                                         }
                                         else
                                         {
@@ -484,8 +486,8 @@ namespace GameMain.Entities
                 {
                     return;
                 }
-                var customer = _waiterWillSendCustomers[0];
-                _waiterWillSendCustomers.RemoveAt(0);
+                var customer = _waiterWillSendCustomers.Find(e => e.TargetPointId == _targetPointId) ?? _waiterWillSendCustomers[0];
+                _waiterWillSendCustomers.Remove(customer);
                 while (customer.WantHandObj == EnumHandObj.None && _waiterWillSendCustomers.Count > 0)
                 {
                     if (_waiterWillSendCustomers.Count > 0)

@@ -93,7 +93,7 @@ namespace GameMain.GameObjects
                     moneyGo = Instantiate(_moneyGoPrefab, transform);
                 }
 
-                int slot = 0;
+                int slot = _moneyGoes.Length;
                 for (int j = 0; j < _moneyGoes.Length; j++)
                 {
                     if (_moneyGoes[j] == null)
@@ -101,6 +101,11 @@ namespace GameMain.GameObjects
                         slot = j;
                         break;
                     }
+                }
+
+                if (slot == _moneyGoes.Length)//堆满了就往上加一层
+                {
+                    System.Array.Resize(ref _moneyGoes, slot + 1);
                 }
 
                 _moneyGoes[slot] = moneyGo;

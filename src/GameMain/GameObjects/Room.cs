@@ -164,6 +164,10 @@ namespace GameMain.GameObjects
             MyGameEntry.Event.Subscribe(Event.BuildAreaUpdateEventArgs.EventId, OnUnlockByBuild);
 
         }
+        private void OnDestroy()
+        {
+            MyGameEntry.Event.Unsubscribe(Event.BuildAreaUpdateEventArgs.EventId, OnUnlockByBuild);
+        }
         private void OnUnlockByBuild(object sender, GameEventArgs gameArgs)
         {
             Event.BuildAreaUpdateEventArgs buildArgs = (Event.BuildAreaUpdateEventArgs)gameArgs;
@@ -563,7 +567,10 @@ namespace GameMain.GameObjects
         {
             PointStruct pointStruct = _allPoints.Find(e => e.id == targetPointId);
             Transform target = pointStruct.item.GetWaitForPoint(pointStruct.isWorkerPoint, pointStruct.point);
-            return _allPoints.Find(e => e.point == target).usingObject;
+            PointStruct waitForPoint = _allPoints.Find(e => e.point == target);
+            GameObject usingObject = waitForPoint.usingObject;
+            waitForPoint.usingObject = null;
+            return usingObject;
         }
 
         private List<EntityCustomer> _usedCustomers = new List<EntityCustomer>();

@@ -319,8 +319,7 @@ namespace GameMain.GameUtility
         /// <returns></returns>
         public static string GetTime()
         {
-            // "hh" is a 12-hour clock with no AM/PM mark, so 13:05 prints as 01:05.
-            return System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss:fff");
+            return System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff");
         }
 
         /// <summary>
@@ -596,9 +595,9 @@ namespace GameMain.GameUtility
             //转换同一平面
             point.y = srcVector.y;
 
-            //如果点积小于0，说明在左侧，反之在右侧
-            float dot = Vector3.Dot(srcVector, point);
-            if (dot < 0)
+            //如果叉积的y小于0，说明在左侧，反之在右侧
+            float cross = Vector3.Cross(srcVector, point).y;
+            if (cross < 0)
             {
                 return true;
             }

@@ -282,7 +282,6 @@ namespace GameMain.GameUtility
             foreach (var mono in monos)
             {
                 var b = RecalculateBounds(mono.transform);
-                bounds.center += b.center;
                 bounds.Encapsulate(b);
             }
 

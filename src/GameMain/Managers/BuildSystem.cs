@@ -45,6 +45,11 @@ namespace GameMain.Managers
         private List<EventPoint> _eventPoints;
 
         /// <summary>
+        /// 正在加载标记的内容ID
+        /// </summary>
+        private readonly HashSet<int> _loadingIds = new HashSet<int>();
+
+        /// <summary>
         /// Created on the first Register call. Until then the matching GetNearest method returns
         /// null.
         /// </summary>
@@ -272,14 +277,15 @@ namespace GameMain.Managers
             {
                 foreach (var id in tempList)
                 {
-                    // Skips ids that already have an instantiated marker in the scene.
-                    if (!_eventPoints.Exists(e => e.ID == id))//检查一下是否已经加载过了
+                    // Skips ids that already have a marker in the scene or one loading.
+                    if (!_eventPoints.Exists(e => e.ID == id) && _loadingIds.Add(id))//检查一下是否已经加载过了或正在加载
                     {
                         // The prefab loads asynchronously. Content is placed by type in the
                         // callback, which always uses the same 0.1 lift above the parent.
                         MyGameEntry.Resource.LoadAsset<GameObject>("Prefabs/UnlockPoint/EventPoint",
                             new LoadAssetCallbacks((assetName, asset, duration, data) =>
                             {
+                                _loadingIds.Remove(id);
                                 var type = (MyEnum.EnumContentType)contentConfigData.ContentConfigDict[id].type;
                                 switch (type)
                                 {
@@ -328,7 +334,7 @@ namespace GameMain.Managers
                                         }
 
                                         var item1 = room1.GetItem(true, id);
-                                        if (item1.EventPoint)
+                                        if (item1 != null && item1.EventPoint)
                                         {
                                             var createGameObject1 = Instantiate(asset as GameObject,
                                                 item1.EventPoint.transform, false);

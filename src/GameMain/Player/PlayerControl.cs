@@ -25,6 +25,13 @@ namespace GameMain.Player
             _handObjs = new List<(EnumHandObj, GameObject)>();
         }
 
+        private void OnDestroy()
+        {
+            LeanTouch.OnFingerDown -= LeanTouchOnOnFingerDown;
+            LeanTouch.OnFingerUpdate -= LeanTouchOnOnFingerUpdate;
+            LeanTouch.OnFingerUp -= LeanTouchOnOnFingerUp;
+        }
+
         private void LeanTouchOnOnFingerUp(LeanFinger finger)
         {
             if (LeanTouch.Fingers[0] != finger)

@@ -37,7 +37,10 @@ namespace GameMain.Save
                 }
             }
 
-            CurrencyDict[1] += 100000; //测试用
+            if (Application.isEditor)
+            {
+                CurrencyDict[1] += 100000; //测试用,只在编辑器里加
+            }
         }
 
         /// <summary>
