@@ -126,6 +126,17 @@ namespace Game.Tests
             Assert.Equal(-1, service.IsHaveComplete());
         }
 
+        private sealed class Probe : SingletonBase<Probe>
+        {
+            protected override void Init()
+            {
+            }
+
+            public override void Reset()
+            {
+            }
+        }
+
         private static readonly Type TextManagerType = typeof(MyGameEntry).Assembly.GetType("GameMain.GameUtility.TextManager");
 
         private static string Call(object manager, string method, params object[] args) =>
@@ -135,6 +146,9 @@ namespace Game.Tests
         public void LanguageFollowsTheSystemAndAMissingKeyComesBackAsItself()
         {
             GameBoot.EnsureBooted();
+            Assert.False(Probe.instanceExists); // the check makes no singleton
+            Assert.NotNull(Probe.instance);
+            Assert.True(Probe.instanceExists);
             var row = MyGameEntry.ConfigData.GetConfigData<TextConfigData>().TextDic["task_3"];
             var saved = Application.systemLanguage;
             try

@@ -27,7 +27,7 @@ namespace Core.Base
 
         public static bool instanceExists
         {
-            get { return instance != null; }
+            get { return _instance != null; }
         }
     }
 }
