@@ -202,6 +202,10 @@ namespace Game.Tests
             Assert.Equal(1, group.Index);
             Assert.False(items[2].gameObject.activeSelf);
             Assert.True(items[1].SelectedView.activeSelf);
+
+            group.Init(0, null, false); // an empty list: nothing shown or selected
+            Assert.All(items, i => Assert.False(i.gameObject.activeSelf || i.SelectedView.activeSelf));
+            Make<ItemGroup>("empty").Init(0, null, true);
         }
 
         [Fact]

@@ -89,7 +89,7 @@ namespace Core.UIFramework.Widgets.ItemGroup
 
         /// <summary>
         /// All children are unselected, and those at or beyond count are deactivated. Without a
-        /// reset, Index is clamped to count-1.
+        /// reset, Index is clamped to count-1 (0 when count is 0, and then nothing is selected).
         /// </summary>
         public void Init(int count, IGroupListener listener, bool isResetIndex)
         {
@@ -117,11 +117,14 @@ namespace Core.UIFramework.Widgets.ItemGroup
             }
             else if (Index >= count)
             {
-                Index = count - 1;
+                Index = count > 0 ? count - 1 : 0;
             }
 
             // Only the visual is set; the listener is not notified here.
-            _children[Index].Select();
+            if (count > 0)
+            {
+                _children[Index].Select();
+            }
             registerListener(listener);
         }
 
