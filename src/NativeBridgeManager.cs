@@ -141,7 +141,7 @@ public static class NativeBridgeManager
 
     public static void ShowToast(string msg)
     {
-        GetNativeBridge().Call("checkPermission", msg);
+        GetNativeBridge().Call("showToast", msg);
     }
 
     public static void onRequestPermissionFinish()

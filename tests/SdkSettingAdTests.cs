@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.InRange(splash, 0, GameBoot.BootLog.Count - 1);
             Assert.Contains("网络启动", GameBoot.BootLog[splash + 1]);
             var toast = ConsoleLog.During(() => LGAbsRealName.GlobalRealNameFailCallback(1, "x"));
-            Assert.Contains(toast, l => l.Contains("[Android] ") && l.EndsWith("(实名认证失败) -> (void)"));
+            Assert.Contains(toast, l => l.Contains("[Android] ") && l.EndsWith(".showToast(实名认证失败) -> (void)"));
         }
 
         [Fact]

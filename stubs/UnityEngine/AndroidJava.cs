@@ -76,7 +76,7 @@ namespace UnityEngine
                 case "GetUa":
                     return "Mozilla/5.0 (" + RuntimeInformation.OSDescription + "; " + RuntimeInformation.OSArchitecture + ") .NET/" + Environment.Version;
                 default:
-                    // hideSplashImage, showAddictionDialog, checkPermission, onRequestPermissionFinish ...: the call is logged.
+                    // hideSplashImage, showAddictionDialog, checkPermission, showToast, onRequestPermissionFinish ...: the call is logged.
                     return null;
             }
         }
