@@ -14,17 +14,16 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly List<string> s_Loads = new List<string>();
 
-        // An unknown scene logs an error and gives an operation that finishes with allowSceneActivation false.
+        // An unknown scene logs an error and gives no operation (null), as in Unity.
         // Loaded scenes stay loaded (the callers load one scene at a time, or additively).
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            AsyncOperation load = new AsyncOperation();
             if (!Engine.Scenes.TryGetValue(sceneName, out string file))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                load.allowSceneActivation = false;
-                return load;
+                return null;
             }
+            AsyncOperation load = new AsyncOperation();
             s_Loads.Add(file);
             return load;
         }

@@ -94,6 +94,13 @@ namespace UnityGameFramework.Runtime
             {
                 // Additive, so scenes already loaded stay loaded.
                 m_AsyncOperation = SceneManager.LoadSceneAsync(assetName, LoadSceneMode.Additive);
+                // A scene that is not in the build gives no operation, so its error is raised now.
+                if (m_AsyncOperation == null)
+                {
+                    LoadResourceAgentHelperErrorEventArgs loadResourceAgentHelperErrorEventArgs = LoadResourceAgentHelperErrorEventArgs.Create(LoadResourceStatus.TypeError, Utility.Text.Format("找不到场景 '{0}'", assetName));
+                    m_LoadResourceAgentHelperErrorEventHandler(this, loadResourceAgentHelperErrorEventArgs);
+                    ReferencePool.Release(loadResourceAgentHelperErrorEventArgs);
+                }
             }
             else
             {
