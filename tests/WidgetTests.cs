@@ -154,6 +154,12 @@ namespace Game.Tests
             Engine.Run(0.3f);
             Assert.Equal(0, pager.Index);
             Assert.Equal(0f, pager.scrollRect.horizontalNormalizedPosition, 3);
+
+            MakePager(1).Init(true); // one cell, so no dots
+            Object.Destroy(pager.gameObject);
+            Engine.Frame();
+            var down = (System.Delegate) typeof(LeanTouch).GetField("OnFingerDown", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(down.GetInvocationList(), d => ReferenceEquals(d.Target, pager));
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace UIFramework.Widgets
             if (_isInit) {
                 if (isUpdatePage) {
                     Index = 0;
-                    _toggles[Index].IsOn = true;
+                    if (_toggles.Count > 0) _toggles[Index].IsOn = true;
                     PageTo();
                 }
                 return;
@@ -139,9 +139,15 @@ namespace UIFramework.Widgets
 
         private void PageTo()
         {
-            // Target for the page: Index 2 of 5 cells gives 0.5. While this 0.2 s tween plays,
-            // onValueChanged leaves Index alone.
-            _scrollTween = scrollRect.DOHorizontalNormalizedPos((float) Index / (Cells.Count - 1), 0.2f);
+            // Target for the page: Index 2 of 5 cells gives 0.5, and a single cell 0. While this
+            // 0.2 s tween plays, onValueChanged leaves Index alone.
+            _scrollTween = scrollRect.DOHorizontalNormalizedPos(Cells.Count > 1 ? (float) Index / (Cells.Count - 1) : 0f, 0.2f);
+        }
+
+        private void OnDestroy()
+        {
+            LeanTouch.OnFingerDown -= OnFingerDown;
+            LeanTouch.OnFingerUp -= OnFingerUp;
         }
 
         public void OnFingerDown(LeanFinger leanFinger)
