@@ -115,7 +115,9 @@ namespace Game.Tests
 
             service.UpdateValue(Serve, task.TargetValue);
             Assert.NotEqual(-1, service.IsHaveComplete());
+            Save.AddTask(999); // a running task since dropped from the table
             task.GetAward();
+            Assert.Equal(1, Save.MainTaskList.RemoveAll(e => e.Id == 999));
 
             Assert.Contains(id, Save.MainTaskCompletedIds);
             Assert.DoesNotContain(Save.MainTaskList, e => e.Id == id);

@@ -138,7 +138,7 @@ namespace Task.Services
             {
                 MainTaskConfig taskConfig = keyValuePair.Value;
                 if (!saveData.MainTaskCompletedIds.Contains(taskConfig.id) &&
-                    saveData.MainTaskList.FindIndex(e => config.MainTaskDict[e.Id].type == taskConfig.type) == -1)
+                    saveData.MainTaskList.FindIndex(e => config.MainTaskDict.ContainsKey(e.Id) && config.MainTaskDict[e.Id].type == taskConfig.type) == -1)
                 {
                     saveData.AddTask(taskConfig.id);
                 }
