@@ -63,6 +63,7 @@ namespace UIFramework.Widgets {
                         break;
                     }
                 }
+                preIdx = idx;
                 index = tmpIdx;
             }
             _disabelButtonIdxs.Add(idx);

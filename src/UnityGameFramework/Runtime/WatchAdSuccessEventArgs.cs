@@ -73,6 +73,9 @@ namespace UnityGameFramework.Runtime
         /// </summary>
         public override void Clear()
         {
+            AdType = 0;
+            AdId = 0;
+            Userdata = null;
         }
     }
 }
