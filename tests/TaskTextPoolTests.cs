@@ -115,7 +115,9 @@ namespace Game.Tests
 
             service.UpdateValue(Serve, task.TargetValue);
             Assert.NotEqual(-1, service.IsHaveComplete());
+            Save.AddTask(999); // a running task since dropped from the table
             task.GetAward();
+            Assert.Equal(1, Save.MainTaskList.RemoveAll(e => e.Id == 999));
 
             Assert.Contains(id, Save.MainTaskCompletedIds);
             Assert.DoesNotContain(Save.MainTaskList, e => e.Id == id);
@@ -124,6 +126,17 @@ namespace Game.Tests
             Assert.Equal(0, next.Value);
             Assert.Equal(Serve, service.GetEntry(next.Id).Type);
             Assert.Equal(-1, service.IsHaveComplete());
+        }
+
+        private sealed class Probe : SingletonBase<Probe>
+        {
+            protected override void Init()
+            {
+            }
+
+            public override void Reset()
+            {
+            }
         }
 
         private static readonly Type TextManagerType = typeof(MyGameEntry).Assembly.GetType("GameMain.GameUtility.TextManager");
@@ -135,6 +148,9 @@ namespace Game.Tests
         public void LanguageFollowsTheSystemAndAMissingKeyComesBackAsItself()
         {
             GameBoot.EnsureBooted();
+            Assert.False(Probe.instanceExists); // the check makes no singleton
+            Assert.NotNull(Probe.instance);
+            Assert.True(Probe.instanceExists);
             var row = MyGameEntry.ConfigData.GetConfigData<TextConfigData>().TextDic["task_3"];
             var saved = Application.systemLanguage;
             try

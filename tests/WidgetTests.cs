@@ -154,6 +154,12 @@ namespace Game.Tests
             Engine.Run(0.3f);
             Assert.Equal(0, pager.Index);
             Assert.Equal(0f, pager.scrollRect.horizontalNormalizedPosition, 3);
+
+            MakePager(1).Init(true); // one cell, so no dots
+            Object.Destroy(pager.gameObject);
+            Engine.Frame();
+            var down = (System.Delegate) typeof(LeanTouch).GetField("OnFingerDown", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(down.GetInvocationList(), d => ReferenceEquals(d.Target, pager));
         }
 
         [Fact]
@@ -202,6 +208,10 @@ namespace Game.Tests
             Assert.Equal(1, group.Index);
             Assert.False(items[2].gameObject.activeSelf);
             Assert.True(items[1].SelectedView.activeSelf);
+
+            group.Init(0, null, false); // an empty list: nothing shown or selected
+            Assert.All(items, i => Assert.False(i.gameObject.activeSelf || i.SelectedView.activeSelf));
+            Make<ItemGroup>("empty").Init(0, null, true);
         }
 
         [Fact]
