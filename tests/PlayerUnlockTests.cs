@@ -147,10 +147,10 @@ namespace Game.Tests
             Engine.Run(0.1f);
             int v1 = Shown();
             Assert.InRange(v1, m0 + 1, m0 + 299 + Paid());
-            Give(300); // while running: the end moves, the progress stays
+            Give(300); // while running: it runs again from the shown amount to the new end
             Engine.Run(0.05f);
             Assert.InRange(Shown(), v1 + 1, m0 + 599 + Paid());
-            Engine.Run(0.2f); // 0.35 s after the first change
+            Engine.Run(0.3f); // 0.35 s after the second change
             Assert.Equal(m0 + 600 + Paid(), Shown());
 
             income = s_Income;

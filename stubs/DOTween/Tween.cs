@@ -69,8 +69,8 @@ namespace DG.Tweening
 
     public abstract class Tweener : Tween
     {
-        /// <summary>Moves the end value; the elapsed time is kept, so the tween continues from its progress.</summary>
-        public abstract Tweener ChangeEndValue(object newEndValue);
+        /// <summary>Moves the end value and rewinds, still playing; with snapStartValue the start value becomes the target's current value.</summary>
+        public abstract Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false);
 
         /// <summary>Sets start and end values and rewinds.</summary>
         public abstract Tweener ChangeValues(object newStartValue, object newEndValue);
@@ -106,9 +106,14 @@ namespace DG.Tweening
             _setter(_lerp(_startValue, _endValue, t));
         }
 
-        public override Tweener ChangeEndValue(object newEndValue)
+        public override Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false)
         {
+            if (snapStartValue)
+            {
+                _startValue = _getter();
+            }
             _endValue = (T) newEndValue;
+            elapsed = 0f;
             return this;
         }
 

@@ -81,11 +81,11 @@ namespace Core.UIFramework.MyUIs
                 return;
             }
 
-            // While running, only the end value moves and the tween keeps its progress, so the
+            // While running, the tween runs again from the displayed count to the new end, so the
             // count does not jump back.
             if (_showMoneyTween.IsActive() && _showMoneyTween.IsPlaying())
             {
-                _showMoneyTween.ChangeEndValue((int) _save.GetCurrency(MyEnum.EnumCurrency.Money));
+                _showMoneyTween.ChangeEndValue((int) _save.GetCurrency(MyEnum.EnumCurrency.Money), true);
             }
             else
             {
