@@ -176,7 +176,7 @@ namespace GameMain.GameObjects
                 return;
             }
             ContentConfig contentConfig = MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().ContentConfigDict[buildArgs.ContentId];
-            if (contentConfig.type == 3)
+            if (contentConfig.type == (int)MyEnum.EnumContentType.LvUpItem)
             {
                 int facilityIndex = facilities.FindIndex(e => e.ID == buildArgs.ContentId);
                 if (facilityIndex != -1)
@@ -184,7 +184,7 @@ namespace GameMain.GameObjects
                     LoadFacilityData();
                 }
             }
-            else if (contentConfig.type == 4)
+            else if (contentConfig.type == (int)MyEnum.EnumContentType.PointItem)
             {
                 int pointIndex = points.FindIndex(e => e.ID == buildArgs.ContentId);
                 if (pointIndex != -1)
