@@ -401,8 +401,8 @@ namespace GameMain.GameObjects
             {
                 for (int i = 0; i < points.Count; i++)
                 {
-                    Item facility = points[i];
-                    facility.gameObject.SetActiveBetter(true);
+                    Item point = points[i];
+                    point.gameObject.SetActiveBetter(true);
                 }
             }
         }
