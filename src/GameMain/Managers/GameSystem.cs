@@ -36,9 +36,9 @@ namespace GameMain.Managers
             // Each key is inclusive ranges joined by '|'. For example "1-3|7-7" maps 1, 2, 3 and 7
             // to mat. Each segment needs both numbers, or int.Parse or the index throws. An id
             // already mapped keeps its first material and is logged.
-            foreach (var (arg1, mat) in unlockTypeIconList)
+            foreach (var (ranges, mat) in unlockTypeIconList)
             {
-                foreach (var s in arg1.Split('|'))
+                foreach (var s in ranges.Split('|'))
                 {
                     var strings = s.Split('-');
                     var i = int.Parse(strings[0]);
