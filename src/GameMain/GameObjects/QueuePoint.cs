@@ -35,8 +35,7 @@ namespace GameMain.GameObjects
                             var c = Mathf.FloorToInt((nowPos - perPos).magnitude / QueueSpace);
                             for (int j = 1; j < c; j++)
                             {
-                                var t=Vector3.Lerp(perPos,nowPos,j/(float)c);
-                                _queuePointList.Add(t);
+                                _queuePointList.Add(Vector3.Lerp(perPos,nowPos,j/(float)c));
                             }
                         }
                         _queuePointList.Add(q.position);
