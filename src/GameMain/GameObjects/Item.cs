@@ -200,13 +200,13 @@ namespace GameMain.GameObjects
         {
             if (isWorkerPoint)
             {
-                var t=workerPoints.FindIndex(e=>e.point==point);
-                return customerPoints[t].point;
+                var index=workerPoints.FindIndex(e=>e.point==point);
+                return customerPoints[index].point;
             }
             else
             {
-                var t=customerPoints.FindIndex(e=>e.point==point);
-                return workerPoints[t].point;
+                var index=customerPoints.FindIndex(e=>e.point==point);
+                return workerPoints[index].point;
             }
         }
 
