@@ -361,28 +361,28 @@ namespace GameMain.GameUtility
         /// 计算点是否在多边形内
         /// </summary>
         /// <param name="p"></param>
-        /// <param name="Overlaps"></param>
+        /// <param name="polygon"></param>
         /// <returns></returns>
-        public static bool IsPointInPolygon(Vector2 p, System.Collections.Generic.List<Vector2> Overlaps)
+        public static bool IsPointInPolygon(Vector2 p, System.Collections.Generic.List<Vector2> polygon)
         {
-            var j = 0;
-            var count = Overlaps.Count;
-            // Even-odd ray test. i trails j1 by one, so each edge from the previous vertex to the
+            var crossings = 0;
+            var count = polygon.Count;
+            // Even-odd ray test. i trails j by one, so each edge from the previous vertex to the
             // current one is checked once, including the closing edge. Horizontal edges fail the
             // first test, so the division never sees 0.
-            for (int j1 = 0, i = count - 1; j1 < count; i = j1++)
+            for (int j = 0, i = count - 1; j < count; i = j++)
             {
-                if ((Overlaps[j1].y > p.y != Overlaps[i].y > p.y)
-                    && (p.x < (Overlaps[i].x - Overlaps[j1].x) * (p.y - Overlaps[j1].y) /
-                        (Overlaps[i].y - Overlaps[j1].y) + Overlaps[j1].x))
+                if ((polygon[j].y > p.y != polygon[i].y > p.y)
+                    && (p.x < (polygon[i].x - polygon[j].x) * (p.y - polygon[j].y) /
+                        (polygon[i].y - polygon[j].y) + polygon[j].x))
                 {
-                    j++;
+                    crossings++;
                 }
             }
 
             // An odd number of crossings of the ray to the right means inside. A list with no
             // points gives false.
-            if (j % 2 == 0)
+            if (crossings % 2 == 0)
             {
                 return false;
             }
