@@ -137,7 +137,7 @@ namespace GameMain.GameUtility
             // MoneyUnit (ZZ).
             while (result > 500)
             {
-                if (j >= 30)
+                if (j >= (int)MoneyUnit.ZZ)
                 {
                     break;
                 }
