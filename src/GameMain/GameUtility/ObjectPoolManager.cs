@@ -78,8 +78,7 @@ namespace GameMain.GameUtility
             switch (objectPoolType)
             {
                 case ObjectPoolType.PlacementViewPageItem:
-                    var asset = Instantiate(Resources.Load("Prefabs/Entities/CAR"), transform) as GameObject;
-                    return asset;
+                    return Instantiate(Resources.Load("Prefabs/Entities/CAR"), transform) as GameObject;
             }
 
             return null;
