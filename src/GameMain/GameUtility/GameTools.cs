@@ -225,8 +225,7 @@ namespace GameMain.GameUtility
             }
             else
             {
-                var lenth = fstr.Length;
-                return FloatParse(fstr.Substring(lenth - length, length));
+                return FloatParse(fstr.Substring(fstr.Length - length, length));
             }
         }
 
