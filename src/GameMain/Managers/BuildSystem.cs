@@ -142,7 +142,7 @@ namespace GameMain.Managers
             // Used markers are hidden and destroyed 2 seconds later. After Remove shifts the list,
             // i-- makes the next element be visited. A removal can satisfy another entry's
             // condition, so the markers are re-checked once after the loop.
-            var flag = false;
+            var anyRemoved = false;
             for (var i = 0; i < _eventPoints.Count; i++)
             {
                 var point = _eventPoints[i];
@@ -151,12 +151,12 @@ namespace GameMain.Managers
                     point.SetInVisible();
                     Destroy(point.gameObject, 2f);
                     _eventPoints.Remove(point);
-                    flag = true;
+                    anyRemoved = true;
                     i--;
                 }
             }
 
-            if (flag)
+            if (anyRemoved)
             {
                 CheckEventPoint();
             }
@@ -364,9 +364,9 @@ namespace GameMain.Managers
                                         var areaId = contentConfigData.GetAreaID(id);
                                         // customField must hold an integer EnumWorker value.
                                         // int.Parse throws on anything else.
-                                        var towerID = (MyEnum.EnumWorker)int.Parse(contentConfigData.ContentConfigDict[id].customField);
+                                        var workerType = (MyEnum.EnumWorker)int.Parse(contentConfigData.ContentConfigDict[id].customField);
                                         var createGameObject2 = Instantiate(asset as GameObject,
-                                            expandBuildObjDict[areaId].workerPointDict[towerID], false);
+                                            expandBuildObjDict[areaId].workerPointDict[workerType], false);
                                         createGameObject2.transform.localPosition = new Vector3(0, 0.1f, 0);
                                         var eventPoint2 = createGameObject2.GetComponent<EventPoint>();
                                         eventPoint2.Init(id);
