@@ -30,7 +30,7 @@ namespace GameMain.Config
             for (var i = _configs.IndexOf(ContentConfigDict[id]); i >= 0; i--)
             {
                 var config = _configs[i];
-                if (config.type == 1)
+                if (config.type == (int)MyEnum.EnumContentType.Area)
                 {
                     return config.id;
                 }
@@ -44,7 +44,7 @@ namespace GameMain.Config
             for (var i = _configs.IndexOf(ContentConfigDict[id]); i >= 0; i--)
             {
                 var config = _configs[i];
-                if (config.type == 2)
+                if (config.type == (int)MyEnum.EnumContentType.Room)
                 {
                     return config.id;
                 }
@@ -61,7 +61,7 @@ namespace GameMain.Config
             for (var i =index - 1; i >= 0; i--)
             {
                 var config = _configs[i];
-                if (config.type != 5||config.customField!=ContentConfigDict[id].customField)
+                if (config.type != (int)MyEnum.EnumContentType.Worker||config.customField!=ContentConfigDict[id].customField)
                 {
                     break;
                 }
@@ -71,7 +71,7 @@ namespace GameMain.Config
             for (var i = index; i < _configs.Count; i++)
             {
                 var config = _configs[i];
-                if (config.type != 5||config.customField!=ContentConfigDict[id].customField)
+                if (config.type != (int)MyEnum.EnumContentType.Worker||config.customField!=ContentConfigDict[id].customField)
                 {
                     break;
                 }
@@ -96,7 +96,7 @@ namespace GameMain.Config
             for (var i =index - 1; i >= 0; i--)
             {
                 var config = _configs[i];
-                if (config.type != 3||config.level<1)
+                if (config.type != (int)MyEnum.EnumContentType.LvUpItem||config.level<1)
                 {
                     break;
                 }
@@ -118,7 +118,7 @@ namespace GameMain.Config
             for (var i =index - 1; i >= 0; i--)
             {
                 var config = _configs[i];
-                if (config.type != 5||config.customField!=ContentConfigDict[id].customField)
+                if (config.type != (int)MyEnum.EnumContentType.Worker||config.customField!=ContentConfigDict[id].customField)
                 {
                     break;
                 }

@@ -241,7 +241,7 @@ namespace GameMain.Managers
                         default: continue;
                     }
 
-                    if (keyValuePair.Value.type == 5)//当员工类型解锁的时候检查下前置员工是否解锁
+                    if (keyValuePair.Value.type == (int)MyEnum.EnumContentType.Worker)//当员工类型解锁的时候检查下前置员工是否解锁
                     {
                         var lowLevelWorkerIds = contentConfigData.GetLowLevelWorkerIds(keyValuePair.Key);
                         if (lowLevelWorkerIds.Count == 0)
@@ -253,7 +253,7 @@ namespace GameMain.Managers
                             tempList.Add(keyValuePair.Key);
                         }
                     }
-                    else if (keyValuePair.Value.type == 3)//当升级项解锁时检查下前置升级项是否解锁
+                    else if (keyValuePair.Value.type == (int)MyEnum.EnumContentType.LvUpItem)//当升级项解锁时检查下前置升级项是否解锁
                     {
                         var lowLevelLvUpItemIds = contentConfigData.GetLowLevelLvUpItemIds(keyValuePair.Key);
                         if (lowLevelLvUpItemIds.Count == 0)
@@ -422,7 +422,7 @@ namespace GameMain.Managers
             var buildingSaveData = MyGameEntry.Save.GetSaveData<BuildingSaveData>();
             foreach (var keyValuePair in MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().ContentConfigDict)
             {
-                if (keyValuePair.Value.type == 1 && !buildingSaveData.IsUnlock(keyValuePair.Key))
+                if (keyValuePair.Value.type == (int)MyEnum.EnumContentType.Area && !buildingSaveData.IsUnlock(keyValuePair.Key))
                 {
                     buildingSaveData.Unlock(keyValuePair.Key);
                     foreach (var room in _roomDict[keyValuePair.Key])

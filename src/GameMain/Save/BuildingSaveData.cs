@@ -107,7 +107,7 @@ namespace GameMain.Save
 
         private void FlushWorkIds(int contentId)
         {
-            if (_unlockConfig.ContentConfigDict[contentId].type == 5)
+            if (_unlockConfig.ContentConfigDict[contentId].type == (int)MyEnum.EnumContentType.Worker)
             {
                 List<int> lowIds = _unlockConfig.GetLowLevelWorkerIds(contentId);
                 for (int i = 0; i < lowIds.Count; i++)
