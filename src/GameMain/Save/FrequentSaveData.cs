@@ -22,8 +22,7 @@ namespace GameMain.Save
 
         public override void LoadDone()
         {
-            Array values = Enum.GetValues(typeof(EnumCurrency));
-            foreach (EnumCurrency item in values)
+            foreach (EnumCurrency item in Enum.GetValues(typeof(EnumCurrency)))
             {
                 if (item == EnumCurrency.None)
                 {
@@ -39,7 +38,7 @@ namespace GameMain.Save
 
             if (Application.isEditor)
             {
-                CurrencyDict[1] += 100000; //测试用,只在编辑器里加
+                CurrencyDict[(int) EnumCurrency.Money] += 100000; //测试用,只在编辑器里加
             }
         }
 
@@ -50,8 +49,7 @@ namespace GameMain.Save
         /// <returns></returns>
         public float GetCurrency(EnumCurrency currencyType)
         {
-            var currencyID = (int) currencyType;
-            return CurrencyDict[currencyID];
+            return CurrencyDict[(int) currencyType];
         }
 
         /// <summary>
