@@ -133,8 +133,7 @@ namespace GameMain.Save
         /// </summary>
         void CheckNewDay()
         {
-            var newDayTime = NewDayTime;
-            if (DateTime.Now.Ticks >= newDayTime)
+            if (DateTime.Now.Ticks >= NewDayTime)
             {
                 SetNewDayData();
             }
