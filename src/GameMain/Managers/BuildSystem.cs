@@ -142,7 +142,7 @@ namespace GameMain.Managers
             // Used markers are hidden and destroyed 2 seconds later. After Remove shifts the list,
             // i-- makes the next element be visited. A removal can satisfy another entry's
             // condition, so the markers are re-checked once after the loop.
-            var flag = false;
+            var anyRemoved = false;
             for (var i = 0; i < _eventPoints.Count; i++)
             {
                 var point = _eventPoints[i];
@@ -151,12 +151,12 @@ namespace GameMain.Managers
                     point.SetInVisible();
                     Destroy(point.gameObject, 2f);
                     _eventPoints.Remove(point);
-                    flag = true;
+                    anyRemoved = true;
                     i--;
                 }
             }
 
-            if (flag)
+            if (anyRemoved)
             {
                 CheckEventPoint();
             }
@@ -241,7 +241,7 @@ namespace GameMain.Managers
                         default: continue;
                     }
 
-                    if (keyValuePair.Value.type == 5)//当员工类型解锁的时候检查下前置员工是否解锁
+                    if (keyValuePair.Value.type == (int)MyEnum.EnumContentType.Worker)//当员工类型解锁的时候检查下前置员工是否解锁
                     {
                         var lowLevelWorkerIds = contentConfigData.GetLowLevelWorkerIds(keyValuePair.Key);
                         if (lowLevelWorkerIds.Count == 0)
@@ -253,7 +253,7 @@ namespace GameMain.Managers
                             tempList.Add(keyValuePair.Key);
                         }
                     }
-                    else if (keyValuePair.Value.type == 3)//当升级项解锁时检查下前置升级项是否解锁
+                    else if (keyValuePair.Value.type == (int)MyEnum.EnumContentType.LvUpItem)//当升级项解锁时检查下前置升级项是否解锁
                     {
                         var lowLevelLvUpItemIds = contentConfigData.GetLowLevelLvUpItemIds(keyValuePair.Key);
                         if (lowLevelLvUpItemIds.Count == 0)
@@ -364,9 +364,9 @@ namespace GameMain.Managers
                                         var areaId = contentConfigData.GetAreaID(id);
                                         // customField must hold an integer EnumWorker value.
                                         // int.Parse throws on anything else.
-                                        var towerID = (MyEnum.EnumWorker)int.Parse(contentConfigData.ContentConfigDict[id].customField);
+                                        var workerType = (MyEnum.EnumWorker)int.Parse(contentConfigData.ContentConfigDict[id].customField);
                                         var createGameObject2 = Instantiate(asset as GameObject,
-                                            expandBuildObjDict[areaId].workerPointDict[towerID], false);
+                                            expandBuildObjDict[areaId].workerPointDict[workerType], false);
                                         createGameObject2.transform.localPosition = new Vector3(0, 0.1f, 0);
                                         var eventPoint2 = createGameObject2.GetComponent<EventPoint>();
                                         eventPoint2.Init(id);
@@ -422,7 +422,7 @@ namespace GameMain.Managers
             var buildingSaveData = MyGameEntry.Save.GetSaveData<BuildingSaveData>();
             foreach (var keyValuePair in MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().ContentConfigDict)
             {
-                if (keyValuePair.Value.type == 1 && !buildingSaveData.IsUnlock(keyValuePair.Key))
+                if (keyValuePair.Value.type == (int)MyEnum.EnumContentType.Area && !buildingSaveData.IsUnlock(keyValuePair.Key))
                 {
                     buildingSaveData.Unlock(keyValuePair.Key);
                     foreach (var room in _roomDict[keyValuePair.Key])
