@@ -30,8 +30,8 @@ namespace Core.Task
                 var service = _cache.GetService(serviceName);
                 if (service != null) return service;
                 // A new context is built on every cache miss. Only successful lookups are cached.
-                var services = new InitialTaskContext();
-                service = services.Lookup(serviceName);
+                var context = new InitialTaskContext();
+                service = context.Lookup(serviceName);
 
                 //是否在数据表中找到指定的service
                 if (service != null)
