@@ -25,7 +25,7 @@ namespace Task.Services
             return -1;
         }
 
-        public void UpdateValue(MyEnum.EnumTask context, int add)
+        public void UpdateValue(MyEnum.EnumTask type, int add)
         {
             Log.Debug("服务为空");
         }
