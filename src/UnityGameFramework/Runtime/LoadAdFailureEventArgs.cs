@@ -50,8 +50,7 @@ namespace UnityGameFramework.Runtime
             // Instances come from ReferencePool and are reused after release. Clear must reset
             // each field so no old value leaks into the next use.
             LoadAdFailureEventArgs loadAdFailureEventArgs = ReferencePool.Acquire<LoadAdFailureEventArgs>();
-            // When the inner message is not a string, "as" gives null instead of throwing.
-            loadAdFailureEventArgs.ErrorMessage = e.ErrorMessage as string;
+            loadAdFailureEventArgs.ErrorMessage = e.ErrorMessage;
             return loadAdFailureEventArgs;
         }
 

@@ -48,8 +48,7 @@ namespace UnityGameFramework.Runtime
         {
             // Pooled instance. Clear must reset every field that Create sets.
             WatchAdFailureEventArgs watchAdFailureEventArgs = ReferencePool.Acquire<WatchAdFailureEventArgs>();
-            // When the inner message is not a string, "as" gives null instead of throwing.
-            watchAdFailureEventArgs.ErrorMessage = e.ErrorMessage as string;
+            watchAdFailureEventArgs.ErrorMessage = e.ErrorMessage;
             return watchAdFailureEventArgs;
         }
         /// <summary>
