@@ -6,7 +6,7 @@ namespace GameFramework.Config
     /// </summary>
     public abstract class ConfigData
     {
-        public abstract void LoadConfig(string textText);
+        public abstract void LoadConfig(string json);
 
         public abstract void Clear();
     }

@@ -10,9 +10,9 @@ namespace GameMain.Config
 
         private List<ContentConfig> _configs;
         
-        public override void LoadConfig(string textText)
+        public override void LoadConfig(string json)
         {
-            _configs = Json.ToObject<List<ContentConfig>>(textText);
+            _configs = Json.ToObject<List<ContentConfig>>(json);
             foreach (ContentConfig config in _configs)
             {
                 ContentConfigDict.Add(config.id, config);

@@ -8,9 +8,9 @@ namespace GameMain.Config
     {
         public Dictionary<int, GuideConfig> mGuideDic = new Dictionary<int, GuideConfig>();
 
-        public override void LoadConfig(string textText)
+        public override void LoadConfig(string json)
         {
-            var configList = Json.ToObject<List<GuideConfig>>(textText);
+            var configList = Json.ToObject<List<GuideConfig>>(json);
             foreach (var config in configList)
             {
                 mGuideDic.Add(config.id, config);

@@ -13,9 +13,9 @@ namespace GameMain.Config
 
         private List<HotelLevelConfig> _configs;
 
-        public override void LoadConfig(string textText)
+        public override void LoadConfig(string json)
         {
-            _configs = Utility.Json.ToObject<List<HotelLevelConfig>>(textText);
+            _configs = Utility.Json.ToObject<List<HotelLevelConfig>>(json);
             foreach (var config in _configs)
             {
                 // Add throws on a duplicate level.

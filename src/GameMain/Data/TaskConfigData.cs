@@ -13,9 +13,9 @@ namespace GameMain.Data
         /// 主线任务字典
         /// </summary>
         public Dictionary<int, MainTaskConfig> MainTaskDict = new Dictionary<int, MainTaskConfig>();
-        public override void LoadConfig(string textText)
+        public override void LoadConfig(string json)
         {
-            var list = Json.ToObject<List<MainTaskConfig>>(textText);
+            var list = Json.ToObject<List<MainTaskConfig>>(json);
             foreach (var config in list)
             {
                 MainTaskDict.Add(config.id,config);

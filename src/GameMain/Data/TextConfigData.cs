@@ -9,9 +9,9 @@ namespace GameMain.Data
     {
         public Dictionary<string,TextCfg> TextDic = new Dictionary<string, TextCfg>();
         
-        public override void LoadConfig(string textText)
+        public override void LoadConfig(string json)
         {
-            var list = Json.ToObject<List<TextCfg>>(textText);
+            var list = Json.ToObject<List<TextCfg>>(json);
             foreach (var cfg in list)
             {
                 TextDic.Add(cfg.id,cfg);
