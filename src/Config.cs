@@ -1,5 +1,5 @@
 /// <summary>
-/// Has no members or state, and nothing in the shown code reads or writes it.
+/// Has no members or state, and nothing reads or writes it.
 /// </summary>
 public class Config {
 }
