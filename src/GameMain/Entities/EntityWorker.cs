@@ -174,9 +174,9 @@ namespace GameMain.Entities
                 var can = _buildSystem.GetNearestGarbageCan(_tr.position);
                 if (can && can.IsInPoint(_tr))
                 {
-                    foreach (var valueTuple in _handObjs)
+                    foreach (var handObj in _handObjs)
                     {
-                        Destroy(valueTuple.go);
+                        Destroy(handObj.go);
                     }
 
                     _handObjs.Clear();
@@ -243,9 +243,9 @@ namespace GameMain.Entities
                             else if (_handObjs.Count > 0)
                             {
                                 bool isSearchSuccess = false;
-                                foreach (var valueTuple in _handObjs)
+                                foreach (var handObj in _handObjs)
                                 {
-                                    var customer = _waiterWillSendCustomers.Find(e=>e.WantHandObj == valueTuple.handObjType);
+                                    var customer = _waiterWillSendCustomers.Find(e=>e.WantHandObj == handObj.handObjType);
                                     if (customer)
                                     {
                                         SearchPointAndWalk(customer.TargetPointId);
@@ -257,9 +257,9 @@ namespace GameMain.Entities
 
                                 if (!isSearchSuccess)
                                 {
-                                    foreach (var valueTuple in _handObjs)
+                                    foreach (var handObj in _handObjs)
                                     {
-                                        var customer = EntityUtils.waitingFoodCustomer.Find(e => e.WantHandObj == valueTuple.handObjType);
+                                        var customer = EntityUtils.waitingFoodCustomer.Find(e => e.WantHandObj == handObj.handObjType);
                                         if (customer)
                                         {
                                             _waiterWillSendCustomers.Add(customer);
@@ -349,7 +349,7 @@ namespace GameMain.Entities
                                 bool isSearchSuccess = false;
                                 if (_targetIds.Count > 0)
                                 {
-                                    foreach (var valueTuple in _handObjs)
+                                    foreach (var handObj in _handObjs)
                                     {
                                         if (_targetIds.Count == 0)
                                         {
@@ -357,7 +357,7 @@ namespace GameMain.Entities
                                         }
                                         if (_targetIds[0].Item1.ItemObjIsEmpty(_targetIds[0].Item2))
                                         {
-                                            if (!_targetIds[0].Item1.IsNeedObj(_targetIds[0].Item2,  valueTuple.handObjType))
+                                            if (!_targetIds[0].Item1.IsNeedObj(_targetIds[0].Item2,  handObj.handObjType))
                                             {
                                                 continue;
                                             }
@@ -374,9 +374,9 @@ namespace GameMain.Entities
                                 }
                                 if(!isSearchSuccess)
                                 {
-                                    foreach (var valueTuple in _handObjs)
+                                    foreach (var handObj in _handObjs)
                                     {
-                                        var targetPointIdInfo = _targetIds.Find(e => e.Item1.ItemObjIsEmpty(e.Item2) && e.Item1.IsNeedObj(e.Item2, valueTuple.handObjType));
+                                        var targetPointIdInfo = _targetIds.Find(e => e.Item1.ItemObjIsEmpty(e.Item2) && e.Item1.IsNeedObj(e.Item2, handObj.handObjType));
                                         if (targetPointIdInfo.Item1 != null)
                                         {
                                             _targetRoom = targetPointIdInfo.Item1;
