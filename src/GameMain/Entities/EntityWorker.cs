@@ -504,15 +504,15 @@ namespace GameMain.Entities
 
                 if (customer && customer.WantHandObj != EnumHandObj.None && !_targetRoom.IsUsing(id))
                 {
-                    var obj = _handObjs.Find(e => e.handObjType == customer.WantHandObj);
-                    if (obj.go != null)
+                    var handObj = _handObjs.Find(e => e.handObjType == customer.WantHandObj);
+                    if (handObj.go != null)
                     {
-                        _handObjs.Remove(obj);
-                        obj.go.transform.SetParent(_targetRoom.transform);
-                        var transform = _targetRoom.GetPointById(id);
-                        obj.go.transform.DOMove(transform.position, 0.5f);
-                        obj.go.transform.rotation = Quaternion.LookRotation(transform.forward);
-                        _targetRoom.Use(id, obj.go);
+                        _handObjs.Remove(handObj);
+                        handObj.go.transform.SetParent(_targetRoom.transform);
+                        var point = _targetRoom.GetPointById(id);
+                        handObj.go.transform.DOMove(point.position, 0.5f);
+                        handObj.go.transform.rotation = Quaternion.LookRotation(point.forward);
+                        _targetRoom.Use(id, handObj.go);
                         for (int i = 0; i < _handObjs.Count; i++)
                         {
                             _handObjs[i].go.transform.localPosition = new Vector3(0, i * 0.3f, 0);
@@ -532,20 +532,20 @@ namespace GameMain.Entities
             }
             else//非服务员
             {
-                var obj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
-                while (!_targetRoom.ItemObjIsFull(id) && obj.go)
+                var handObj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
+                while (!_targetRoom.ItemObjIsFull(id) && handObj.go)
                 {
-                    if (obj.go != null)
+                    if (handObj.go != null)
                     {
-                        _handObjs.Remove(obj);
-                        Destroy(obj.go);
+                        _handObjs.Remove(handObj);
+                        Destroy(handObj.go);
                         _targetRoom.AddItemObj(_targetPointId);
                     }
                     for (int i = 0; i < _handObjs.Count; i++)
                     {
                         _handObjs[i].go.transform.localPosition = new Vector3(0, i * 0.3f, 0);
                     }
-                    obj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
+                    handObj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
                 }
 
                 _state = State.Idle;
