@@ -581,8 +581,8 @@ namespace GameMain.Entities
 
         public bool Contains(int id)
         {
-            var configData = MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().GetAllWorkerId(_info.contentId);
-            return configData.Contains(id);
+            var workerIds = MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().GetAllWorkerId(_info.contentId);
+            return workerIds.Contains(id);
         }
 
         public void UpdateInfo(int id)
