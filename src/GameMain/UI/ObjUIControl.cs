@@ -53,11 +53,11 @@ namespace GameMain.UI
                 }
                 else
                 {
-                    var vector = _mainCamera.WorldToScreenPoint(wantObj.TargetObj.position + wantObj.Offset);
-                    if (RectTransformUtility.ScreenPointToWorldPointInRectangle(_rect, vector, _uiCamera,
-                            out Vector3 globalMousePos))
+                    var screenPos = _mainCamera.WorldToScreenPoint(wantObj.TargetObj.position + wantObj.Offset);
+                    if (RectTransformUtility.ScreenPointToWorldPointInRectangle(_rect, screenPos, _uiCamera,
+                            out Vector3 targetPos))
                     {
-                        wantObj.FollowObj.position = globalMousePos;
+                        wantObj.FollowObj.position = targetPos;
                     }
                 }
             }
