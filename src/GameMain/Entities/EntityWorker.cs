@@ -174,9 +174,9 @@ namespace GameMain.Entities
                 var can = _buildSystem.GetNearestGarbageCan(_tr.position);
                 if (can && can.IsInPoint(_tr))
                 {
-                    foreach (var valueTuple in _handObjs)
+                    foreach (var handObj in _handObjs)
                     {
-                        Destroy(valueTuple.go);
+                        Destroy(handObj.go);
                     }
 
                     _handObjs.Clear();
@@ -243,9 +243,9 @@ namespace GameMain.Entities
                             else if (_handObjs.Count > 0)
                             {
                                 bool isSearchSuccess = false;
-                                foreach (var valueTuple in _handObjs)
+                                foreach (var handObj in _handObjs)
                                 {
-                                    var customer = _waiterWillSendCustomers.Find(e=>e.WantHandObj == valueTuple.handObjType);
+                                    var customer = _waiterWillSendCustomers.Find(e=>e.WantHandObj == handObj.handObjType);
                                     if (customer)
                                     {
                                         SearchPointAndWalk(customer.TargetPointId);
@@ -257,9 +257,9 @@ namespace GameMain.Entities
 
                                 if (!isSearchSuccess)
                                 {
-                                    foreach (var valueTuple in _handObjs)
+                                    foreach (var handObj in _handObjs)
                                     {
-                                        var customer = EntityUtils.waitingFoodCustomer.Find(e => e.WantHandObj == valueTuple.handObjType);
+                                        var customer = EntityUtils.waitingFoodCustomer.Find(e => e.WantHandObj == handObj.handObjType);
                                         if (customer)
                                         {
                                             _waiterWillSendCustomers.Add(customer);
@@ -349,7 +349,7 @@ namespace GameMain.Entities
                                 bool isSearchSuccess = false;
                                 if (_targetIds.Count > 0)
                                 {
-                                    foreach (var valueTuple in _handObjs)
+                                    foreach (var handObj in _handObjs)
                                     {
                                         if (_targetIds.Count == 0)
                                         {
@@ -357,7 +357,7 @@ namespace GameMain.Entities
                                         }
                                         if (_targetIds[0].Item1.ItemObjIsEmpty(_targetIds[0].Item2))
                                         {
-                                            if (!_targetIds[0].Item1.IsNeedObj(_targetIds[0].Item2,  valueTuple.handObjType))
+                                            if (!_targetIds[0].Item1.IsNeedObj(_targetIds[0].Item2,  handObj.handObjType))
                                             {
                                                 continue;
                                             }
@@ -374,9 +374,9 @@ namespace GameMain.Entities
                                 }
                                 if(!isSearchSuccess)
                                 {
-                                    foreach (var valueTuple in _handObjs)
+                                    foreach (var handObj in _handObjs)
                                     {
-                                        var targetPointIdInfo = _targetIds.Find(e => e.Item1.ItemObjIsEmpty(e.Item2) && e.Item1.IsNeedObj(e.Item2, valueTuple.handObjType));
+                                        var targetPointIdInfo = _targetIds.Find(e => e.Item1.ItemObjIsEmpty(e.Item2) && e.Item1.IsNeedObj(e.Item2, handObj.handObjType));
                                         if (targetPointIdInfo.Item1 != null)
                                         {
                                             _targetRoom = targetPointIdInfo.Item1;
@@ -504,15 +504,15 @@ namespace GameMain.Entities
 
                 if (customer && customer.WantHandObj != EnumHandObj.None && !_targetRoom.IsUsing(id))
                 {
-                    var obj = _handObjs.Find(e => e.handObjType == customer.WantHandObj);
-                    if (obj.go != null)
+                    var handObj = _handObjs.Find(e => e.handObjType == customer.WantHandObj);
+                    if (handObj.go != null)
                     {
-                        _handObjs.Remove(obj);
-                        obj.go.transform.SetParent(_targetRoom.transform);
-                        var transform = _targetRoom.GetPointById(id);
-                        obj.go.transform.DOMove(transform.position, 0.5f);
-                        obj.go.transform.rotation = Quaternion.LookRotation(transform.forward);
-                        _targetRoom.Use(id, obj.go);
+                        _handObjs.Remove(handObj);
+                        handObj.go.transform.SetParent(_targetRoom.transform);
+                        var point = _targetRoom.GetPointById(id);
+                        handObj.go.transform.DOMove(point.position, 0.5f);
+                        handObj.go.transform.rotation = Quaternion.LookRotation(point.forward);
+                        _targetRoom.Use(id, handObj.go);
                         for (int i = 0; i < _handObjs.Count; i++)
                         {
                             _handObjs[i].go.transform.localPosition = new Vector3(0, i * 0.3f, 0);
@@ -532,20 +532,20 @@ namespace GameMain.Entities
             }
             else//非服务员
             {
-                var obj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
-                while (!_targetRoom.ItemObjIsFull(id) && obj.go)
+                var handObj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
+                while (!_targetRoom.ItemObjIsFull(id) && handObj.go)
                 {
-                    if (obj.go != null)
+                    if (handObj.go != null)
                     {
-                        _handObjs.Remove(obj);
-                        Destroy(obj.go);
+                        _handObjs.Remove(handObj);
+                        Destroy(handObj.go);
                         _targetRoom.AddItemObj(_targetPointId);
                     }
                     for (int i = 0; i < _handObjs.Count; i++)
                     {
                         _handObjs[i].go.transform.localPosition = new Vector3(0, i * 0.3f, 0);
                     }
-                    obj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
+                    handObj = _handObjs.Find(e => e.handObjType == _targetRoom.GetWorkerPointHandObjType(_targetPointId));
                 }
 
                 _state = State.Idle;
@@ -581,8 +581,8 @@ namespace GameMain.Entities
 
         public bool Contains(int id)
         {
-            var configData = MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().GetAllWorkerId(_info.contentId);
-            return configData.Contains(id);
+            var workerIds = MyGameEntry.ConfigData.GetConfigData<ContentConfigData>().GetAllWorkerId(_info.contentId);
+            return workerIds.Contains(id);
         }
 
         public void UpdateInfo(int id)
